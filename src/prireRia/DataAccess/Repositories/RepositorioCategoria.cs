@@ -1,0 +1,68 @@
+using Common.Entities;
+using Common.Objetos;
+using Common.ValueObjects;
+using DataAccess.Contracts;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+
+namespace DataAccess.Repositories
+{
+    public class RepositorioCategoria : RepositorioMaestro, IRepositorioCategoria
+    {
+        //insert
+        private StringBuilder insert;
+        //select
+        private StringBuilder select;
+        //update
+        private StringBuilder update;
+        public RepositorioCategoria()
+        {
+            insert = new StringBuilder($"insert into {Tablas.CATEGORIA} (idCategoria, descripcion, sueldoMinimo, sueldoMaximo) values (@idCategoria, @descripcion, @sueldoMinimo, @sueldoMaximo)");
+            select = new StringBuilder($"select idCategoria, descripcion, sueldoMinimo, sueldoMaximo from {Tablas.CATEGORIA}");
+            update = new StringBuilder($"update {Tablas.CATEGORIA} set descripcion=@descripcion, sueldoMinimo=@sueldoMinimo, sueldoMaximo=@sueldoMaximo where idCategoria=@idCategoria");
+        }
+
+        //contratos
+        public IEnumerable<Categoria> catalogo(bool esCombo)
+        {
+            var lista = new List<Categoria>();
+            var data = ExecuteReader(select.ToString());
+            if(esCombo)
+            {
+                lista.Add(new Categoria() { idCategoria=-1, descripcion="SELECCIONE..."});
+            }
+            if (data.Rows.Count > 0)
+            {
+                foreach (DataRow row in data.Rows)
+                {
+                    lista.Add(new Categoria()
+                    {
+                        idCategoria = int.Parse(row["idCategoria"].ToString()),
+                        descripcion = row["descripcion"].ToString()
+                    });
+                }
+            }
+            return lista;
+        }
+
+        public IEnumerable<Categoria> entityList()
+        {
+            var data = ExecuteReader(select.ToString());
+            var list = new List<Categoria>();
+            if (data.Rows.Count > 0)
+            {
+                foreach (DataRow row in data.Rows)
+                {
+                    list.Add(new Categoria()
+                    {
+                        idCategoria = int.Parse(row["idCategoria"].ToString()),
+                        descripcion = row["descripcion"].ToString(),
+                    });
+                }
+            }
+            return list;
+        }
+    }
+}
