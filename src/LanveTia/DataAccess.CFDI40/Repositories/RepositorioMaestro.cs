@@ -16,7 +16,7 @@ namespace DataAccess.Repositories
         protected List<MySqlParameter> parameters;
         protected List<System.Data.SqlClient.SqlParameter> sqlParameters;
 
-        protected int ExecuteNonQuery(string transaccion, TipoConexion tipoConexion, string info = "")
+        protected int ExecuteNonQuery(string transaccion, TipoConexion tipoConexion = TipoConexion.Local, string info = "")
         {
             int row = 0;
             string seccionCodigo = "";
@@ -206,7 +206,7 @@ namespace DataAccess.Repositories
             return new DataTable();
         }
 
-        protected DataTable ExecuteReader(string transaccion, TipoConexion tipoConexion)
+        protected DataTable ExecuteReader(string transaccion, TipoConexion tipoConexion = TipoConexion.Local)
         {
             string seccionCodigo = "";
             try
@@ -258,7 +258,7 @@ namespace DataAccess.Repositories
             return new DataTable();
         }
 
-        protected DataTable ExecuteReaderParameters(string transaccion, TipoConexion tipoConexion)
+        protected DataTable ExecuteReaderParameters(string transaccion, TipoConexion tipoConexion = TipoConexion.Local)
         {
             string seccionCodigo = "";
             try

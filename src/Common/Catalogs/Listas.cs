@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Configuration;
+
+namespace Common.Catalogs
+{
+    public static class Listas
+    {
+        /// <summary>
+        /// Cadenas de conexión MySQL por sucursal: cada connectionString del App.config cuyo nombre es un idSucursal
+        /// </summary>
+        public static List<CatalogoConexiones> catalogoConexiones()
+        {
+            var lista = new List<CatalogoConexiones>();
+            foreach (ConnectionStringSettings conexion in ConfigurationManager.ConnectionStrings)
+            {
+                if (long.TryParse(conexion.Name, out long idSucursal))
+                {
+                    lista.Add(new CatalogoConexiones { idSucursal = idSucursal, valor = conexion.ConnectionString });
+                }
+            }
+            return lista;
+        }
+
+        /// <summary>
+        /// Cadena de conexión de SQL Server (CONTPAQi) de la sucursal y el ambiente: connectionString "sql_{ambiente}_{idSucursal}"
+        /// </summary>
+        public static CatalogoConexiones conexionStringSql(string idSucursal, string ambiente)
+        {
+            var conexion = ConfigurationManager.ConnectionStrings[string.Format("sql_{0}_{1}", ambiente, idSucursal)];
+            return new CatalogoConexiones { idSucursal = long.Parse(idSucursal), valor = conexion?.ConnectionString };
+        }
+    }
+}

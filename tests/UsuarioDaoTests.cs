@@ -1,0 +1,21 @@
+using Common.Cache;
+using DataAccess.Dao;
+using Xunit;
+
+namespace DataAccess.Tests
+{
+    public class UsuarioDaoTests
+    {
+        [Fact]
+        public void loginLlenaElCacheSoloConUsuarioYPasswordCorrectos()
+        {
+            Db.execute("insert into usuario (idUsuario,username,password,estatus,idEmpleado) values (9001,'DAO','clave',1,77)");
+            var dao = new UsuarioDao();
+            Assert.False(dao.login("DAO", "otra"));
+            Assert.True(dao.login("DAO", "clave"));
+            Assert.Equal(9001, UsuarioLoginCache.idUsuario);
+            Assert.Equal("DAO", UsuarioLoginCache.username);
+            Assert.Equal(77, UsuarioLoginCache.idPersona);
+        }
+    }
+}
