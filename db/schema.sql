@@ -21,3 +21,61 @@ CREATE TABLE usuario (
   fechaRegistro DATETIME AS (fechaCreacion) VIRTUAL,
   UNIQUE KEY (username)
 );
+
+-- issue 3: company, branches, staff and configuration
+CREATE TABLE empresa (
+  idEmpresa BIGINT AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100)
+);
+
+CREATE TABLE catalogo_adquisicion (
+  idCatalogoAdquisicion INT AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(20),
+  descripcion VARCHAR(100),
+  tipo VARCHAR(20),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE parametro_general (
+  id INT AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(50),
+  descripcion VARCHAR(200),
+  estatus BOOLEAN NOT NULL DEFAULT 0 -- read back with bool.Parse
+);
+
+-- flags read with .ToString().Equals("1"): plain TINYINT, not TINYINT(1)/BOOLEAN
+CREATE TABLE forma_pago (
+  idFormaPago INT AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  cantidadMinima DECIMAL(12,2) NOT NULL DEFAULT 0,
+  comision DECIMAL(12,2) NOT NULL DEFAULT 0,
+  requiereReferencia TINYINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE extension (
+  idExtension BIGINT AUTO_INCREMENT PRIMARY KEY,
+  nombre VARCHAR(100),
+  extension VARCHAR(20),
+  horaComidaSemana VARCHAR(20),
+  horaComidaFin VARCHAR(20),
+  aplicaHoraComida TINYINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE auditoria (
+  idAuditoria BIGINT AUTO_INCREMENT PRIMARY KEY,
+  evento VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioAutorizacion VARCHAR(50),
+  impresora VARCHAR(100),
+  maquina VARCHAR(100)
+);
+
+CREATE TABLE errores (
+  idError BIGINT AUTO_INCREMENT PRIMARY KEY,
+  mensaje TEXT NOT NULL,
+  idSucursal BIGINT,
+  maquina VARCHAR(100),
+  ambiente VARCHAR(50),
+  fecha DATETIME
+);

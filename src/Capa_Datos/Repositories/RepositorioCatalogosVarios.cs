@@ -1,3 +1,5 @@
+using Common.ValueObjects;
+using System;
 using Common;
 using Common.Entities;
 using DataAccess.Contracts;
@@ -52,6 +54,26 @@ namespace DataAccess.Repositories
 
             return catalogos;
 
+        }
+
+        public long entityAdd(CatalogoAdquisicion entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<CatalogoAdquisicion> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(CatalogoAdquisicion entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }

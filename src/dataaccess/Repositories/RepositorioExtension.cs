@@ -3,7 +3,6 @@ using Common.Objetos;
 using Common.Utils;
 using Common.ValueObjects;
 using DataAccess.Contracts;
-using DataAccess.DataBase.Implementations;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;

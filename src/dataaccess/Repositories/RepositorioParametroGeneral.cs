@@ -1,3 +1,4 @@
+using System;
 using Common.Entities;
 using Common.ValueObjects;
 using DataAccess.Contracts;
@@ -62,6 +63,16 @@ namespace DataAccess.Repositories
                 }
             }
             return list;
+        }
+
+        public long entityAdd(ParametroGeneral entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Common.Entities;
 using Common.Objetos;
 using Common.ValueObjects;
@@ -35,6 +36,26 @@ namespace DataAccess.Repositories
                 }
             }
             return lista;
+        }
+
+        public long entityAdd(Empresa entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Empresa> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Empresa entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }
