@@ -79,3 +79,106 @@ CREATE TABLE errores (
   ambiente VARCHAR(50),
   fecha DATETIME
 );
+
+-- issue 4: products and their catalogues
+CREATE TABLE producto (
+  idProducto BIGINT NOT NULL PRIMARY KEY,
+  codigoInterno VARCHAR(50),
+  codigoBarra VARCHAR(50),
+  descripcion VARCHAR(255),
+  descripcion2 VARCHAR(255),
+  precioVenta DOUBLE NOT NULL DEFAULT 0,
+  precioCompra DOUBLE NOT NULL DEFAULT 0,
+  cantidadVenta DOUBLE NOT NULL DEFAULT 0,
+  idLinea INT NOT NULL DEFAULT 0,
+  idSublinea INT NOT NULL DEFAULT 0,
+  idMarca INT NOT NULL DEFAULT 0,
+  idProveedor BIGINT NOT NULL DEFAULT 0,
+  reorden DOUBLE NOT NULL DEFAULT 0,
+  existencia DOUBLE NOT NULL DEFAULT 0,
+  idUbicacion BIGINT NOT NULL DEFAULT 0,
+  productoReferencia BIGINT NOT NULL DEFAULT 0,
+  codigoCompuesto VARCHAR(50),
+  diasEntregaProveedor DOUBLE NOT NULL DEFAULT 0,
+  diasSeguridad DOUBLE NOT NULL DEFAULT 0,
+  cicloRevision DOUBLE NOT NULL DEFAULT 0,
+  minimo DOUBLE NOT NULL DEFAULT 0,
+  maximo DOUBLE NOT NULL DEFAULT 0,
+  clasificacion VARCHAR(5),
+  promedioVentaDiario DOUBLE NOT NULL DEFAULT 0,
+  restriccionCompra DOUBLE NOT NULL DEFAULT 0,
+  idUnidadCompra INT NOT NULL DEFAULT 0,
+  idDisponibilidadProducto INT NOT NULL DEFAULT 0,
+  idUnidadMedida INT NOT NULL DEFAULT 0,
+  porcentajePrecio DOUBLE NOT NULL DEFAULT 0,
+  disponibleEnSucursal INT NOT NULL DEFAULT 0,
+  esPropio INT NOT NULL DEFAULT 0,
+  esEstacionario INT NOT NULL DEFAULT 0,
+  aplicaIva INT NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  codigoFiscal VARCHAR(20),
+  idUnidad INT NOT NULL DEFAULT 0,
+  objImpuesto VARCHAR(5),
+  impuesto VARCHAR(5),
+  tipoFactor VARCHAR(10),
+  tasaCuota VARCHAR(20),
+  peso DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE producto_sucursal (
+  idProducto BIGINT NOT NULL,
+  idSucursal BIGINT NOT NULL,
+  reorden DOUBLE NOT NULL DEFAULT 0,
+  existencia DOUBLE NOT NULL DEFAULT 0,
+  idUbicacion BIGINT NOT NULL DEFAULT 0,
+  clasificacion VARCHAR(5),
+  estatus INT NOT NULL DEFAULT 1,
+  fechaModificacion DATETIME,
+  promedioVentaDiario DOUBLE NOT NULL DEFAULT 0,
+  multiplo DOUBLE NOT NULL DEFAULT 0,
+  capacidadMaxima DOUBLE NOT NULL DEFAULT 0,
+  PRIMARY KEY (idProducto, idSucursal)
+);
+
+CREATE TABLE linea (
+  idLinea INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE sublinea (
+  idSublinea INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE categoria (
+  idCategoria INT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(100),
+  sueldoMinimo DECIMAL(12,2),
+  sueldoMaximo DECIMAL(12,2)
+);
+
+CREATE TABLE unidad_medida (
+  idUnidadMedida INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  claveUnidadMedida VARCHAR(10),
+  nombre VARCHAR(100),
+  descripcion VARCHAR(255),
+  simbolo INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE unidad_compra (
+  idUnidadCompra INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE disponibilidad_producto (
+  idDisponibilidadProducto INT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);

@@ -101,5 +101,10 @@ namespace DataAccess.Repositories
 
             return idResult;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

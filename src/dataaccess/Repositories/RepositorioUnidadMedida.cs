@@ -85,5 +85,15 @@ namespace DataAccess.Repositories
 
             return lsUnidadMedida;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public long entityUpdate(UnidadMedida entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

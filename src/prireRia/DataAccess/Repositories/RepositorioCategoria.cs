@@ -64,5 +64,20 @@ namespace DataAccess.Repositories
             }
             return list;
         }
+
+        public long entityAdd(Categoria entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public long entityUpdate(Categoria entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -58,5 +58,20 @@ namespace DataAccess.Repositories
             }
             return list;
         }
+
+        public long entityAdd(DisponibilidadProducto entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public long entityUpdate(DisponibilidadProducto entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

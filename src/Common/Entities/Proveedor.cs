@@ -1,0 +1,7 @@
+namespace Common.Entities
+{
+    public class Proveedor
+    {
+        public long idProveedor { get; set; }
+    }
+}

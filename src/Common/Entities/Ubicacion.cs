@@ -1,0 +1,7 @@
+namespace Common.Entities
+{
+    public class Ubicacion
+    {
+        public long idUbicacion { get; set; }
+    }
+}

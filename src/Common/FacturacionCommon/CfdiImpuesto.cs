@@ -1,0 +1,7 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiImpuesto
+    {
+        public string claveImpuesto { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiObjetoImpuesto
+    {
+        public string objetoImpuesto { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiTasaCuota
+    {
+        public string valor { get; set; }
+    }
+}

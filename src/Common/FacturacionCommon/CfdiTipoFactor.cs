@@ -1,0 +1,7 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiTipoFactor
+    {
+        public string tipoFactor { get; set; }
+    }
+}

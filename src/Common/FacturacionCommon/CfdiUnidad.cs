@@ -1,0 +1,7 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiUnidad
+    {
+        public int idUnidad { get; set; }
+    }
+}

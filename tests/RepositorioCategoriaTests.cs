@@ -1,0 +1,22 @@
+using DataAccess.Repositories;
+using System.Linq;
+using Xunit;
+
+namespace DataAccess.Tests
+{
+    public class RepositorioCategoriaTests
+    {
+        [Fact]
+        public void listaCategoriasYElCombo()
+        {
+            Db.execute("insert into categoria (idCategoria, descripcion, sueldoMinimo, sueldoMaximo) values (4401, 'I4 CHOFER', 100, 200)");
+            var repositorio = new RepositorioCategoria();
+            Assert.Equal("I4 CHOFER", repositorio.entityList().Single(x => x.idCategoria == 4401).descripcion);
+
+            var combo = repositorio.catalogo(true).ToList();
+            Assert.Equal(-1, combo[0].idCategoria);
+            Assert.Contains(combo, x => x.idCategoria == 4401);
+            Assert.DoesNotContain(repositorio.catalogo(false), x => x.idCategoria == -1);
+        }
+    }
+}
