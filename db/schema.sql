@@ -181,4 +181,67 @@ CREATE TABLE disponibilidad_producto (
   idDisponibilidadProducto INT NOT NULL PRIMARY KEY,
   descripcion VARCHAR(100),
   estatus INT NOT NULL DEFAULT 1
+CREATE TABLE puesto (
+  idPuesto INT AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100)
+);
+
+CREATE TABLE configuracion_sucursal (
+  idConfiguracionSucursal INT AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(50),
+  descripcion VARCHAR(200),
+  valor VARCHAR(500),
+  idSucursal BIGINT
+);
+
+CREATE TABLE configuracion_impresoras (
+  idConfiguracion INT AUTO_INCREMENT PRIMARY KEY,
+  nombreImpresora VARCHAR(200),
+  nombreEquipo VARCHAR(100),
+  elementoImpresion VARCHAR(100),
+  esTermica TINYINT NOT NULL DEFAULT 0,
+  numeroCopias INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE dia_festivo (
+  idDiaFestivo BIGINT PRIMARY KEY,
+  fecha DATE,
+  descripcion VARCHAR(200),
+  estatus INT NOT NULL DEFAULT 1,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+-- preguntas de las encuestas (ConsultaEncuesta)
+CREATE TABLE encuesta (
+  idEncuesta BIGINT AUTO_INCREMENT PRIMARY KEY,
+  consecutivo INT,
+  pregunta VARCHAR(300),
+  tipo INT,
+  tipoRespuesta INT NOT NULL DEFAULT 1,
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE encuesta_elemento (
+  idEncuestaElemento INT AUTO_INCREMENT PRIMARY KEY,
+  tipoEncuesta INT,
+  idElemento BIGINT,
+  observaciones VARCHAR(500),
+  nombreCliente VARCHAR(200),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE respuesta_encuesta (
+  idRespuestaEncuesta BIGINT AUTO_INCREMENT PRIMARY KEY,
+  idPreguntaEncuesta BIGINT,
+  idElemento BIGINT,
+  respuesta VARCHAR(100),
+  usuario VARCHAR(50),
+  fecha DATETIME,
+  tipo INT
 );

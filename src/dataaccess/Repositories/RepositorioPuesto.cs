@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -67,6 +68,21 @@ namespace DataAccess.Repositories
             }
 
             return lstPuesto;
+        }
+
+        public long entityAdd(Puesto entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Puesto entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }

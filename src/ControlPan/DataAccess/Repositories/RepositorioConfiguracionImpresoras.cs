@@ -107,6 +107,16 @@ namespace DataAccess.Repositories
 
             return (filasAfectadas > 0);
         }
+
+        public IEnumerable<ConfiguracionImpresoras> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 
 }

@@ -171,5 +171,15 @@ namespace DataAccess.Repositories
       }
       return resultado;
     }
+
+    public IEnumerable<DiaFestivo> entityList()
+    {
+      throw new NotSupportedException();
+    }
+
+    public int entityRemove(long id, TipoConexion tipoConexion)
+    {
+      throw new NotSupportedException();
+    }
   }
 }

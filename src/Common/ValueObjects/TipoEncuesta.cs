@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum TipoEncuesta
+    {
+        cancelacion = 1,
+        devolucion = 2
+    }
+}
