@@ -181,6 +181,9 @@ CREATE TABLE disponibilidad_producto (
   idDisponibilidadProducto INT NOT NULL PRIMARY KEY,
   descripcion VARCHAR(100),
   estatus INT NOT NULL DEFAULT 1
+);
+
+-- issue 3 (continued)
 CREATE TABLE puesto (
   idPuesto INT AUTO_INCREMENT PRIMARY KEY,
   descripcion VARCHAR(100)
