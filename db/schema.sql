@@ -247,4 +247,163 @@ CREATE TABLE respuesta_encuesta (
   usuario VARCHAR(50),
   fecha DATETIME,
   tipo INT
+-- issue 11: payroll (nomina), concepts, savings (ahorro), loans (prestamo), holidays and sick leave
+CREATE TABLE nomina (
+  idNomina BIGINT NOT NULL PRIMARY KEY,
+  semana VARCHAR(50),
+  fechaInicio DATETIME,
+  fechaFin DATETIME,
+  idSucursal BIGINT,
+  estatus INT NOT NULL DEFAULT 0,
+  fechaBase DATETIME,
+  identificador INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE concepto_nomina (
+  idConceptoNomina INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigoConcepto VARCHAR(3) NOT NULL UNIQUE,
+  descripcion VARCHAR(100),
+  descuentoSemanal BOOLEAN NOT NULL DEFAULT 0,
+  modo INT NOT NULL DEFAULT 0,
+  esVacaciones BOOLEAN NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE usuario_concepto (
+  id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  usuario VARCHAR(50) NOT NULL,
+  codigoConcepto VARCHAR(3) NOT NULL
+);
+
+CREATE TABLE nomina_movimiento (
+  idMovimientoNomina BIGINT NOT NULL PRIMARY KEY,
+  idNomina BIGINT NOT NULL,
+  idEmpleado BIGINT NOT NULL,
+  codigoConcepto VARCHAR(3),
+  fechaMovimiento DATETIME,
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  referencia VARCHAR(100),
+  periodoSemanas INT NOT NULL DEFAULT 1,
+  comentarios VARCHAR(500),
+  codigoModelo VARCHAR(10),
+  idModelo BIGINT NOT NULL DEFAULT 0,
+  ventanaMovimientos BOOLEAN NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE ahorro (
+  idAhorro BIGINT NOT NULL PRIMARY KEY,
+  idEmpleado BIGINT NOT NULL,
+  fechaInicio DATETIME,
+  fechaUltimoMovimiento DATETIME,
+  montoAhorro DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoAhorrado DECIMAL(14,2) NOT NULL DEFAULT 0,
+  inicioOmision DATETIME,
+  finOmision DATETIME,
+  idSucursal BIGINT,
+  autoriza VARCHAR(50),
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE detalle_ahorro (
+  idDetalleAhorro BIGINT NOT NULL PRIMARY KEY,
+  idAhorro BIGINT NOT NULL,
+  montoInicial DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoAhorro DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoFinal DECIMAL(14,2) NOT NULL DEFAULT 0,
+  idNomina BIGINT,
+  idMovimientoNomina BIGINT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME
+);
+
+CREATE TABLE prestamo (
+  idPrestamo BIGINT NOT NULL PRIMARY KEY,
+  idEmpleado BIGINT NOT NULL,
+  fechaPrestamo DATETIME,
+  fechaInicio DATETIME,
+  fechaFin DATETIME,
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoDescuento DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoRestante DECIMAL(14,2) NOT NULL DEFAULT 0,
+  tipoDescuento INT NOT NULL DEFAULT 0,
+  periodoSemanas INT NOT NULL DEFAULT 1,
+  periodoActual INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  autoriza VARCHAR(50),
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  fechaTerminado DATETIME,
+  usuarioTerminado VARCHAR(50),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE prestamo_movimientos (
+  idMovimientoPrestamo BIGINT NOT NULL PRIMARY KEY,
+  idPrestamo BIGINT NOT NULL,
+  montoInicial DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoCobrar DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoFinal DECIMAL(14,2) NOT NULL DEFAULT 0,
+  periodoInicial INT NOT NULL DEFAULT 0,
+  periodoFinal INT NOT NULL DEFAULT 0,
+  fechaInicial DATETIME,
+  fechaFinal DATETIME,
+  descripcion VARCHAR(200),
+  estatus INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE vacaciones_incapacidad (
+  idVacacionesIncapacidad BIGINT NOT NULL PRIMARY KEY,
+  idEmpleado BIGINT NOT NULL,
+  codigoConcepto VARCHAR(3),
+  fechaSolicitud DATETIME,
+  fechaPago DATETIME,
+  fechaInicio DATETIME,
+  fechaFin DATETIME,
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  modo INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  autoriza VARCHAR(50),
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  fechaReincorporacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00', -- read before it is ever set: '0001' means none
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE empleado (
+  idEmpleado BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(20),
+  atiende VARCHAR(100),
+  sueldo DECIMAL(14,2) NOT NULL DEFAULT 0,
+  ajuste DECIMAL(14,2) NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1,
+  idSucursal BIGINT
+);
+
+CREATE TABLE sucursal (
+  idSucursal BIGINT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(100)
 );

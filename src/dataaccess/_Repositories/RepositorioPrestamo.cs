@@ -391,5 +391,15 @@ namespace DataAccess.Repositories
             result = ExecuteNonQuery(updateTerminados.ToString(), TipoConexion.Local);
             return result > 0;
         }
+
+        public IEnumerable<Prestamo> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

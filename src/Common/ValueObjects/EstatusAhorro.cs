@@ -1,0 +1,7 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusAhorro
+    {
+        Activo = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusEmpleado
+    {
+        Inactivo = 0,
+        Activo = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusNomina
+    {
+        Preparada = 0,
+        cerrada = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum ModoVacacionesIncapacidad
+    {
+        Vacaciones = 0,
+        Incapacidad = 1,
+    }
+}

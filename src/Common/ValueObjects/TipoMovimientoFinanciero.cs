@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum TipoMovimientoFinanciero
+    {
+        Abono = 0,
+        Cargo = 1,
+    }
+}
