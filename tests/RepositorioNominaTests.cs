@@ -80,6 +80,7 @@ namespace DataAccess.Tests
             repositorio.procesarNomina(nomina, TipoConexion.Local);
             Assert.Equal(0, repositorio.validarEmpledosInactivosEnMovimientos(nomina.idNomina, TipoConexion.Local));
             nomina.empleados = new List<CatalogoEmpleado> { new CatalogoEmpleado { idEmpleado = 1102, sueldo = 1 } };
+            System.Threading.Thread.Sleep(20); // the ids of the movements are taken from the clock, to the hundredth of a second
             repositorio.procesarNomina(nomina, TipoConexion.Local);
             Assert.Equal(1, repositorio.validarEmpledosInactivosEnMovimientos(nomina.idNomina, TipoConexion.Local));
         }
