@@ -247,6 +247,8 @@ CREATE TABLE respuesta_encuesta (
   usuario VARCHAR(50),
   fecha DATETIME,
   tipo INT
+);
+
 -- issue 11: payroll (nomina), concepts, savings (ahorro), loans (prestamo), holidays and sick leave
 CREATE TABLE nomina (
   idNomina BIGINT NOT NULL PRIMARY KEY,
