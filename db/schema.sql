@@ -409,3 +409,100 @@ CREATE TABLE sucursal (
   idSucursal BIGINT NOT NULL PRIMARY KEY,
   descripcion VARCHAR(100)
 );
+
+-- issue 12: CFDI invoices, invoicing catalogues (SAT), the invoice portal
+CREATE TABLE cfdi_forma_pago (formaPago VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_metodo_pago (metodoPago VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_moneda (moneda VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_regimen_fiscal (regimenFiscal VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_uso (usoCfdi VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_tipo_comprobante (tipoDeComprobante VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_motivo_cancelacion (idMotivoCancelacion INT AUTO_INCREMENT PRIMARY KEY, claveMotivo VARCHAR(5), descripcion VARCHAR(200));
+CREATE TABLE cfdi_exportacion (claveExportacion VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_objeto_impuesto (objetoImpuesto VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
+CREATE TABLE cfdi_unidad (idUnidad INT AUTO_INCREMENT PRIMARY KEY, unidad VARCHAR(100), clave VARCHAR(10));
+CREATE TABLE cfdi_impuesto (claveImpuesto VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(100));
+CREATE TABLE cfdi_tipo_factor (tipoFactor VARCHAR(10) PRIMARY KEY);
+CREATE TABLE cfdi_tasa_cuota (valor VARCHAR(20), impuesto VARCHAR(5), factor VARCHAR(10));
+CREATE TABLE cfdi_codigo_postal (
+  idCodigoPostal BIGINT PRIMARY KEY,
+  codigoPostal VARCHAR(10),
+  descripcion VARCHAR(200),
+  estatus INT NOT NULL DEFAULT 1,
+  claveColonia VARCHAR(10) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE cfdi_emisor (
+  idEmisor INT AUTO_INCREMENT PRIMARY KEY,
+  idSucursal BIGINT,
+  rfc VARCHAR(13),
+  nombre VARCHAR(200),
+  regimen VARCHAR(5),
+  version VARCHAR(5),
+  monedaDefault VARCHAR(5),
+  lugarExpedicionCp VARCHAR(10),
+  lugarExpedicion VARCHAR(200),
+  serie VARCHAR(10),
+  rutaComprobantes VARCHAR(300),
+  rutaCsdCer VARCHAR(300),
+  rutaCsdKey VARCHAR(300),
+  clavePrivada VARCHAR(100),
+  apiKey VARCHAR(200),
+  urlServicio VARCHAR(300),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+-- folio consecutivo de CONTPAQi por sucursal, serie, empresa y concepto
+CREATE TABLE contpaqi_folio (
+  serie VARCHAR(10),
+  folio INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  idEmpresaContpaq INT,
+  codigoConcepto VARCHAR(20)
+);
+
+-- factura_portal: the elements sent to the invoice portal (the same table locally and on TipoConexion.DBOnline)
+CREATE TABLE factura_portal (
+  idFacturaPortal BIGINT PRIMARY KEY,
+  codigoFacturacion VARCHAR(50),
+  idDatosFiscales BIGINT,
+  idSucursal BIGINT,
+  serie VARCHAR(10),
+  folio INT NOT NULL DEFAULT 0,
+  total DECIMAL(14,2) NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  estatusElemento INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  idDocumento BIGINT NOT NULL DEFAULT 0,
+  formaPago VARCHAR(5),
+  regimenFiscal VARCHAR(5),
+  usoCfdi VARCHAR(5),
+  fechaElemento DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  tipoElemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL DEFAULT 0,
+  contacto VARCHAR(200)
+);
+
+CREATE TABLE producto_contpaqi (
+  idProductoContpaqi INT AUTO_INCREMENT PRIMARY KEY,
+  idFacturaPortal BIGINT,
+  idProducto BIGINT,
+  codigoProducto VARCHAR(50),
+  codigoUnidadBase VARCHAR(20),
+  controlExistencia INT NOT NULL DEFAULT 0,
+  tipoProducto INT NOT NULL DEFAULT 0,
+  fechaAltaProducto DATETIME,
+  codigoAlmacen VARCHAR(20),
+  unidades DECIMAL(14,4) NOT NULL DEFAULT 0,
+  precio DECIMAL(14,4) NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME
+);

@@ -54,7 +54,7 @@ namespace DataAccess.Repositories
                         consecutivoElemento = int.Parse(row["consecutivoElemento"].ToString()),
                         tipoElemento = (TipoElemento)int.Parse(row["tipoElemento"].ToString()),
                         idElemento = long.Parse(row["idElemento"].ToString()),
-                        contacto = row["idElemento"].ToString()
+                        contacto = row["contacto"].ToString()
                     });
                 }
             }
@@ -74,7 +74,7 @@ namespace DataAccess.Repositories
             {
                 if (configuracion.idSucursal != long.Parse(programacion.idSucursal))
                     continue;
-                this.parameters.Clear();
+                this.parameters = new List<MySqlParameter>();
                 this.parameters.Add(new MySqlParameter("@codigoFacturacion", programacion.codigoFacturacion));
                 DataTable dt = ExecuteReaderParameters(new ConsultaFacturaPortal().buscarProgramacion(programacion.codigoFacturacion, EstatusCfdi.ninguno).ToString());
                 if (dt != null && dt.Rows.Count > 0)

@@ -17,6 +17,7 @@ namespace DataAccess.Repositories
     {
         StringBuilder insert;
         StringBuilder selectObtenerIdCodigoPostal;
+        const string CFDI_CODIGO_POSTAL = "cfdi_codigo_postal", CFDI_FORMA_PAGO = "cfdi_forma_pago", CFDI_METODO_PAGO = "cfdi_metodo_pago", CFDI_MONEDA = "cfdi_moneda", CFDI_REGIMEN_FISCAL = "cfdi_regimen_fiscal", CFDI_USO = "cfdi_uso", CFDI_TIPO_COMPROBANTE = "cfdi_tipo_comprobante", CFDI_EMISOR = Tablas.CFDI_EMISOR, CFDI_MOTIVO_CANCELACION = "cfdi_motivo_cancelacion", CFDI_EXPORTACION = "cfdi_exportacion", CFDI_OBJETO_IMPUESTO = "cfdi_objeto_impuesto", CFDI_UNIDAD = "cfdi_unidad", CFDI_IMPUESTO = "cfdi_impuesto", CFDI_TIPO_FACTOR = "cfdi_tipo_factor", CFDI_TASA_CUOTA = "cfdi_tasa_cuota"; // nombres de tablas que el archivo usa sin calificar
         public RepositorioCatalogosFacturacion()
         {
             insert = new StringBuilder(
@@ -600,6 +601,26 @@ namespace DataAccess.Repositories
                 };
             }
             return codigoPostal;
+        }
+
+        public long entityAdd(CfdiTipoComprobante entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(CfdiTipoComprobante entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<CfdiTipoComprobante> entityList()
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -1,0 +1,8 @@
+namespace Common.FacturacionCommon
+{
+    public class CfdiRegimen
+    {
+        public string regimenFiscal { get; set; }
+        public string descripcion { get; set; }
+    }
+}
