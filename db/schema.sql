@@ -506,3 +506,148 @@ CREATE TABLE producto_contpaqi (
   usuarioCreacion VARCHAR(50),
   fechaCreacion DATETIME
 );
+
+-- issue 8: payments, settlements, cash withdrawals, red folios, rentals and orders
+
+-- secuencia: the consecutives handed out by obtenerSecuencia(idFolio, idSucursal) and
+-- obtenerSecuenciaRetiro(idFolio, idSucursal, usuario), one counter per folio, branch (and user)
+CREATE TABLE secuencia (
+  idFolio VARCHAR(20) NOT NULL,
+  idSucursal BIGINT NOT NULL,
+  usuario VARCHAR(50) NOT NULL DEFAULT '',
+  consecutivo INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (idFolio, idSucursal, usuario)
+);
+
+DELIMITER //
+CREATE FUNCTION obtenerSecuenciaRetiro(pIdFolio VARCHAR(20), pIdSucursal BIGINT, pUsuario VARCHAR(50)) RETURNS INT
+MODIFIES SQL DATA
+BEGIN
+  INSERT INTO secuencia (idFolio, idSucursal, usuario, consecutivo) VALUES (pIdFolio, IFNULL(pIdSucursal, 0), IFNULL(pUsuario, ''), 1)
+    ON DUPLICATE KEY UPDATE consecutivo = consecutivo + 1;
+  RETURN (SELECT consecutivo FROM secuencia WHERE idFolio = pIdFolio AND idSucursal = IFNULL(pIdSucursal, 0) AND usuario = IFNULL(pUsuario, ''));
+END//
+CREATE FUNCTION obtenerSecuencia(pIdFolio VARCHAR(20), pIdSucursal BIGINT) RETURNS INT
+MODIFIES SQL DATA
+BEGIN
+  RETURN obtenerSecuenciaRetiro(pIdFolio, pIdSucursal, '');
+END//
+DELIMITER ;
+
+CREATE TABLE pago (
+  idPago BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL,
+  idFormaPago INT NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  fecha DATETIME,
+  fechaElemento DATETIME,
+  maquina VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 0,
+  comision DOUBLE NOT NULL DEFAULT 0,
+  cambio DOUBLE NOT NULL DEFAULT 0,
+  referencia VARCHAR(255),
+  usuarioReportar VARCHAR(50),
+  usuario VARCHAR(50),
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  idSucursalElemento BIGINT NOT NULL DEFAULT 0,
+  numeroViaje INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  KEY (idElemento)
+);
+
+CREATE TABLE pago_consolidado (
+  idPagoConsolidado BIGINT NOT NULL,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  fecha DATETIME,
+  fechaElemento DATE,
+  estatus INT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  tipoElemento INT NOT NULL DEFAULT 0,
+  totalConsolidado DOUBLE NOT NULL DEFAULT 0,
+  usuarioReportar VARCHAR(50),
+  usuario VARCHAR(50),
+  referencia VARCHAR(255),
+  idSucursalElemento BIGINT NOT NULL DEFAULT 0,
+  KEY (idPagoConsolidado),
+  KEY (idElemento)
+);
+
+CREATE TABLE despago (
+  idDespago INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  consecutivo INT NOT NULL,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  fechaElemento DATETIME,
+  maquina VARCHAR(100),
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  motivo VARCHAR(255)
+);
+
+-- retiro: idRetiro comes from CONCAT(CODIGO_MODELO, timestamp) in entityAdd; guardarRetiro sends the retiro's own
+-- idRetiro (0 for a new one), which AUTO_INCREMENT numbers
+CREATE TABLE retiro (
+  idRetiro BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  identificador INT NOT NULL,
+  consecutivo INT NOT NULL DEFAULT 0,
+  montoRetirado DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioReportar VARCHAR(50),
+  usuarioAutoriza VARCHAR(50),
+  montoDisponible DOUBLE NOT NULL DEFAULT 0,
+  impreso TINYINT NOT NULL DEFAULT 0,
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  impresora VARCHAR(100),
+  maquinaImpresion VARCHAR(100)
+);
+
+-- retiro_diario: identificador is the day (yyMMdd)
+CREATE TABLE retiro_diario (
+  idRetiroDiario INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  identificador INT NOT NULL,
+  consecutivo INT NOT NULL DEFAULT 0,
+  montoActual DOUBLE NOT NULL DEFAULT 0,
+  montoRetirado DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioReportar VARCHAR(50)
+);
+
+CREATE TABLE detalle_ingreso (
+  idDetalleIngreso INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  identificador INT NOT NULL,
+  usuarioCorte VARCHAR(50),
+  monto DOUBLE NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255),
+  montoNuevo DOUBLE NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME
+);
+
+CREATE TABLE folio_rojo (
+  idFolioRojo INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idElemento BIGINT NOT NULL,
+  consecutivo INT NOT NULL DEFAULT 0,
+  folioRojo INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(255),
+  usuarioCaptura VARCHAR(50),
+  fechaCaptura DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  elemento INT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  abreviaturaSucursal VARCHAR(10)
+);

@@ -82,7 +82,7 @@ namespace DataAccess.Repositories
                 }
                 var row = dt.Rows[0];
 
-                retiro.idRetiro = int.Parse(row["idRetiro"].ToString());
+                retiro.idRetiro = long.Parse(row["idRetiro"].ToString());
             }
 
             parameters.Clear();
@@ -278,7 +278,7 @@ namespace DataAccess.Repositories
                 {
                     temp.Add(new Retiro()
                     {
-                        idRetiro = int.Parse(row["idRetiro"].ToString()),
+                        idRetiro = long.Parse(row["idRetiro"].ToString()),
                         identificador = int.Parse(row["identificador"].ToString()),
                         consecutivo = int.Parse(row["consecutivo"].ToString()),
                         montoRetirado = double.Parse(row["montoRetirado"].ToString()),
