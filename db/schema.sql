@@ -651,3 +651,212 @@ CREATE TABLE folio_rojo (
   consecutivoElemento INT NOT NULL DEFAULT 0,
   abreviaturaSucursal VARCHAR(10)
 );
+
+-- issue 7: customers, credit, balances in favour, tickets and vouchers
+CREATE TABLE segmento_cliente (
+  idSegmentoCliente INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE cliente (
+  idCliente BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idPersona BIGINT NOT NULL DEFAULT 0,
+  telefono VARCHAR(20),
+  celular VARCHAR(20),
+  recibe VARCHAR(150),
+  alerta VARCHAR(255),
+  idSegmentoCliente INT NOT NULL DEFAULT 0,
+  correo VARCHAR(150),
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  aplicaCredito TINYINT(1) NOT NULL DEFAULT 0,
+  creditoMaximo DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE empleado_cliente (
+  idEmpleadoCliente BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCliente BIGINT NOT NULL,
+  idEmpleado BIGINT NOT NULL
+);
+
+CREATE TABLE incidencia_cliente (
+  idIncidenciaCliente BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCliente BIGINT NOT NULL,
+  estatus INT NOT NULL DEFAULT 0,
+  tipo INT NOT NULL DEFAULT 0,
+  consecutivoRemision INT NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  descripcion VARCHAR(500),
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  sucursalEstatus BIGINT,
+  comentarioEstatus VARCHAR(500)
+);
+
+CREATE TABLE datos_fiscales (
+  idDatosFiscales BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCliente BIGINT NOT NULL DEFAULT 0,
+  nombreRazonSocial VARCHAR(255),
+  rfc VARCHAR(13),
+  idPais INT NOT NULL DEFAULT 0,
+  idEstado INT NOT NULL DEFAULT 0,
+  idMunicipio INT NOT NULL DEFAULT 0,
+  idCiudad INT NOT NULL DEFAULT 0,
+  colonia VARCHAR(150),
+  codigoPostal VARCHAR(10),
+  calle VARCHAR(150),
+  numeroExterior VARCHAR(20),
+  numeroInterior VARCHAR(20),
+  telefono VARCHAR(20),
+  correo VARCHAR(500), -- up to three addresses joined with *#*
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  regimenFiscal VARCHAR(10),
+  usoCfdi VARCHAR(10)
+);
+
+CREATE TABLE correo_datos_fiscales (
+  idCorreoDatosFiscales BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idDatosFiscales BIGINT NOT NULL,
+  correo VARCHAR(150),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE saldo_favor (
+  idSaldoFavor BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCliente BIGINT NOT NULL,
+  saldoActual DOUBLE NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE movimientos_saldo_favor (
+  idMovimientoSaldoFavor BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idSaldoFavor BIGINT NOT NULL,
+  tipo INT NOT NULL DEFAULT 0,
+  origen INT NOT NULL DEFAULT 0,
+  fechaOrigen DATETIME,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  folio INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  montoInicial DOUBLE NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  montoFinal DOUBLE NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50)
+);
+
+CREATE TABLE credito (
+  idCredito BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCliente BIGINT NOT NULL,
+  creditoActual DOUBLE NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE movimientos_credito (
+  idMovimientoCredito BIGINT NOT NULL PRIMARY KEY,
+  idCredito BIGINT NOT NULL,
+  tipo INT NOT NULL DEFAULT 0,
+  origen INT NOT NULL DEFAULT 0,
+  fechaOrigen DATETIME,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  folio INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  montoInicial DOUBLE NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  montoFinal DOUBLE NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  idFormaPago INT NOT NULL DEFAULT 0,
+  referencia VARCHAR(100),
+  idRemision BIGINT NOT NULL DEFAULT 0,
+  procesado TINYINT(1) NOT NULL DEFAULT 0,
+  idSucursalPago BIGINT NOT NULL DEFAULT 0,
+  fechaProceso DATETIME
+);
+
+CREATE TABLE ticket (
+  idTicket BIGINT NOT NULL PRIMARY KEY,
+  identificador INT NOT NULL,
+  consecutivo INT NOT NULL,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  pagado TINYINT(1) NOT NULL DEFAULT 0,
+  atiende VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1,
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  impreso TINYINT(1) NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioPago VARCHAR(50),
+  fechaPago DATETIME,
+  motivoCancelacion VARCHAR(500),
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME
+);
+
+CREATE TABLE producto_ticket (
+  idTicket BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  atipica TINYINT(1) NOT NULL DEFAULT 0,
+  consecutivoPromocion INT NOT NULL DEFAULT 0,
+  precioCompra DOUBLE NOT NULL DEFAULT 0,
+  idProductoPromocion BIGINT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255)
+);
+
+CREATE TABLE vale (
+  idVale BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  origen INT NOT NULL DEFAULT 0,
+  fechaOrigen DATETIME,
+  idOrigen BIGINT NOT NULL DEFAULT 0,
+  consecutivoOrigen INT NOT NULL DEFAULT 0,
+  montoVale DOUBLE NOT NULL DEFAULT 0,
+  concepto VARCHAR(500),
+  autoriza VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  maquinaCreacion VARCHAR(100),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  maquinaModificacion VARCHAR(100),
+  comentarioEstatus VARCHAR(500),
+  identificador VARCHAR(20),
+  idSucursalOrigen BIGINT NOT NULL DEFAULT 0,
+  sucursalEstatus BIGINT
+);
+
+CREATE TABLE producto_vale (
+  idProductoVale INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idVale BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0
+);

@@ -27,6 +27,7 @@ namespace Common.Objetos
         public const string CFDI_EMISOR = "cfdi_emisor";
         public const string CFDI_FOLIO_COMPROBANTE = "cfdi_folio_comprobante";
         public const string CFDI_MENSAJES = "cfdi_mensajes";
+        public const string CIUDAD = "ciudad";
         public const string CLIENTE = "cliente";
         public const string CODIGO_FACTURA = "codigo_factura";
         public const string COLONIA = "colonia";
@@ -41,6 +42,7 @@ namespace Common.Objetos
         public const string CONTPAQI_CONFIGURACION = "contpaqi_configuracion";
         public const string CONTPAQI_DOCUMENTO = "contpaqi_documento";
         public const string CONTPAQI_FOLIO = "contpaqi_folio";
+        public const string CORREO_DATOS_FISCALES = "correo_datos_fiscales";
         public const string CORREO_SUCURSAL = "correo_sucursal";
         public const string CREDITO = "credito";
         public const string DATOS_FISCALES = "datos_fiscales";
@@ -81,6 +83,7 @@ namespace Common.Objetos
         public const string PAGO = "pago";
         public const string PAGO_CONSOLIDADO = "pago_consolidado";
         public const string PAGO_LIQUIDACION = "pago_liquidacion";
+        public const string PAIS = "pais";
         public const string PAQUETE = "paquete";
         public const string PARAMETRO_GENERAL = "parametro_general";
         public const string PERSONA = "persona";
@@ -118,6 +121,7 @@ namespace Common.Objetos
         public const string RETIRO = "retiro";
         public const string RETIRO_DIARIO = "retiro_diario";
         public const string SALDO_FAVOR = "saldo_favor";
+        public const string SEGMENTO_CLIENTE = "segmento_cliente";
         public const string SERVICIO_CAMION = "servicio_camion";
         public const string SOLICITUD_CANCELACION = "solicitud_cancelacion";
         public const string SUBLINEA = "sublinea";

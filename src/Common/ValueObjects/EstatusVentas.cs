@@ -2,5 +2,7 @@ namespace Common.ValueObjects
 {
     public enum EstatusVentas
     {
+        ACTIVO = 1,
+        ESPERA = 2
     }
 }

@@ -47,7 +47,7 @@ namespace DataAccess.Repositories
             selectValidarClienteEmpleado = new StringBuilder(String.Format("select idEmpleadoCliente, idEmpleado, idCliente from {0} where idCliente=@idCliente", Tablas.EMPLEADO_CLIENTE));
             insertarClienteEmpleado = new StringBuilder(String.Format("insert into {0}(idCliente, idEmpleado) values (@idCliente,@idEmpleado) ", Tablas.EMPLEADO_CLIENTE));
             updateAsignarDatosFiscalesCliente = new StringBuilder(String.Format("update {0} set idCliente=@idCliente,fechaModificacion=@fechaModificacion,usuarioModificacion=@usuarioModificacion where idDatosFiscales=@idDatosFiscales ", Tablas.DATOS_FISCALES));
-            selectValidacionRelacionExistente = new StringBuilder(String.Format("select idCliente from datosfiscales where idCliente=@idCliente and idDatosFiscales in (@idDatosFiscales) ", Tablas.DATOS_FISCALES));
+            selectValidacionRelacionExistente = new StringBuilder(String.Format("select idCliente from {0} where idCliente=@idCliente and idDatosFiscales in (@idDatosFiscales) ", Tablas.DATOS_FISCALES));
         }
 
 
@@ -105,6 +105,16 @@ namespace DataAccess.Repositories
         }
 
 
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Cliente> entityList()
+        {
+            throw new NotSupportedException();
+        }
 
         void altaEmpleadoCliente(long idCliente, long idEmpleado, TipoConexion tipoConexion)
         {

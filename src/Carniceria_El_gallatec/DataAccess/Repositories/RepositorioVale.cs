@@ -207,6 +207,16 @@ namespace DataAccess.Repositories
             return result;
         }
 
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Vale> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
         public bool validarValeExistente(long idOrigen, TipoConexion tipoConexion){
             parameters = new List<MySqlParameter>();
             parameters.Add(new MySqlParameter("@idOrigen", idOrigen));

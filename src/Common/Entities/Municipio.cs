@@ -1,0 +1,8 @@
+namespace Common.Entities
+{
+    public class Municipio
+    {
+        public int idMunicipio { get; set; }
+        public string descripcion { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Entities
+{
+    public class Pais
+    {
+        public int idPais { get; set; }
+        public string descripcion { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Entities
+{
+    public class Persona
+    {
+        public long idPersona { get; set; }
+    }
+}

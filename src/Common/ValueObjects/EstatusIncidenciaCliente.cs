@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusIncidenciaCliente
+    {
+        PENDIENTE = 0,
+        RESUELTA = 1
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum OrigenMovimientoFinanciero
+    {
+        REMISION = 2,
+        AJUSTE = 6
+    }
+}
