@@ -860,3 +860,90 @@ CREATE TABLE producto_vale (
   precio DOUBLE NOT NULL DEFAULT 0,
   importe DOUBLE NOT NULL DEFAULT 0
 );
+
+CREATE TABLE ubicacion (
+  idUbicacion BIGINT NOT NULL PRIMARY KEY,
+  claveUbicacion VARCHAR(50),
+  descripcion VARCHAR(255),
+  estatus INT NOT NULL DEFAULT 1,
+  idSucursal BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE persona (
+  idPersona BIGINT NOT NULL PRIMARY KEY,
+  nombre VARCHAR(150),
+  apellidoPaterno VARCHAR(100),
+  apellidoMaterno VARCHAR(100)
+);
+
+CREATE TABLE proveedor (
+  idProveedor BIGINT NOT NULL PRIMARY KEY,
+  idPersona BIGINT NOT NULL DEFAULT 0,
+  telefono VARCHAR(30),
+  telefono2 VARCHAR(30),
+  observaciones VARCHAR(500),
+  contacto VARCHAR(150),
+  fax VARCHAR(30),
+  condicion VARCHAR(150),
+  correo VARCHAR(150),
+  contactoCompra VARCHAR(150),
+  contactoPago VARCHAR(150),
+  metodoEnvio INT NOT NULL DEFAULT -1,
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  diasEntrega INT NOT NULL DEFAULT 0,
+  areaProveedor INT NOT NULL DEFAULT -1,
+  modoContacto INT NOT NULL DEFAULT -1,
+  metodoSurtido INT NOT NULL DEFAULT 0,
+  formaPago INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE proveedor_producto (
+  idProveedorProducto BIGINT NOT NULL PRIMARY KEY,
+  idProducto BIGINT NOT NULL,
+  idProveedor BIGINT NOT NULL,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  esPrincipal INT NOT NULL DEFAULT 0, -- INT: the code reads it as text "1"
+  idSucursal BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE paquete (
+  idPaquete BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(50),
+  descripcion VARCHAR(255),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE producto_paquete (
+  idProductoPaquete INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idPaquete BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE catalogo_movimientos (
+  idCatalogoMovimiento INT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(150),
+  tipo INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE calendario_conteo (
+  idCalendarioConteo INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(255),
+  clave VARCHAR(50),
+  fecha DATETIME,
+  fechaConteo DATETIME,
+  parametro INT NOT NULL DEFAULT 0,
+  fechaRegistro DATETIME,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1
+);

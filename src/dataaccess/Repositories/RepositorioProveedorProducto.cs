@@ -179,5 +179,15 @@ namespace DataAccess.Repositories
             return proveedorproducto;
         }
         #endregion
+
+        public long entityUpdate(ProveedorProducto entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<ProveedorProducto> entityList()
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Text;
 using MySql.Data.MySqlClient;
 using Common;
+using Common.Objetos;
 
 namespace DataAccess.Repositories
 {

@@ -1,5 +1,4 @@
 using Common.Entities;
-using Common.Exceptions;
 using Common.Objetos;
 using Common.ValueObjects;
 using DataAccess.Contracts;
@@ -209,6 +208,11 @@ namespace DataAccess.Repositories
                 return false;
             }
             return true;
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }

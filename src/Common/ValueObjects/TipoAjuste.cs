@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum TipoAjuste
+    {
+        NINGUNO = 0,
+        ENTRADA = 1
+    }
+}
