@@ -947,3 +947,30 @@ CREATE TABLE calendario_conteo (
   idSucursal BIGINT NOT NULL DEFAULT 0,
   estatus INT NOT NULL DEFAULT 1
 );
+
+-- issue 3: RepositorioConfiguracion
+CREATE TABLE tipo_equipo (
+  idTipoEquipo INT AUTO_INCREMENT PRIMARY KEY,
+  idTipo INT NOT NULL,
+  nombreEquipo VARCHAR(100),
+  usuarioReportar VARCHAR(50),
+  dispositivoEncuesta VARCHAR(100)
+);
+
+CREATE TABLE configuracion_correo (
+  idConfiguracionCorreo INT AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(50),
+  descripcion VARCHAR(200),
+  host VARCHAR(100),
+  port INT,
+  username VARCHAR(100),
+  password VARCHAR(100),
+  `from` VARCHAR(100)
+);
+
+CREATE TABLE correo_sucursal (
+  idCorreoSucursal BIGINT AUTO_INCREMENT PRIMARY KEY,
+  idSucursal BIGINT,
+  correo VARCHAR(100),
+  descripcion VARCHAR(200)
+);

@@ -29,5 +29,13 @@ namespace Common.Catalogs
             var conexion = ConfigurationManager.ConnectionStrings[string.Format("sql_{0}_{1}", ambiente, idSucursal)];
             return new CatalogoConexiones { idSucursal = long.Parse(idSucursal), valor = conexion?.ConnectionString };
         }
+
+        /// <summary>
+        /// Tipos de equipo: 1 servidor, 2 terminal
+        /// </summary>
+        public static List<CatalogoTipoEquipo> catalogoTipoEquipo()
+        {
+            return new List<CatalogoTipoEquipo> { new CatalogoTipoEquipo { idTipo = 1 }, new CatalogoTipoEquipo { idTipo = 2 } };
+        }
     }
 }

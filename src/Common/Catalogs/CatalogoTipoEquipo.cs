@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoTipoEquipo
+    {
+        public int idTipo { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Common.Entities
+{
+    public class Configuracion
+    {
+    }
+}
