@@ -402,7 +402,9 @@ CREATE TABLE empleado (
   sueldo DECIMAL(14,2) NOT NULL DEFAULT 0,
   ajuste DECIMAL(14,2) NOT NULL DEFAULT 0,
   estatus INT NOT NULL DEFAULT 1,
-  idSucursal BIGINT
+  idSucursal BIGINT,
+  idPersona BIGINT,
+  idPuesto INT
 );
 
 CREATE TABLE sucursal (
@@ -973,4 +975,143 @@ CREATE TABLE correo_sucursal (
   idSucursal BIGINT,
   correo VARCHAR(100),
   descripcion VARCHAR(200)
+);
+
+-- issue 2: users, permissions and branches (RepositorioUsuario, RepositorioSeguridad)
+CREATE TABLE usuario_permiso (
+  usuario VARCHAR(50) NOT NULL,
+  permiso INT NOT NULL,
+  KEY (usuario)
+);
+
+CREATE TABLE usuario_sucursal (
+  usuario VARCHAR(50) NOT NULL,
+  idSucursal BIGINT NOT NULL,
+  KEY (usuario)
+);
+
+-- menus and permissions (RepositorioSeguridad.listaMenusPermisos): padre 0 is a top menu
+CREATE TABLE permiso (
+  idPermiso INT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(100),
+  padre INT NOT NULL DEFAULT 0
+);
+
+-- issue 2: people and addresses
+CREATE TABLE marca (
+  idMarca INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE pais (
+  idPais INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1,
+  nacionalidad VARCHAR(100),
+  clave VARCHAR(10)
+);
+
+CREATE TABLE estado (
+  idEstado INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  idPais INT,
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE ciudad (
+  idCiudad INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  idEstado INT,
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE municipio (
+  idMunicipio INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  idEstado INT,
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE colonia (
+  idColonia BIGINT NOT NULL PRIMARY KEY,
+  descripcion VARCHAR(150),
+  idPais INT,
+  idEstado INT,
+  idMunicipio INT,
+  codigoPostal VARCHAR(10),
+  parametro DOUBLE NOT NULL DEFAULT 0,
+  flete DOUBLE NOT NULL DEFAULT 0,
+  fleteDomingo DOUBLE NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  kilometros DOUBLE NOT NULL DEFAULT 0,
+  costoKm DOUBLE NOT NULL DEFAULT 0,
+  tipo INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE zona_colonia (
+  idZonaColonia INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idColonia BIGINT NOT NULL,
+  zona VARCHAR(50),
+  idSucursal BIGINT NOT NULL
+);
+
+CREATE TABLE parametro_colonia (
+  idParametroColonia BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  kmInicial DOUBLE NOT NULL,
+  kmFinal DOUBLE NOT NULL,
+  costoKM DOUBLE NOT NULL DEFAULT 0,
+  parametro DOUBLE NOT NULL DEFAULT 0,
+  envio DOUBLE NOT NULL DEFAULT 0,
+  envioDomingoFestivo DOUBLE NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE domicilio (
+  idDomicilio BIGINT NOT NULL PRIMARY KEY,
+  calle VARCHAR(150),
+  numero VARCHAR(30),
+  idPais INT,
+  idEstado INT,
+  idMunicipio INT,
+  idColonia BIGINT,
+  entrecalles VARCHAR(200),
+  referencias VARCHAR(300),
+  tipoDomicilio INT,
+  idPersona BIGINT,
+  origenDomicilio INT,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  esPrincipal INT NOT NULL DEFAULT 0,
+  activa BOOLEAN NOT NULL DEFAULT 1,
+  esEmpresa BOOLEAN NOT NULL DEFAULT 0,
+  cliente VARCHAR(150),
+  telefono VARCHAR(20),
+  celular VARCHAR(20),
+  recibe VARCHAR(150),
+  urlMaps VARCHAR(300),
+  comentarios VARCHAR(500),
+  KEY (idPersona)
+);
+
+CREATE TABLE telefono (
+  idTelefono BIGINT NOT NULL PRIMARY KEY,
+  idEntidad BIGINT,
+  codigoModelo INT,
+  telefono VARCHAR(20),
+  tipo INT,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  nombre VARCHAR(100)
 );

@@ -367,5 +367,15 @@ namespace DataAccess.Repositories
             return domicilios;
         }
         #endregion
+
+        public IEnumerable<Domicilio> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -116,5 +116,25 @@ namespace DataAccess.Repositories
             return estado;   
         }
         #endregion
+
+        public long entityAdd(Estado entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Estado> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Estado entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -103,5 +103,10 @@ namespace DataAccess.Repositories
             idRegistro = this.ExecuteNonQuery(update.ToString(), tipoConexion);
             return idRegistro;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -37,5 +37,21 @@ namespace Common.Catalogs
         {
             return new List<CatalogoTipoEquipo> { new CatalogoTipoEquipo { idTipo = 1 }, new CatalogoTipoEquipo { idTipo = 2 } };
         }
+
+        /// <summary>
+        /// Permisos (idPermiso) que se ligan a un usuario nuevo con tipoPermiso DEFAULT
+        /// </summary>
+        public static List<int> permisosDefaultUsuario()
+        {
+            return new List<int> { 1, 2, 3 };
+        }
+
+        /// <summary>
+        /// Permisos (idPermiso) que se ligan a un usuario con tipoPermiso ENCARGADO_BEREL: los default y los de encargado
+        /// </summary>
+        public static List<int> permisosEncargadoBerel()
+        {
+            return new List<int> { 1, 2, 3, 4, 5 };
+        }
     }
 }

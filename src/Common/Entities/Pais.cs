@@ -4,5 +4,7 @@ namespace Common.Entities
     {
         public int idPais { get; set; }
         public string descripcion { get; set; }
+        public string nacionalidad { get; set; }
+        public string clave { get; set; }
     }
 }

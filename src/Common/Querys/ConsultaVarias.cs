@@ -33,5 +33,13 @@ namespace Common.Querys
             return new StringBuilder(string.Format("select idProveedorProducto from {0} where idProveedor=@idProveedor and idProducto=@idProducto and idSucursal=@idSucursal{1}",
                 Tablas.PROVEEDOR_PRODUCTO, idProveedorProducto == 0 ? "" : " and idProveedorProducto<>@idProveedorProducto"));
         }
+
+        /// <summary>
+        /// Teléfonos registrados con el número @telefono, sin contar el propio @idTelefono cuando se edita
+        /// </summary>
+        public StringBuilder validarTelefonoExistente(long idTelefono)
+        {
+            return new StringBuilder(string.Format("select idTelefono from {0} where telefono=@telefono{1}", Tablas.TELEFONO, idTelefono == 0 ? "" : " and idTelefono<>@idTelefono"));
+        }
     }
 }

@@ -326,5 +326,15 @@ namespace DataAccess.Repositories
 
             return colonia.zona.idZonaColonia;
         }
+
+        public IEnumerable<Colonia> entityList()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -8,6 +8,7 @@ using System.Data;
 using Common.Querys;
 using System.Text;
 using Common.Objetos;
+using static Common.Objetos.Tablas;
 
 namespace DataAccess.Repositories
 {
@@ -146,6 +147,16 @@ namespace DataAccess.Repositories
                 };
             }
             return ciudad;
+        }
+
+        public IEnumerable<Ciudad> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
+using static Common.Objetos.Tablas;
 
 namespace DataAccess.Repositories
 {
@@ -65,5 +66,25 @@ namespace DataAccess.Repositories
             return lista;
         }
         #endregion
+
+        public long entityAdd(Pais entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public IEnumerable<Pais> entityList()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        public long entityUpdate(Pais entity, TipoConexion tipoConexion)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

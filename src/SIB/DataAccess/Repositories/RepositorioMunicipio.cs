@@ -160,5 +160,15 @@ namespace DataAccess.Repositories
 
 
         #endregion Métodos
+
+        public IEnumerable<Municipio> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

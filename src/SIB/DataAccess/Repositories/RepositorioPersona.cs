@@ -174,5 +174,15 @@ namespace DataAccess.Repositories
 
  
         #endregion Métodos
+
+        public IEnumerable<Persona> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

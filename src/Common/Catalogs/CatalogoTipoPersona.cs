@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoTipoPersona
+    {
+        public string tipoPersona { get; set; }
+    }
+}
