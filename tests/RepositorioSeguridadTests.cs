@@ -13,7 +13,7 @@ namespace DataAccess.Tests
         public void loginPermisosYSucursalesDeUnUsuarioDeRepositorioUsuario()
         {
             Db.execute("delete from usuario where username='I2_SEG'; delete from usuario_permiso where usuario='I2_SEG'; insert ignore into sucursal (idSucursal) values (92001);" +
-                "insert ignore into permiso values (92300,'VENTAS',0),(92301,'NOTAS',92300),(92302,'TICKETS',92300)");
+                "insert ignore into permiso (idPermiso,descripcion,padre) values (92300,'VENTAS',0),(92301,'NOTAS',92300),(92302,'TICKETS',92300)");
             var usuario = RepositorioUsuarioTests.nuevo("i2_seg", 92300);
             usuario.permisos = new List<string> { "92301" };
             long id = new RepositorioUsuario().entityAdd(usuario, TipoConexion.cx_BD_Mestra);

@@ -20,7 +20,7 @@ namespace DataAccess.Tests
         public void altaConsultaActualizacionYBaja()
         {
             Db.execute("delete from usuario where username='i2_alta'; insert ignore into sucursal (idSucursal) values (92001),(92002);" +
-                "insert ignore into empleado values (92001,92001,7); insert ignore into persona (idPersona,nombre,apellidoPaterno,apellidoMaterno) values (92001,'ANA','LUNA','SOL')");
+                "insert ignore into empleado (idEmpleado,idPersona,idPuesto) values (92001,92001,7); insert ignore into persona (idPersona,nombre,apellidoPaterno,apellidoMaterno) values (92001,'ANA','LUNA','SOL')");
             var repo = new RepositorioUsuario();
             var usuario = nuevo("i2_alta", 92001);
             usuario.tipoPermiso = "DEFAULT";
@@ -52,7 +52,7 @@ namespace DataAccess.Tests
         public void usuarioExistenteRegresaMenos10YUsuarioBaseClonaPermisos()
         {
             Db.execute("delete from usuario where username in ('I2_BASE','I2_CLON'); delete from usuario_permiso where usuario in ('I2_BASE','I2_CLON');" +
-                "insert into usuario (idUsuario,username,estatus) values (92101,'I2_BASE','1'); insert into usuario_permiso values ('I2_BASE',51),('I2_BASE',52)");
+                "insert into usuario (idUsuario,username,estatus) values (92101,'I2_BASE','1'); insert into usuario_permiso (usuario,permiso) values ('I2_BASE',51),('I2_BASE',52)");
             var repo = new RepositorioUsuario();
             Assert.Equal(-10, repo.entityAdd(nuevo("i2_base"), TipoConexion.cx_BD_Mestra));
 
