@@ -1115,3 +1115,63 @@ CREATE TABLE telefono (
   fechaModificacion DATETIME,
   nombre VARCHAR(100)
 );
+
+-- issue 3: notifications, cancellation requests, staff acquisitions
+CREATE TABLE notificacion (
+  idNotificacion BIGINT PRIMARY KEY,
+  tipo INT,
+  mensaje VARCHAR(500),
+  idSucursalOrigen BIGINT,
+  idSucursalDestino BIGINT,
+  estatus INT NOT NULL DEFAULT 0,
+  comentarioEstatus VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  inicioVigencia DATE,
+  finVigencia DATE
+);
+
+CREATE TABLE solicitud_cancelacion (
+  idSolicitudCancelacion INT AUTO_INCREMENT PRIMARY KEY,
+  personaAvisada VARCHAR(100),
+  elemento INT,
+  idElemento BIGINT,
+  consecutivo INT,
+  idSucursal BIGINT,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  motivo VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE adquisicion_empleado (
+  idAdquisicionEmpleado BIGINT PRIMARY KEY,
+  idEmpleado BIGINT,
+  codigoConcepto VARCHAR(3),
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  fecha DATETIME,
+  idSucursal BIGINT,
+  estatus INT NOT NULL DEFAULT 1,
+  tipo INT,
+  comentarios VARCHAR(500),
+  periodos INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  consecutivo INT,
+  comentariosEstatus VARCHAR(500)
+);
+
+CREATE TABLE producto_adquisicion (
+  idProductoAdquisicion INT AUTO_INCREMENT PRIMARY KEY,
+  idAdquisicion BIGINT,
+  idProducto BIGINT,
+  cantidad DOUBLE,
+  precio DOUBLE,
+  importe DOUBLE
+);

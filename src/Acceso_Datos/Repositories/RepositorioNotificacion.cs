@@ -236,5 +236,15 @@ namespace DataAccess.Repositories
             }
             return solicitudCancelacion;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Notificacion entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -178,5 +178,15 @@ namespace DataAccess.Repositories
             return result;
         }
         #endregion
+
+        public IEnumerable<AdquisicionEmpleado> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusSolicitudCancelacion
+    {
+        Pendiente = 0,
+        Atendida = 1
+    }
+}

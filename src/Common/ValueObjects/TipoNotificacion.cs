@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum TipoNotificacion
+    {
+        Aviso = 1,
+        Cancelacion = 2
+    }
+}
