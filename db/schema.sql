@@ -875,7 +875,15 @@ CREATE TABLE persona (
   idPersona BIGINT NOT NULL PRIMARY KEY,
   nombre VARCHAR(150),
   apellidoPaterno VARCHAR(100),
-  apellidoMaterno VARCHAR(100)
+  apellidoMaterno VARCHAR(100),
+  fechaNacimiento DATETIME,
+  curp VARCHAR(20),
+  rfc VARCHAR(15),
+  tipoPersona VARCHAR(20),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
 );
 
 CREATE TABLE proveedor (
