@@ -1183,3 +1183,88 @@ CREATE TABLE producto_adquisicion (
   precio DOUBLE,
   importe DOUBLE
 );
+
+-- issue 8 (continued): settlements (pago_liquidacion) and orders
+CREATE TABLE pago_liquidacion (
+  idPagoLiquidacion BIGINT NOT NULL PRIMARY KEY,
+  idProveedor BIGINT NOT NULL DEFAULT 0,
+  factura VARCHAR(50),
+  importe DOUBLE NOT NULL DEFAULT 0,
+  condicionesPago INT NOT NULL DEFAULT 0,
+  fechaFactura DATE,
+  fechaRevision DATE,
+  fechaVencimiento DATE,
+  observaciones VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 1,
+  origen VARCHAR(50),
+  fechaPago DATETIME,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  estatusFactura INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE producto_pago_liquidacion (
+  idProductoPagoLiquidacion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idPagoLiquidacion BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  precioDescuento DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  actualizado DATETIME,
+  maquinaActualizado VARCHAR(100),
+  KEY (idPagoLiquidacion)
+);
+
+-- orden: idProveedor holds the supplier of a purchase or request, the destination branch of any other order
+CREATE TABLE orden (
+  idOrden BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  tipoOrden INT NOT NULL DEFAULT 0,
+  idProveedor BIGINT NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  fechaEntrega DATETIME,
+  estatus INT NOT NULL DEFAULT 0,
+  metodoSurtido INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  maquina VARCHAR(100),
+  referenciaOrden VARCHAR(100),
+  solicitante VARCHAR(100),
+  usuarioSurtido VARCHAR(50),
+  fechaSurtido DATETIME,
+  motivoCancelacion VARCHAR(255),
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  vale VARCHAR(50),
+  idSolicitaOrden INT NOT NULL DEFAULT -1,
+  KEY (idSucursal, consecutivo)
+);
+
+CREATE TABLE producto_orden (
+  idProductoOrden INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrden BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidadSolicitada DOUBLE NOT NULL DEFAULT 0,
+  cantidadSurtida DOUBLE NOT NULL DEFAULT 0,
+  precioCompraActual DOUBLE NOT NULL DEFAULT 0,
+  precioCompraOrden DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  estatusProducto INT NOT NULL DEFAULT 0,
+  productoReferencia BIGINT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255),
+  KEY (idOrden)
+);
+
+-- solicita_orden: who can ask for a purchase order, per branch (RepositorioOrden.listaOrdenSolicita)
+CREATE TABLE solicita_orden (
+  idSolicitaOrden INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  solicita VARCHAR(100),
+  idSucursal BIGINT NOT NULL DEFAULT 0
+);

@@ -327,6 +327,26 @@ namespace DataAccess.Repositories
             return lstOrdenSolicita;
         }
 
+        public long entityAdd(Orden orden, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Orden orden, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Orden> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
     }
 
 

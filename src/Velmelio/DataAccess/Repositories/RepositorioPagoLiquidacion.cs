@@ -290,6 +290,15 @@ namespace DataAccess.Repositories
             return pagosLiquidacion;
         }
 
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<PagoLiquidacion> entityList()
+        {
+            throw new NotSupportedException();
+        }
         
     }
 

@@ -1,0 +1,7 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusPagoLiquidacion
+    {
+        Pendiente = 0
+    }
+}

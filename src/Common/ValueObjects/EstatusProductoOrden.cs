@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusProductoOrden
+    {
+        Completo = 1,
+        Sustituido = 2
+    }
+}
