@@ -1268,3 +1268,210 @@ CREATE TABLE solicita_orden (
   solicita VARCHAR(100),
   idSucursal BIGINT NOT NULL DEFAULT 0
 );
+
+-- issue 10: trucks, spare parts and workshop orders
+CREATE TABLE camion (
+  idCamion BIGINT NOT NULL PRIMARY KEY,
+  codigoInterno VARCHAR(20) NOT NULL,
+  nombre VARCHAR(100),
+  descripcion VARCHAR(200),
+  placas VARCHAR(20),
+  numeroSerie VARCHAR(50),
+  capacidad VARCHAR(50),
+  tipo INT NOT NULL DEFAULT 0,
+  modelo INT NOT NULL DEFAULT 0,
+  adaptacion VARCHAR(100),
+  chofer BIGINT NOT NULL DEFAULT 0,
+  combustible INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  estatus INT NOT NULL DEFAULT 1,
+  costoViaje DECIMAL(14,2) NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE camion_refaccion (
+  idCamionRefaccion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCamion BIGINT NOT NULL,
+  idRefaccion BIGINT NOT NULL,
+  cantidad INT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(200)
+);
+
+CREATE TABLE servicio_camion (
+  idServicioCamion BIGINT NOT NULL PRIMARY KEY,
+  idCamion BIGINT NOT NULL,
+  descripcion VARCHAR(200),
+  periodicidad INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE categoria_refaccion (
+  idCategoriaRefaccion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE refaccion (
+  idRefaccion BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(30) NOT NULL,
+  descripcion VARCHAR(200),
+  precio DECIMAL(14,2) NOT NULL DEFAULT 0,
+  usos VARCHAR(200),
+  existencia DECIMAL(14,2) NOT NULL DEFAULT 0,
+  zona VARCHAR(50),
+  estatus INT NOT NULL DEFAULT 1,
+  idUnidadCompra INT NOT NULL DEFAULT 0,
+  idProveedor BIGINT NOT NULL DEFAULT 0,
+  numeroParte VARCHAR(50),
+  idCategoriaRefaccion INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE refaccion_servicio (
+  idRefaccionServicio INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idServicioCamion BIGINT NOT NULL,
+  idRefaccion BIGINT NOT NULL,
+  cantidad DECIMAL(14,2) NOT NULL DEFAULT 0
+);
+
+-- the workshop order and its flow: a step's date reads '0001-01-01' until the order reaches it
+CREATE TABLE orden_taller (
+  idOrdenTaller BIGINT NOT NULL PRIMARY KEY,
+  idCamion BIGINT NOT NULL,
+  consecutivo INT NOT NULL DEFAULT 0,
+  fechaOrden DATETIME,
+  tipoOrden INT NOT NULL DEFAULT 0,
+  observaciones VARCHAR(500),
+  tipoProgramacion INT NOT NULL DEFAULT 0,
+  tiempoEspera INT NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  idChofer BIGINT NOT NULL DEFAULT 0,
+  lugar INT NOT NULL DEFAULT 0,
+  estatusUnidad INT NOT NULL DEFAULT 0,
+  clasificacion INT NOT NULL DEFAULT 0,
+  diagnosticoRapido VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE flujo_orden_taller (
+  idFlujoOrdenTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL UNIQUE,
+  estatus INT NOT NULL DEFAULT 0,
+  comentarioReportado VARCHAR(500), usuarioReportado VARCHAR(50), fechaReportado DATETIME NOT NULL DEFAULT '0001-01-01', maquinaReportado VARCHAR(100),
+  comentarioRevision VARCHAR(500), usuarioRevision VARCHAR(50), fechaRevision DATETIME NOT NULL DEFAULT '0001-01-01', maquinaRevision VARCHAR(100),
+  comentarioEnTaller VARCHAR(500), usuarioEnTaller VARCHAR(50), fechaEnTaller DATETIME NOT NULL DEFAULT '0001-01-01', maquinaEnTaller VARCHAR(100),
+  comentarioFinalizado VARCHAR(500), usuarioFinalizado VARCHAR(50), fechaFinalizado DATETIME NOT NULL DEFAULT '0001-01-01', maquinaFinalizado VARCHAR(100),
+  comentarioEntregado VARCHAR(500), usuarioEntregado VARCHAR(50), fechaEntregado DATETIME NOT NULL DEFAULT '0001-01-01', maquinaEntregado VARCHAR(100),
+  comentarioCancelado VARCHAR(500), usuarioCancelado VARCHAR(50), fechaCancelado DATETIME NOT NULL DEFAULT '0001-01-01', maquinaCancelado VARCHAR(100)
+);
+
+CREATE TABLE falla_general_taller (
+  idFallaGeneralTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigoFalla VARCHAR(20) NOT NULL,
+  descripcion VARCHAR(200),
+  fallaPadre VARCHAR(20),
+  estatus INT NOT NULL DEFAULT 1,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE falla_orden_taller (
+  idFallaOrdenTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  idFallaGeneralTaller INT NOT NULL,
+  comentarios VARCHAR(500),
+  origen INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE refaccion_en_taller (
+  idRefaccionEnTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  idRefaccion BIGINT NOT NULL,
+  cantidad DECIMAL(14,2) NOT NULL DEFAULT 0
+);
+
+CREATE TABLE orden_taller_revision (
+  idOrdenTallerRevision INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  tiempoEstimado VARCHAR(50),
+  trabajoRealizar VARCHAR(500),
+  mecanicoAsignado BIGINT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  seUsaronRefacciones INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE orden_taller_en_taller (
+  idOrdenTallerEnTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  observaciones VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE orden_taller_finalizado (
+  idOrdenTallerFinalizado INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  tipoReparacion INT NOT NULL DEFAULT 0,
+  horasTrabajo DECIMAL(10,2) NOT NULL DEFAULT 0,
+  observaciones VARCHAR(500),
+  mecanicoAsignado BIGINT NOT NULL DEFAULT 0,
+  montoTotal DECIMAL(14,2) NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE orden_taller_entregado (
+  idOrdenTallerEntregado INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idOrdenTaller BIGINT NOT NULL,
+  entregadoA VARCHAR(100),
+  observaciones VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE reporte_logistica_taller (
+  idReporteLogisticaTaller INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  idCamion BIGINT NOT NULL,
+  idOrdenTaller BIGINT,
+  lugar INT NOT NULL DEFAULT 0,
+  urlMaps VARCHAR(500),
+  fallaGeneral VARCHAR(200),
+  posibleFalla VARCHAR(200),
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  idChofer BIGINT NOT NULL DEFAULT 0,
+  telefono VARCHAR(20),
+  cargado INT NOT NULL DEFAULT 0,
+  noOrillado INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);

@@ -53,5 +53,19 @@ namespace Common.Catalogs
         {
             return new List<int> { 1, 2, 3, 4, 5 };
         }
+
+        /// <summary>
+        /// Tipos de camión de la flotilla
+        /// </summary>
+        public static List<CatalogoTipoCamion> catalogoTipoCamion()
+        {
+            return new List<CatalogoTipoCamion>
+            {
+                new CatalogoTipoCamion { idTipo = 1, descripcion = "CAMIONETA" },
+                new CatalogoTipoCamion { idTipo = 2, descripcion = "RABÓN" },
+                new CatalogoTipoCamion { idTipo = 3, descripcion = "TORTHON" },
+                new CatalogoTipoCamion { idTipo = 4, descripcion = "TRACTOCAMIÓN" }
+            };
+        }
     }
 }

@@ -493,5 +493,15 @@ namespace DataAccess.Repositories
             }
             return cs;
         }
+
+        public IEnumerable<Camion> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -344,5 +344,10 @@ namespace DataAccess.Repositories
 
             return categorias;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

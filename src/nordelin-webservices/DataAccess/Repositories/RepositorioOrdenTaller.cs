@@ -261,10 +261,10 @@ namespace DataAccess.Repositories
                     comentarioFinalizado = row["comentarioFinalizado"].ToString(),
                     usuarioFinalizado = row["usuarioFinalizado"].ToString(),
                     fechaFinalizado = Convert.ToDateTime(row["fechaFinalizado"].ToString()),
-                    maquinaFinalizado = row["maquinaEntregado"].ToString(),
+                    maquinaFinalizado = row["maquinaFinalizado"].ToString(),
                     comentarioEntregado = row["comentarioEntregado"].ToString(),
                     usuarioEntregado = row["usuarioEntregado"].ToString(),
-                    fechaEntregado = Convert.ToDateTime(row["fechaFinalizado"].ToString()),
+                    fechaEntregado = Convert.ToDateTime(row["fechaEntregado"].ToString()),
                     maquinaEntregado = row["maquinaEntregado"].ToString(),
                     comentarioCancelado = row["comentarioCancelado"].ToString(),
                     usuarioCancelado = row["usuarioCancelado"].ToString(),
@@ -716,7 +716,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter { ParameterName = "@usuarioModificacion", Value = reporteLogisticaTaller.usuarioModificacion });
 
 
-            int idReporte = ExecuteNonQuery(new ConsultaCamion().guardarReporteLogisticaTaller().ToString(), tipoConexion);
+            int idReporte = ExecuteScalar(new ConsultaCamion().guardarReporteLogisticaTaller().ToString(), tipoConexion);
             reporteLogisticaTaller.idReporteLogisticaTaller = idReporte;
             return reporteLogisticaTaller;
         }

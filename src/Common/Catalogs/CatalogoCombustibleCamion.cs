@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoCombustibleCamion
+    {
+        public int idCombustible { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoEstatusCamion
+    {
+        public int idEstatus { get; set; }
+    }
+}

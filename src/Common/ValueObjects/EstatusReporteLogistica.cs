@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusReporteLogistica
+    {
+        Reportado = 0,
+        Asignado = 1,
+    }
+}

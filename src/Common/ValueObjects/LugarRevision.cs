@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum LugarRevision
+    {
+        Sucursal = 0,
+        Ruta = 1,
+    }
+}

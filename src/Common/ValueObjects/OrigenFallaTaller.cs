@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum OrigenFallaTaller
+    {
+        Reporte = 0,
+        Taller = 1,
+    }
+}

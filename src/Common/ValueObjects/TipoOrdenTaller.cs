@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum TipoOrdenTaller
+    {
+        Reparacion = 0,
+        RevisionRapida = 1,
+    }
+}
