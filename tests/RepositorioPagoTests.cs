@@ -80,6 +80,31 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void despagarUnTicketBorraSusPagosYLoDejaSinPagar()
+        {
+            Db.execute("insert into ticket (idTicket,identificador,consecutivo,idSucursal,pagado,estatus,fechaPago) values (880020,1,1,1,1,2,now()),(880021,1,1,1,1,2,now()),(880022,1,1,1,1,2,now())");
+            var repositorio = new RepositorioPago();
+            var otroConsecutivo = pago(880020, 5);
+            otroConsecutivo.consecutivoElemento = 2;
+            repositorio.pagar(new List<Pago> { pago(880020, 10), pago(880020, 20), otroConsecutivo }, TipoConexion.Local);
+
+            Assert.Equal(1, repositorio.eliminarPago(880020, Elemento.Ticket, 1, 1, TipoConexion.Local));
+            Assert.Equal(5.0, Db.scalar("select sum(monto) from pago where idElemento=880020"));
+            Assert.Equal("0 0", Db.scalar("select concat(pagado,' ',estatus) from ticket where idTicket=880020"));
+
+            var consolidados = new List<PagoConsolidado>
+            {
+                new PagoConsolidado { elemento = Elemento.Ticket, idElemento = 880021, monto = 10, consecutivoElemento = 1, totalConsolidado = 25 },
+                new PagoConsolidado { elemento = Elemento.Ticket, idElemento = 880022, monto = 15, consecutivoElemento = 1, totalConsolidado = 25 }
+            };
+            long idPagoConsolidado = repositorio.pagoConsolidado(consolidados, TipoConexion.Local);
+            Assert.True(repositorio.eliminarPagoConsolidado(880021, Elemento.Ticket, 1, 1, idPagoConsolidado, 10, TipoConexion.Local) > 0);
+            Assert.Equal("880022", Db.scalar($"select group_concat(idElemento) from pago_consolidado where idPagoConsolidado={idPagoConsolidado}").ToString());
+            Assert.Equal("0 0 1", Db.scalar("select concat(pagado,' ',estatus,' ',fechaPago is null) from ticket where idTicket=880021"));
+            Assert.Equal("1", Db.scalar("select concat(pagado) from ticket where idTicket=880022"));
+        }
+
+        [Fact]
         public void ajustaElMontoDisponibleDeRetiroDelUsuario()
         {
             var fecha = new DateTime(2088, 1, 2);
