@@ -409,7 +409,20 @@ CREATE TABLE empleado (
 
 CREATE TABLE sucursal (
   idSucursal BIGINT NOT NULL PRIMARY KEY,
-  descripcion VARCHAR(100)
+  descripcion VARCHAR(100),
+  telefono VARCHAR(30),
+  propietario VARCHAR(150),
+  correo VARCHAR(100),
+  fax VARCHAR(30),
+  rfc VARCHAR(20),
+  cp VARCHAR(10),
+  idEmpresa BIGINT,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  abreviatura VARCHAR(10),
+  idEstado INT
 );
 
 -- issue 12: CFDI invoices, invoicing catalogues (SAT), the invoice portal
@@ -1474,4 +1487,15 @@ CREATE TABLE reporte_logistica_taller (
   fechaCreacion DATETIME,
   usuarioModificacion VARCHAR(50),
   fechaModificacion DATETIME
+);
+
+-- issue 3: branch printing data
+CREATE TABLE impresion_sucursal (
+  idConfiguracion INT AUTO_INCREMENT PRIMARY KEY,
+  idSucursal BIGINT,
+  titulo VARCHAR(200),
+  subTitulo VARCHAR(200),
+  direccion VARCHAR(300),
+  municipio VARCHAR(100),
+  rfc VARCHAR(20)
 );

@@ -188,5 +188,10 @@ namespace DataAccess.Repositories
 
             return sucursal;
         }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

@@ -70,5 +70,20 @@ namespace DataAccess.Repositories
             }           
             return filasAfectadas;
         }
+
+        public long entityAdd(ImpresionSucursal entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<ImpresionSucursal> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }
