@@ -1499,3 +1499,112 @@ CREATE TABLE impresion_sucursal (
   municipio VARCHAR(100),
   rfc VARCHAR(20)
 );
+
+CREATE TABLE comentario_producto (
+  idComentarioProducto BIGINT NOT NULL PRIMARY KEY,
+  idProducto BIGINT NOT NULL,
+  comentario VARCHAR(1000),
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50)
+);
+
+CREATE TABLE promocion (
+  idPromocion BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(50),
+  consecutivo INT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255),
+  descripcionLarga VARCHAR(1000),
+  inicioVigencia DATE,
+  finVigencia DATE,
+  estatus INT NOT NULL DEFAULT 1,
+  tipoPromocion INT NOT NULL DEFAULT 0,
+  productoBase BIGINT NOT NULL DEFAULT 0,
+  cantidadProductoBase DOUBLE NOT NULL DEFAULT 0,
+  productoPromocion BIGINT NOT NULL DEFAULT 0,
+  cantidadProductoPromocion DOUBLE NOT NULL DEFAULT 0,
+  procentajePromocion DOUBLE NOT NULL DEFAULT 0,
+  sucursalAlta BIGINT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  cantidadBase DOUBLE NOT NULL DEFAULT 0,
+  sucursalPromocion BIGINT NOT NULL DEFAULT 0 -- 0 = todas las sucursales
+);
+
+-- envio / producto_envio: the pending deliveries of a product (RepositorioProducto.entregasPendientes)
+CREATE TABLE envio (
+  idEnvio BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  idSucursalOrigen BIGINT NOT NULL DEFAULT 0,
+  numeroViaje INT NOT NULL DEFAULT 1,
+  estatus INT NOT NULL DEFAULT 0,
+  fechaEntregado DATETIME,
+  fechaCancelacion DATETIME
+);
+
+CREATE TABLE producto_envio (
+  idProductoEnvio BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idEnvio BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidadEnviar DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE calendario_clasificacion (
+  idCalendarioClasificacion INT NOT NULL,
+  fechaInicial DATE,
+  fechaFinal DATE,
+  fechaEjecucion DATETIME,
+  maquina VARCHAR(100),
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  idSucursal BIGINT NOT NULL,
+  PRIMARY KEY (idCalendarioClasificacion, idSucursal)
+);
+
+CREATE TABLE producto_clasificacion (
+  idProductoClasificacion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idCalendarioClasificacion INT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  idSucursal BIGINT NOT NULL,
+  venta DOUBLE NOT NULL DEFAULT 0,
+  porcentaje DOUBLE NOT NULL DEFAULT 0,
+  sumaPorcentaje DOUBLE NOT NULL DEFAULT 0,
+  clasificacion VARCHAR(5)
+);
+
+CREATE TABLE calendario_compras (
+  idCalendarioCompras INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  fechaCompra DATE,
+  idProveedor BIGINT NOT NULL,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+-- accionesClasificacionProductos (RepositorioCalendarioClasificacion.procesarInformacion):
+-- _opcion 1 genera los renglones del calendario: por producto activo de la sucursal la venta del periodo
+-- (promedio de venta diario x días x precio) y su porcentaje del total; cualquier opción regresa los renglones,
+-- de mayor a menor venta, para que quien llama ponga la clasificación (actualizarClasificacionPorcentaje).
+-- _porcentaje se recibe y no se usa aquí.
+DELIMITER //
+CREATE PROCEDURE accionesClasificacionProductos(IN _opcion INT, IN _idCalendarioClasificacion INT, IN _fechaInicial DATE, IN _fechaFinal DATE, IN _idSucursal BIGINT, IN _porcentaje DOUBLE)
+BEGIN
+  DECLARE total DOUBLE;
+  IF _opcion = 1 THEN
+    DELETE FROM producto_clasificacion WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;
+    INSERT INTO producto_clasificacion (idCalendarioClasificacion, idProducto, idSucursal, venta)
+      SELECT _idCalendarioClasificacion, B.idProducto, B.idSucursal, B.promedioVentaDiario * (DATEDIFF(_fechaFinal, _fechaInicial) + 1) * A.precioVenta
+      FROM producto A INNER JOIN producto_sucursal B ON (A.idProducto = B.idProducto) WHERE B.idSucursal = _idSucursal AND A.estatus = 1;
+    SELECT SUM(venta) INTO total FROM producto_clasificacion WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;
+    UPDATE producto_clasificacion SET porcentaje = IF(total > 0, venta * 100 / total, 0)
+      WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;
+  END IF;
+  SELECT C.idProductoClasificacion, C.idProducto, A.codigoInterno, A.descripcion, C.venta, C.porcentaje, C.sumaPorcentaje, C.clasificacion
+    FROM producto_clasificacion C INNER JOIN producto A ON (C.idProducto = A.idProducto)
+    WHERE C.idCalendarioClasificacion = _idCalendarioClasificacion AND C.idSucursal = _idSucursal ORDER BY C.venta DESC;
+END//
+DELIMITER ;

@@ -67,5 +67,30 @@ namespace Common.Catalogs
                 new CatalogoTipoCamion { idTipo = 4, descripcion = "TRACTOCAMIÓN" }
             };
         }
+
+        /// <summary>
+        /// Sucursales configuradas (una por cadena de conexión); el combo agrega la opción 0 = TODAS
+        /// </summary>
+        public static List<CatalogoGenerico> catalogoSucursales(bool esCombo)
+        {
+            var lista = new List<CatalogoGenerico>();
+            if (esCombo)
+            {
+                lista.Add(new CatalogoGenerico { idCatalogoGenerico = 0, descripcion = "TODAS" });
+            }
+            foreach (var conexion in catalogoConexiones())
+            {
+                lista.Add(new CatalogoGenerico { idCatalogoGenerico = conexion.idSucursal, descripcion = "SUCURSAL " + conexion.idSucursal });
+            }
+            return lista;
+        }
+
+        /// <summary>
+        /// Códigos internos de los productos que cobran el envío; no aparecen en el catálogo de productos
+        /// </summary>
+        public static List<string> productosEnvio()
+        {
+            return new List<string> { "ENVIO", "FLETE" };
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Common.ValueObjects;
 using System;
 
 namespace Common.Objetos
@@ -7,5 +8,7 @@ namespace Common.Objetos
         public DateTime fechaInicio { get; set; }
         public DateTime fechaFin { get; set; }
         public string numeroFacturaPagoLiquidacion { get; set; }
+        public EstatusPromocion estatusPromocion { get; set; }
+        public int idLinea { get; set; }
     }
 }

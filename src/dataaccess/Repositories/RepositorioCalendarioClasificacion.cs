@@ -128,7 +128,9 @@ namespace DataAccess.Repositories
         public CalendarioClasificacion obtenerUltimaClasificacion(TipoConexion tipoConexion)
         {
             CalendarioClasificacion calendario = null;
-            DataTable dt = ExecuteReader(selectUltimaClasificacion.ToString(), tipoConexion);
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@idSucursal", UsuarioLoginCache.sucursalActual.idSucursal));
+            DataTable dt = ExecuteReaderParameters(selectUltimaClasificacion.ToString(), tipoConexion);
             if (dt.Rows.Count > 0)
             {
                 calendario = new CalendarioClasificacion();
