@@ -1608,3 +1608,58 @@ BEGIN
     WHERE C.idCalendarioClasificacion = _idCalendarioClasificacion AND C.idSucursal = _idSucursal ORDER BY C.venta DESC;
 END//
 DELIMITER ;
+
+-- issue 5: stock adjustments, losses, internal use and returns
+CREATE TABLE faltante (
+  idFaltante INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idProducto BIGINT NOT NULL,
+  reporta VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioAtencion VARCHAR(50),
+  fechaAtencion DATETIME,
+  maquinaModificacion VARCHAR(100)
+);
+
+CREATE TABLE devolucion (
+  idDevolucion BIGINT NOT NULL PRIMARY KEY,
+  identificador INT NOT NULL,
+  consecutivo INT NOT NULL,
+  folio INT NOT NULL DEFAULT 0,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  fechaElemento DATETIME,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  idSucursalOrigen BIGINT,
+  atiende VARCHAR(100),
+  motivo VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 1,
+  estatusFinanciero INT NOT NULL DEFAULT 1,
+  comentariosEstatus VARCHAR(500),
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME,
+  motivoCancelacion VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE producto_devolucion (
+  idProductoDevolucion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idDevolucion BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  cantidadDevolver DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 0
+);

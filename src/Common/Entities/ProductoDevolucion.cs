@@ -1,0 +1,21 @@
+namespace Common.Entities
+{
+    public class ProductoDevolucion
+    {
+        public int idProductoDevolucion { get; set; }
+        public long idDevolucion { get; set; }
+        public long idProducto { get; set; }
+        public string codigoInterno { get; set; }
+        public string descripcion { get; set; }
+        public long productoReferencia { get; set; }
+        public double cantidadVenta { get; set; }
+        public double cantidad { get; set; }
+        public double cantidadDevolver { get; set; }
+        public double precio { get; set; }
+        public double importe { get; set; }
+        public double iva { get; set; }
+        public double subtotal { get; set; }
+        public double descuento { get; set; }
+        public double total { get; set; }
+    }
+}
