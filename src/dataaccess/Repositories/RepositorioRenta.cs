@@ -95,7 +95,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@fechaCancelacion", renta.fechaCancelacion));
             parameters.Add(new MySqlParameter("@comentarios", renta.comentarios));
             parameters.Add(new MySqlParameter("@usuarioPago", renta.usuarioPago));
-            parameters.Add(new MySqlParameter("@sucursalPago", renta.sucursalPago));
+            parameters.Add(new MySqlParameter("@sucursalPago", renta.sucursalPago?.idSucursal));
             parameters.Add(new MySqlParameter("@esTransferencia", renta.esTransferencia));
 
             int result1 = -1;
@@ -498,6 +498,26 @@ namespace DataAccess.Repositories
             }
 
             return flujo;
+        }
+
+        public long entityAdd(Renta renta, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(Renta renta, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Renta> entityList()
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoTipoRemision
+    {
+        public int idTipo { get; set; }
+    }
+}

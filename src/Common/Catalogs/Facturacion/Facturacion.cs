@@ -1,0 +1,4 @@
+// Espacio de nombres que IRepositorioRenta importa sin usar ninguno de sus tipos
+namespace Common.Catalogs.Facturacion
+{
+}
