@@ -404,7 +404,24 @@ CREATE TABLE empleado (
   estatus INT NOT NULL DEFAULT 1,
   idSucursal BIGINT,
   idPersona BIGINT,
-  idPuesto INT
+  idPuesto INT,
+  telefono VARCHAR(30),
+  celular VARCHAR(30),
+  idCategoria INT,
+  idArea BIGINT,
+  seguroSocial VARCHAR(20),
+  fechaIngreso DATE,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  montoFalta DECIMAL(14,2) NOT NULL DEFAULT 0,
+  montoFaltaJustificada DECIMAL(14,2) NOT NULL DEFAULT 0,
+  nacionalidad VARCHAR(5),
+  montoInfonavit DECIMAL(14,2) NOT NULL DEFAULT 0,
+  procesarInfonavit BOOLEAN NOT NULL DEFAULT 0, -- read back with bool.Parse
+  clavePersonal VARCHAR(50),
+  realizaEntregas BOOLEAN NOT NULL DEFAULT 0
 );
 
 CREATE TABLE sucursal (
@@ -1751,4 +1768,18 @@ CREATE TABLE flujo_remision (
   observacionNoEntregado VARCHAR(500),
   pagado TINYINT(1) NOT NULL DEFAULT 0,
   PRIMARY KEY (idRemision, numeroViaje)
+);
+
+-- issue 3: areas and the employees assigned to them
+CREATE TABLE area (
+  idArea BIGINT PRIMARY KEY,
+  descripcion VARCHAR(100),
+  idEmpleado BIGINT,
+  aplicaRequisicion BOOLEAN NOT NULL DEFAULT 0, -- read back with bool.Parse
+  estatus INT NOT NULL DEFAULT 1
+);
+
+CREATE TABLE empleado_area (
+  idEmpleado BIGINT,
+  idArea BIGINT
 );

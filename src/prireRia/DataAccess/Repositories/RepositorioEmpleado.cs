@@ -324,5 +324,15 @@ namespace DataAccess.Repositories
             }
             return lista;
         }
+
+        public IEnumerable<Empleado> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

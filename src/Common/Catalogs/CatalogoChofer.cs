@@ -1,0 +1,8 @@
+namespace Common.Catalogs
+{
+    public class CatalogoChofer
+    {
+        public long idEmpleado { get; set; }
+        public string chofer { get; set; }
+    }
+}
