@@ -1783,3 +1783,259 @@ CREATE TABLE empleado_area (
   idEmpleado BIGINT,
   idArea BIGINT
 );
+
+-- issue 12 (continued): CFDI vouchers, CONTPAQi documents, invoice programming, sections and control
+CREATE TABLE cfdi_comprobante (
+  idComprobante BIGINT PRIMARY KEY,
+  idRemision BIGINT,
+  idEmisor INT,
+  version VARCHAR(5),
+  serie VARCHAR(10),
+  folio VARCHAR(20),
+  fecha VARCHAR(25),
+  formaPago VARCHAR(5),
+  subtotal DECIMAL(14,2) NOT NULL DEFAULT 0,
+  descuento DECIMAL(14,2) NOT NULL DEFAULT 0,
+  moneda VARCHAR(5),
+  tipoCambio DECIMAL(14,4) NOT NULL DEFAULT 1,
+  total DECIMAL(14,2) NOT NULL DEFAULT 0,
+  tipoDeComprobante VARCHAR(5),
+  metodoPago VARCHAR(5),
+  lugarExpedicion VARCHAR(10),
+  noCertificado VARCHAR(30),
+  confirmacion VARCHAR(20),
+  UUID VARCHAR(40),
+  estatus INT NOT NULL DEFAULT 0,
+  usoCFDI VARCHAR(5),
+  exportacion VARCHAR(5),
+  regimenFiscalReceptor VARCHAR(5),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE cfdi_comprobante_concepto (
+  idComprobante BIGINT,
+  consecutivo INT,
+  claveProdServ VARCHAR(10),
+  noIdentificacion VARCHAR(50),
+  cantidad DECIMAL(14,4),
+  claveUnidad VARCHAR(10),
+  unidad VARCHAR(50),
+  valorUnitario DECIMAL(14,4),
+  importe DECIMAL(14,2),
+  descuento DECIMAL(14,2)
+);
+
+CREATE TABLE cfdi_comprobante_impuesto_traslado (
+  idComprobante BIGINT,
+  consecutivo INT,
+  base DECIMAL(14,2),
+  impuesto VARCHAR(5),
+  tipoFactor VARCHAR(10),
+  tasaCuota DECIMAL(8,6),
+  importe DECIMAL(14,2)
+);
+
+CREATE TABLE cfdi_comprobante_emisor (idComprobante BIGINT, rfc VARCHAR(13), nombre VARCHAR(200), regimenFiscal VARCHAR(5));
+
+CREATE TABLE cfdi_comprobante_receptor (
+  idComprobante BIGINT,
+  rfc VARCHAR(13),
+  nombre VARCHAR(200),
+  residenciaFiscal VARCHAR(5),
+  numRegIdTrib VARCHAR(40),
+  usoCFDI VARCHAR(5)
+);
+
+CREATE TABLE cfdi_folio_comprobante (idEmisor INT, serie VARCHAR(10), folio INT NOT NULL DEFAULT 0);
+
+CREATE TABLE cfdi_mensajes (
+  idMensaje BIGINT AUTO_INCREMENT PRIMARY KEY,
+  idComprobante BIGINT,
+  idRemision BIGINT,
+  serie VARCHAR(10),
+  folio VARCHAR(20),
+  codigoMensaje VARCHAR(20),
+  mensaje TEXT,
+  fecha DATETIME,
+  usuario VARCHAR(50)
+);
+
+CREATE TABLE cfdi_comprobante_cancelacion (
+  idComprobanteCancelacion INT AUTO_INCREMENT PRIMARY KEY,
+  idComprobante BIGINT,
+  claveMotivo VARCHAR(5),
+  comentariosCancelacion VARCHAR(500),
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME
+);
+
+-- elements (remisiones, tickets) grouped in a consolidated invoice
+CREATE TABLE cfdi_elemento_factura (
+  idElementoFactura INT AUTO_INCREMENT PRIMARY KEY,
+  idElementoConsolidado BIGINT,
+  idElemento BIGINT,
+  fechaElemento DATETIME,
+  tipoElemento INT,
+  esPrincipal INT NOT NULL DEFAULT 0
+);
+
+-- estatus is read with Convert.ToBoolean: BOOLEAN
+CREATE TABLE contpaqi_configuracion (
+  idConfiguracionContpaq INT AUTO_INCREMENT PRIMARY KEY,
+  SdkRutaEjecutables VARCHAR(300),
+  SdkSistema VARCHAR(100),
+  SdkUsuario VARCHAR(50),
+  SdkClave VARCHAR(50),
+  SdkRutaEmpresa VARCHAR(300),
+  SdkRutaReporte VARCHAR(300),
+  SdkRutaComprobantes VARCHAR(300),
+  sistemaOrigen INT NOT NULL DEFAULT 0,
+  codigoConcepto VARCHAR(20),
+  serie VARCHAR(10),
+  passwordEmisor VARCHAR(100),
+  maquina VARCHAR(100),
+  idSucursal BIGINT,
+  tipo VARCHAR(50),
+  sistema VARCHAR(50),
+  url VARCHAR(300),
+  estatus BOOLEAN NOT NULL DEFAULT 1,
+  idEmpresaContpaq INT NOT NULL DEFAULT 0
+);
+
+-- timbrado and documentosGenerados are read with Convert.ToBoolean (BOOLEAN; the queries that compare them
+-- with "1" select timbrado+0); seccionada, seccionadaLibre and nuevoProceso are read as "1"/int: plain TINYINT
+CREATE TABLE contpaqi_documento (
+  idDocumentoContpaqi BIGINT PRIMARY KEY,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL DEFAULT 0,
+  serie VARCHAR(10),
+  folio INT NOT NULL DEFAULT 0,
+  codigoConcepto VARCHAR(20),
+  idSucursal BIGINT,
+  idDocumento INT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  timbrado BOOLEAN NOT NULL DEFAULT 0,
+  fechaTimbrado DATETIME,
+  usuarioTimbrado VARCHAR(50),
+  moneda INT NOT NULL DEFAULT 1,
+  formaPago VARCHAR(5),
+  metodoPago VARCHAR(5),
+  regimenFiscal VARCHAR(5),
+  usoCfdi VARCHAR(5),
+  documentosGenerados BOOLEAN NOT NULL DEFAULT 0,
+  idEmpresaContpaq INT NOT NULL DEFAULT 0,
+  rutaDocumentos VARCHAR(300),
+  idDatosFiscales BIGINT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  razonSocialGenerica VARCHAR(255),
+  correoGenerico VARCHAR(255),
+  observaciones VARCHAR(500),
+  seccionada TINYINT NOT NULL DEFAULT 0,
+  numeroSeccion INT NOT NULL DEFAULT 0,
+  idSeccionFactura BIGINT NOT NULL DEFAULT 0,
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  sucursalElemento BIGINT NOT NULL DEFAULT 0,
+  fechaElemento DATETIME,
+  seccionadaLibre TINYINT NOT NULL DEFAULT 0,
+  mensaje VARCHAR(500),
+  nuevoProceso TINYINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE codigo_factura (
+  idCodigoFactura INT AUTO_INCREMENT PRIMARY KEY,
+  elemento INT,
+  idElemento BIGINT,
+  codigoFacturacion VARCHAR(50),
+  idSucursal BIGINT,
+  estatus INT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE programacion_factura (
+  idProgramacionFactura BIGINT PRIMARY KEY,
+  elemento INT,
+  idElemento BIGINT NOT NULL DEFAULT 0,
+  idDatosFiscales BIGINT,
+  estatus INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  intentos INT NOT NULL DEFAULT 0,
+  enviarCorreo TINYINT NOT NULL DEFAULT 0,
+  mensaje VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  regimenFiscal VARCHAR(5),
+  usoCfdi VARCHAR(5),
+  metodoPago VARCHAR(5),
+  formaPago VARCHAR(5),
+  codigoPostal VARCHAR(10),
+  codigoFacturacion VARCHAR(50),
+  moneda INT NOT NULL DEFAULT 1,
+  programacionCliente TINYINT NOT NULL DEFAULT 0,
+  idDocumentoContpaq BIGINT NOT NULL DEFAULT 0
+);
+
+-- invoice sections (ConsultaComprobantes/ConsultaFacturas), their products, and the invoice control with its elements
+CREATE TABLE seccion_factura (
+  idSeccionFactura BIGINT PRIMARY KEY,
+  elemento INT,
+  idElemento BIGINT,
+  numeroSeccion INT NOT NULL DEFAULT 0,
+  serie VARCHAR(10),
+  folio VARCHAR(20),
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0,
+  idDocumentoContpaq BIGINT NOT NULL DEFAULT 0,
+  timbrado INT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME,
+  usuarioCreacion VARCHAR(50)
+);
+
+CREATE TABLE producto_seccion_factura (
+  idProductoSeccionFactura INT AUTO_INCREMENT PRIMARY KEY,
+  idSeccionFactura BIGINT,
+  idProducto BIGINT,
+  cantidad DECIMAL(14,4) NOT NULL DEFAULT 0,
+  precio DECIMAL(14,4) NOT NULL DEFAULT 0,
+  iva DECIMAL(14,4) NOT NULL DEFAULT 0,
+  total DECIMAL(14,4) NOT NULL DEFAULT 0,
+  numeroSeccion INT NOT NULL DEFAULT 0,
+  codigoInterno VARCHAR(50),
+  descripcion VARCHAR(300),
+  productoReferencia BIGINT NOT NULL DEFAULT 0,
+  cantidadVenta DECIMAL(14,4) NOT NULL DEFAULT 0,
+  considerar VARCHAR(10),
+  consecutivoPromocion INT NOT NULL DEFAULT 0,
+  idIncidenciaCliente BIGINT NOT NULL DEFAULT 0,
+  idRemisionTicket BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE control_factura (
+  idControlFactura BIGINT PRIMARY KEY,
+  tipoElemento INT,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  codigoFacturacion VARCHAR(50)
+);
+
+CREATE TABLE control_factura_elemento (
+  idControlFacturaElemento INT AUTO_INCREMENT PRIMARY KEY,
+  idControlFactura BIGINT,
+  idElemento BIGINT,
+  folio VARCHAR(20),
+  fechaElemento DATETIME,
+  tipoElemento INT,
+  codigoFacturacion VARCHAR(50),
+  esPrincipal INT NOT NULL DEFAULT 0,
+  monto DECIMAL(14,2) NOT NULL DEFAULT 0
+);
+
+-- remision: only what the CFDI queries read (consecutivo and fecha of the invoiced remisión)
+CREATE TABLE remision (
+  idRemision BIGINT PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  fechaCreacion DATETIME
+);

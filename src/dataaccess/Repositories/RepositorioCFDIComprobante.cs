@@ -1347,7 +1347,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@codigoConcepto", documento.codigoConcepto));
 
 
-            DataTable dt = ExecuteReaderParameters(selectValidarDocumentoContpaqi.ToString(), tipoConexion);
+            DataTable dt = ExecuteReaderParameters(String.Format(selectValidarDocumentoContpaqi.ToString(), ""), tipoConexion);
             if (dt != null && dt.Rows.Count > 0)
             {
                 DataRow dr = dt.Rows[0];
