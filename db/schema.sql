@@ -2039,3 +2039,20 @@ CREATE TABLE remision (
   consecutivo INT NOT NULL DEFAULT 0,
   fechaCreacion DATETIME
 );
+
+-- issue 3: extra days worked (dia_extra); fechaNomina 0001-01-01 until paid
+CREATE TABLE dia_extra (
+  idDiaExtra BIGINT PRIMARY KEY,
+  idEmpleado BIGINT,
+  fechaDiaExtra DATE,
+  monto BIGINT NOT NULL DEFAULT 0, -- read back with Int64.Parse
+  idSucursal BIGINT,
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 1,
+  fechaNomina DATETIME,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  fechaModificacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  usuarioCorte VARCHAR(50)
+);

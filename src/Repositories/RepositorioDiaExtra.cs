@@ -213,6 +213,10 @@ namespace DataAccess.Repositories
         #endregion
 
 
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
     #endregion
 }
