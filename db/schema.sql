@@ -2056,3 +2056,30 @@ CREATE TABLE dia_extra (
   usuarioModificacion VARCHAR(50),
   usuarioCorte VARCHAR(50)
 );
+
+CREATE TABLE uso_interno (
+  idUsoInterno BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL,
+  idSucursal BIGINT NOT NULL,
+  estatus INT NOT NULL DEFAULT 1,
+  tipo INT NOT NULL DEFAULT 0,
+  idArea BIGINT NOT NULL DEFAULT 0,
+  solicita VARCHAR(100),
+  autoriza VARCHAR(100),
+  entrega VARCHAR(100),
+  comentarios VARCHAR(500),
+  comentariosEstatus VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE producto_uso_interno (
+  idProductoUsoInterno INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idUsoInterno BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0
+);

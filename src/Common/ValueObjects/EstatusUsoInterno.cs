@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusUsoInterno
+    {
+        CANCELADO = 2,
+        DEVOLUCION = 3,
+    }
+}
