@@ -2083,3 +2083,136 @@ CREATE TABLE producto_uso_interno (
   precio DOUBLE NOT NULL DEFAULT 0,
   importe DOUBLE NOT NULL DEFAULT 0
 );
+
+-- issue 6: transfers (traspasos) of products and of uniforms and their flow, uniforms
+CREATE TABLE traspaso (
+  idTraspaso BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  numeroOrden INT NOT NULL DEFAULT 0,
+  idSucursalOrigen BIGINT NOT NULL,
+  idSucursalDestino BIGINT NOT NULL,
+  estatus INT NOT NULL DEFAULT 1,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  impreso BOOLEAN NOT NULL DEFAULT 0,
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  motivoCancelacion VARCHAR(255),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaEntrega DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  atendio VARCHAR(100),
+  tipo INT NOT NULL DEFAULT 0,
+  chofer BIGINT NOT NULL DEFAULT 0,
+  idCamion BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE producto_traspaso (
+  idProductoTraspaso INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idTraspaso BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  KEY (idTraspaso)
+);
+
+-- flujo_traspaso: one row a trip (numeroViaje) of a transfer; the transfers of uniforms keep theirs here too
+CREATE TABLE flujo_traspaso (
+  idTraspaso BIGINT NOT NULL,
+  numeroViaje INT NOT NULL DEFAULT 1,
+  estatus INT NOT NULL DEFAULT 0,
+  fechaGuardado DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaImpreso DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioImpresion VARCHAR(50),
+  impresora VARCHAR(100),
+  fechaProceso DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioProceso VARCHAR(50),
+  areaAsignada BIGINT NOT NULL DEFAULT 0,
+  fechaCargando DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCargando VARCHAR(50),
+  fechaRuta DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioRuta VARCHAR(50),
+  observacionSalida VARCHAR(255),
+  chofer BIGINT NOT NULL DEFAULT -1,
+  idCamion BIGINT NOT NULL DEFAULT -1,
+  checador BIGINT NOT NULL DEFAULT -1,
+  costoViaje DOUBLE NOT NULL DEFAULT 0,
+  fechaEntregado DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioEntregado VARCHAR(50),
+  observacionEntrega VARCHAR(255),
+  fechaCancelado DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCancelado VARCHAR(50),
+  motivoCancelacion VARCHAR(255),
+  fechaClienteLleva DATETIME,
+  usuarioClienteLleva VARCHAR(50),
+  fechaNoEntregado DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioNoEntregado VARCHAR(50),
+  observacionNoEntregado VARCHAR(255),
+  viajeCompleto INT NOT NULL DEFAULT 0,
+  esFaltante INT NOT NULL DEFAULT 0,
+  PRIMARY KEY (idTraspaso, numeroViaje)
+);
+
+CREATE TABLE uniforme (
+  idUniforme BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(50) NOT NULL,
+  descripcion VARCHAR(255),
+  costo DOUBLE NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1,
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  idProducto BIGINT NOT NULL DEFAULT 0,
+  existencia DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE traspaso_uniforme (
+  idTraspasoUniforme BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  numeroOrden INT NOT NULL DEFAULT 0,
+  idSucursalOrigen BIGINT NOT NULL,
+  idSucursalDestino BIGINT NOT NULL,
+  estatus INT NOT NULL DEFAULT 1,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  impreso BOOLEAN NOT NULL DEFAULT 0,
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  motivoCancelacion VARCHAR(255),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaEntrega DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  atendio VARCHAR(100),
+  chofer BIGINT NOT NULL DEFAULT 0,
+  idCamion BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE uniforme_traspaso (
+  idUniformeTraspaso INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idTraspasoUniforme BIGINT NOT NULL,
+  idUniforme BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  KEY (idTraspasoUniforme)
+);

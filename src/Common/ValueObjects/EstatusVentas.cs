@@ -7,6 +7,7 @@ namespace Common.ValueObjects
         ESPERA = 2,
         CANCELADA = 4,
         Cancelado = 4,
+        CANCELADO = 4,
         PagoCancelado = 7
     }
 }

@@ -40,8 +40,8 @@ namespace DataAccess.Repositories
 
             updateNumeroImpresion = new StringBuilder(string.Format("update {0} set impreso=1, numeroImpresion=numeroImpresion+1 where idTraspasoUniforme=@idTraspasoUniforme", Tablas.TRASPASO_UNIFORME));
             updateCancelarTraspaso = new StringBuilder(string.Format("update {0} set motivoCancelacion=@motivoCancelacion, usuarioCancelacion=@usuarioCancelacion, fechaCancelacion=@fechaCancelacion, estatus=@estatus where idTraspasoUniforme=@idTraspasoUniforme", Tablas.TRASPASO_UNIFORME));
-            selectValidarOrden = new StringBuilder(string.Format("select consecutivo from {0} where numeroOrden=@numeroOrden and idSucursalDestino=@idSucursalDestino and estatus not in (2)", Tablas.TRASPASO_UNIFORME)); //no filtro por la fecha pues el cliente pueda que se tarde en llegar con su traspaso.
-            updateAsignaChofer = new StringBuilder(string.Format("update {0} set chofer=@idEmpleado, idCamion=@idCamion, fechaEntrega=@fechaEntrega,costoViaje=@costoViaje where idTraspaso=@idTraspasoUniforme and numeroViaje=@numeroViaje", Tablas.TRASPASO_UNIFORME));
+            selectValidarOrden = new StringBuilder(string.Format("select consecutivo from {0} where numeroOrden=@numeroOrden and idSucursalDestino=@idSucursalDestino and estatus not in (4)", Tablas.TRASPASO_UNIFORME)); //no filtro por la fecha pues el cliente pueda que se tarde en llegar con su traspaso.
+            updateAsignaChofer = new StringBuilder(string.Format("update {0} set chofer=@idEmpleado, idCamion=@idCamion, fechaEntrega=@fechaEntrega where idTraspasoUniforme=@idTraspasoUniforme", Tablas.TRASPASO_UNIFORME));
             selectFlujoTraspaso = new StringBuilder(string.Format("select idTraspaso,estatus,fechaGuardado,fechaImpreso,usuarioImpresion,fechaProceso,usuarioProceso,fechaCargando,usuarioCargando,fechaRuta,usuarioRuta,observacionSalida,chofer,idCamion,checador,fechaEntregado,usuarioEntregado,observacionEntrega,fechaCancelado,usuarioCancelado,motivoCancelacion,numeroViaje,ifnull(fechaClienteLleva,now()) as fechaClienteLleva,usuarioClienteLleva,fechaNoEntregado,usuarioNoEntregado,observacionNoEntregado,costoViaje,viajeCompleto,esFaltante from {0} where idTraspaso=@idTraspasoUniforme and numeroViaje=@numeroViaje", Tablas.FLUJO_TRASPASO));
             insertFlujoTraspaso = new StringBuilder(string.Format("insert into {0} (idTraspaso,estatus,fechaGuardado,fechaImpreso,fechaProceso,fechaCargando,fechaRuta,fechaEntregado,fechaCancelado,chofer,checador,idCamion,usuarioCancelado,motivoCancelacion) values (@idTraspasoUniforme,@estatus,@fechaGuardado,@fechaImpreso,@fechaProceso,@fechaCargando,@fechaRuta,@fechaEntregado,@fechaCancelado,-1,-1,-1,@usuarioCancelado,@motivoCancelacion)", Tablas.FLUJO_TRASPASO));
             regresarFlujoTraspaso = new StringBuilder(string.Format("update {0} set estatus=@estatus where idTraspaso=@idTraspasoUniforme and numeroViaje=@numeroViaje", Tablas.FLUJO_TRASPASO));
@@ -505,7 +505,7 @@ namespace DataAccess.Repositories
             parameters = new List<MySqlParameter>();
             parameters.Add(new MySqlParameter("@idTraspasoUniforme", idTraspasoUniforme));
             StringBuilder query = new StringBuilder();
-            query.Append(string.Format("select max(numeroViaje) as numeroViaje from {0} where idTraspasoUniforme=@idTraspasoUniforme", Tablas.FLUJO_TRASPASO));
+            query.Append(string.Format("select max(numeroViaje) as numeroViaje from {0} where idTraspaso=@idTraspasoUniforme", Tablas.FLUJO_TRASPASO));
             DataTable dtviajes = (DataTable)ExecuteReaderParameters(query.ToString(), tipoConexion);
             if (dtviajes != null && dtviajes.Rows.Count > 0)
             {
@@ -541,6 +541,33 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@numeroViaje", numeroViaje));
             int filasAfectadas = ExecuteNonQuery(regresarFlujoTraspaso.ToString(), tipoConexion);
             return filasAfectadas;
+        }
+        #endregion
+
+        #region No soportados
+        public long entityAdd(TraspasoUniforme entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<TraspasoUniforme> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(TraspasoUniforme entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int generarTraspaso(long idTraspaso)
+        {
+            throw new NotSupportedException();
         }
         #endregion
 

@@ -1,0 +1,7 @@
+namespace Common.ValueObjects
+{
+    public enum TipoTraspaso
+    {
+        REGRESO = 1
+    }
+}
