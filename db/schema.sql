@@ -2037,7 +2037,8 @@ CREATE TABLE control_factura_elemento (
 CREATE TABLE remision (
   idRemision BIGINT PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
-  fechaCreacion DATETIME
+  fechaCreacion DATETIME,
+  idCliente BIGINT NOT NULL DEFAULT 0
 );
 
 -- issue 3: extra days worked (dia_extra); fechaNomina 0001-01-01 until paid
@@ -2215,4 +2216,19 @@ CREATE TABLE uniforme_traspaso (
   descuento DOUBLE NOT NULL DEFAULT 0,
   total DOUBLE NOT NULL DEFAULT 0,
   KEY (idTraspasoUniforme)
+);
+
+-- issue 3: QR codes to validate per remision trip (tipo REMISION) and bank transfers to validate (tipo TRANSFERENCIA)
+CREATE TABLE acceso_qr (
+  idAccesoQr BIGINT AUTO_INCREMENT PRIMARY KEY,
+  tipo VARCHAR(20) NOT NULL DEFAULT 'REMISION',
+  idRemision BIGINT,
+  consecutivo INT,
+  numeroViaje INT,
+  idSucursal BIGINT,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME,
+  estatus INT NOT NULL DEFAULT 0
 );

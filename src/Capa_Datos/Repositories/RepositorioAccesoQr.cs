@@ -225,5 +225,25 @@ namespace DataAccess.Repositories
         }
         #endregion
         #endregion
+
+        public long entityAdd(AccesoQr entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<AccesoQr> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public long entityUpdate(AccesoQr entity, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

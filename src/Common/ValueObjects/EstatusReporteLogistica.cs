@@ -4,5 +4,6 @@ namespace Common.ValueObjects
     {
         Reportado = 0,
         Asignado = 1,
+        Omitido = 2,
     }
 }
