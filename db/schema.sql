@@ -1549,22 +1549,87 @@ CREATE TABLE promocion (
   sucursalPromocion BIGINT NOT NULL DEFAULT 0 -- 0 = todas las sucursales
 );
 
--- envio / producto_envio: the pending deliveries of a product (RepositorioProducto.entregasPendientes)
+-- envio / producto_envio: the pending deliveries of a product (RepositorioProducto.entregasPendientes) and the
+-- deliveries of remisiones (issue 9, RepositorioEnvio); tipo: 0 trip of the front (frente), 2 collection (cobro)
 CREATE TABLE envio (
   idEnvio BIGINT NOT NULL PRIMARY KEY,
+  idRemision BIGINT NOT NULL DEFAULT 0,
   consecutivo INT NOT NULL DEFAULT 0,
+  fechaEntrega DATETIME NOT NULL DEFAULT '0001-01-01',
   idSucursalOrigen BIGINT NOT NULL DEFAULT 0,
-  numeroViaje INT NOT NULL DEFAULT 1,
+  idSucursalDestino BIGINT NOT NULL DEFAULT 0,
+  tipo INT NOT NULL DEFAULT 0,
+  modoEnvio INT NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  abono DOUBLE NOT NULL DEFAULT 0,
+  restante DOUBLE NOT NULL DEFAULT 0,
+  montosCeros BOOLEAN NOT NULL DEFAULT 0,
+  envia VARCHAR(100),
+  comentarios VARCHAR(1000),
   estatus INT NOT NULL DEFAULT 0,
-  fechaEntregado DATETIME,
-  fechaCancelacion DATETIME
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  fechaImpreso DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioImpreso VARCHAR(50),
+  fechaProceso DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioProceso VARCHAR(50),
+  fechaCargado DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioCargado VARCHAR(50),
+  fechaEnRuta DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioEnRuta VARCHAR(50),
+  observacionesSalida VARCHAR(500),
+  chofer BIGINT NOT NULL DEFAULT -1,
+  checador BIGINT NOT NULL DEFAULT -1,
+  idCamion BIGINT NOT NULL DEFAULT -1,
+  costoViaje DOUBLE NOT NULL DEFAULT 0,
+  fechaEntregado DATETIME DEFAULT '0001-01-01',
+  usuarioEntregado VARCHAR(50),
+  observacionesEntrega VARCHAR(500),
+  kmInicial DOUBLE NOT NULL DEFAULT 0,
+  kmFinal DOUBLE NOT NULL DEFAULT 0,
+  llegadaCliente TIME NOT NULL DEFAULT '00:00:00',
+  salidaCliente TIME NOT NULL DEFAULT '00:00:00',
+  fechaBloqueo DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioBloqueo VARCHAR(50),
+  fechaClienteLleva DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioClienteLleva VARCHAR(50),
+  motivoCancelacion VARCHAR(500),
+  fechaCancelacion DATETIME DEFAULT '0001-01-01',
+  usuarioCancelacion VARCHAR(50),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  fechaPago DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioPago VARCHAR(50),
+  numeroViaje INT NOT NULL DEFAULT 1,
+  viajeCompleto TINYINT NOT NULL DEFAULT 0,
+  viajePagado TINYINT NOT NULL DEFAULT 0,
+  esFaltante TINYINT NOT NULL DEFAULT 0,
+  viajesMultiples TINYINT NOT NULL DEFAULT 0,
+  abonoOriginal DOUBLE NOT NULL DEFAULT 0,
+  faltanteOriginal DOUBLE NOT NULL DEFAULT 0,
+  montoOriginal DOUBLE NOT NULL DEFAULT 0,
+  usuarioAsignado VARCHAR(50)
 );
 
 CREATE TABLE producto_envio (
-  idProductoEnvio BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idProductoEnvio INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   idEnvio BIGINT NOT NULL,
   idProducto BIGINT NOT NULL,
-  cantidadEnviar DOUBLE NOT NULL DEFAULT 0
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  cantidadEnviar DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  atipica BOOLEAN NOT NULL DEFAULT 0,
+  consecutivoPromocion INT NOT NULL DEFAULT 0,
+  idIncidenciaCliente BIGINT NOT NULL DEFAULT 0,
+  precioCompra DOUBLE NOT NULL DEFAULT 0,
+  idProductoPromocion BIGINT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255)
 );
 
 CREATE TABLE calendario_clasificacion (
@@ -1737,36 +1802,44 @@ CREATE TABLE flujo_remision (
   idRemision BIGINT NOT NULL,
   numeroViaje INT NOT NULL DEFAULT 1,
   estatus INT NOT NULL DEFAULT 0,
-  fechaGuardado DATETIME,
-  fechaImpreso DATETIME,
+  fechaGuardado DATETIME NOT NULL DEFAULT '0001-01-01',
+  fechaImpreso DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioImpresion VARCHAR(50),
   impresora VARCHAR(100),
-  fechaProceso DATETIME,
+  fechaProceso DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioProceso VARCHAR(50),
-  fechaCargando DATETIME,
+  areaAsignada BIGINT NOT NULL DEFAULT 0,
+  fechaCargando DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioCargando VARCHAR(50),
-  fechaRuta DATETIME,
+  fechaRuta DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioRuta VARCHAR(50),
   observacionSalida VARCHAR(500),
   chofer BIGINT NOT NULL DEFAULT -1,
-  idCamion BIGINT NOT NULL DEFAULT -1,
   checador BIGINT NOT NULL DEFAULT -1,
+  idCamion BIGINT NOT NULL DEFAULT -1,
   costoViaje DOUBLE NOT NULL DEFAULT 0,
-  fechaEntregado DATETIME,
+  fechaEntregado DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioEntregado VARCHAR(50),
   observacionEntrega VARCHAR(500),
-  fechaCancelado DATETIME,
+  kmInicial DOUBLE NOT NULL DEFAULT 0,
+  kmFinal DOUBLE NOT NULL DEFAULT 0,
+  llegadaCliente TIME NOT NULL DEFAULT '00:00:00',
+  salidaCliente TIME NOT NULL DEFAULT '00:00:00',
+  fechaCancelado DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioCancelado VARCHAR(50),
   motivoCancelacion VARCHAR(500),
   usuarioClienteLleva VARCHAR(50),
-  fechaClienteLleva DATETIME,
+  fechaClienteLleva DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioFrente VARCHAR(50),
-  fechaFrente DATETIME,
+  fechaFrente DATETIME NOT NULL DEFAULT '0001-01-01',
   idSucursalFrente BIGINT NOT NULL DEFAULT -1,
-  fechaNoEntregado DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaNoEntregado DATETIME NOT NULL DEFAULT '0001-01-01',
   usuarioNoEntregado VARCHAR(50),
   observacionNoEntregado VARCHAR(500),
-  pagado TINYINT(1) NOT NULL DEFAULT 0,
+  viajeCompleto TINYINT NOT NULL DEFAULT 0,
+  esFaltante TINYINT NOT NULL DEFAULT 0,
+  pagado TINYINT NOT NULL DEFAULT 0,
+  usuarioAsignado VARCHAR(50),
   PRIMARY KEY (idRemision, numeroViaje)
 );
 
@@ -2033,12 +2106,140 @@ CREATE TABLE control_factura_elemento (
   monto DECIMAL(14,2) NOT NULL DEFAULT 0
 );
 
--- remision: only what the CFDI queries read (consecutivo and fecha of the invoiced remisión)
+-- remision: the sales notes (issue 9, RepositorioRemision); the CFDI queries read consecutivo and fechaCreacion
 CREATE TABLE remision (
-  idRemision BIGINT PRIMARY KEY,
+  idRemision BIGINT NOT NULL PRIMARY KEY,
+  numeroCotizacion INT NOT NULL DEFAULT 0,
   consecutivo INT NOT NULL DEFAULT 0,
-  fechaCreacion DATETIME,
-  idCliente BIGINT NOT NULL DEFAULT 0
+  tipo INT NOT NULL DEFAULT 0,
+  idCliente BIGINT NOT NULL DEFAULT 0,
+  idDomicilio BIGINT NOT NULL DEFAULT 0,
+  fechaEntrega DATETIME NOT NULL DEFAULT '0001-01-01',
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  recibe VARCHAR(150),
+  estatus INT NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  monto DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  parametro DOUBLE NOT NULL DEFAULT 0,
+  envio DOUBLE NOT NULL DEFAULT 0,
+  envioDomingo DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  impreso BOOLEAN NOT NULL DEFAULT 0,
+  atiende VARCHAR(100),
+  entrega DATETIME NOT NULL DEFAULT '0001-01-01',
+  fechaPago DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioPago VARCHAR(50),
+  sucursalPago BIGINT,
+  motivoCancelacion VARCHAR(500),
+  tipoCancelacion INT NOT NULL DEFAULT 0,
+  llaveComprobante VARCHAR(100),
+  esFrente BOOLEAN NOT NULL DEFAULT 0,
+  fleteDomingo BOOLEAN NOT NULL DEFAULT 0,
+  pagado BOOLEAN NOT NULL DEFAULT 0,
+  envioExpress BOOLEAN NOT NULL DEFAULT 0,
+  envioCredito BOOLEAN NOT NULL DEFAULT 0,
+  mejoravit BOOLEAN NOT NULL DEFAULT 0,
+  montosCeros BOOLEAN NOT NULL DEFAULT 0,
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  comentarios VARCHAR(1000),
+  esTransferencia BOOLEAN NOT NULL DEFAULT 0,
+  equipoDeSeguridad BOOLEAN NOT NULL DEFAULT 0,
+  canal INT NOT NULL DEFAULT 0
+);
+
+-- issue 9: sales notes (remisiones), their flow and trips, deliveries (envíos), seal folder structure.
+-- Dates read back with Convert.ToDateTime are NOT NULL (0001-01-01 when unset); flags read with bool.Parse are
+-- BOOLEAN, flags read with .Equals("1") / int.Parse are plain TINYINT.
+
+CREATE TABLE producto_remision (
+  idProductoRemision INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idRemision BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  atipica BOOLEAN NOT NULL DEFAULT 0,
+  consecutivoPromocion INT NOT NULL DEFAULT 0,
+  idIncidenciaCliente BIGINT NOT NULL DEFAULT 0,
+  precioCompra DOUBLE NOT NULL DEFAULT 0,
+  idProductoPromocion BIGINT NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255)
+);
+
+-- products sent on each trip of a remision or transfer (idRemisionTraspaso)
+CREATE TABLE producto_viaje_remision (
+  idProductoViaje INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idRemisionTraspaso BIGINT NOT NULL,
+  numeroViaje INT NOT NULL DEFAULT 1,
+  idProductoRemision INT NOT NULL DEFAULT 0,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  cantidadEnviar DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  iva DOUBLE NOT NULL DEFAULT 0,
+  subtotal DOUBLE NOT NULL DEFAULT 0,
+  descuento DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0,
+  atipica BOOLEAN NOT NULL DEFAULT 0,
+  consecutivoPromocion INT NOT NULL DEFAULT 0,
+  idIncidenciaCliente BIGINT NOT NULL DEFAULT 0,
+  precioCompra DOUBLE NOT NULL DEFAULT 0
+);
+
+CREATE TABLE comentario_remision (
+  idComentarioRemision INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idRemision BIGINT NOT NULL,
+  comentarios VARCHAR(1000),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  elemento INT NOT NULL DEFAULT 0
+);
+
+
+CREATE TABLE estructura_carpetas (
+  idEstructuraCarpetas INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(50),
+  nombreCarpeta VARCHAR(255),
+  nivel INT NOT NULL DEFAULT 0,
+  porcentaje DOUBLE NOT NULL DEFAULT 0,
+  padre VARCHAR(50),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  consecutivo INT NOT NULL DEFAULT 0,
+  permiteAgregar TINYINT NOT NULL DEFAULT 0,
+  permiteModificar TINYINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE estructura_sucursal (
+  idEstructuraSucursal BIGINT NOT NULL PRIMARY KEY,
+  codigo VARCHAR(50),
+  nombreArchivoCarpeta VARCHAR(255),
+  nivel INT NOT NULL DEFAULT 0,
+  porcentaje DOUBLE NOT NULL DEFAULT 0,
+  padre VARCHAR(50),
+  rutaFisica VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01',
+  consecutivo INT NOT NULL DEFAULT 0,
+  tipoArchivo INT NOT NULL DEFAULT 0,
+  permiteAgregar TINYINT NOT NULL DEFAULT 0,
+  codigoPrincipal VARCHAR(50),
+  permiteModificar TINYINT NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1
 );
 
 -- issue 3: extra days worked (dia_extra); fechaNomina 0001-01-01 until paid

@@ -1,5 +1,6 @@
 using Common.ValueObjects;
 using System;
+using System.Collections.Generic;
 
 namespace Common.Entities
 {
@@ -14,6 +15,7 @@ namespace Common.Entities
         public string impresora { get; set; }
         public DateTime fechaProceso { get; set; }
         public string usuarioProceso { get; set; }
+        public long areaAsignada { get; set; }
         public DateTime fechaCargando { get; set; }
         public string usuarioCargando { get; set; }
         public DateTime fechaRuta { get; set; }
@@ -25,6 +27,10 @@ namespace Common.Entities
         public DateTime fechaEntregado { get; set; }
         public string usuarioEntregado { get; set; }
         public string observacionEntrega { get; set; }
+        public double kmInicial { get; set; }
+        public double kmFinal { get; set; }
+        public TimeSpan llegadaCliente { get; set; }
+        public TimeSpan salidaCliente { get; set; }
         public DateTime fechaCancelado { get; set; }
         public string usuarioCancelado { get; set; }
         public string motivoCancelacion { get; set; }
@@ -36,5 +42,12 @@ namespace Common.Entities
         public DateTime fechaNoEntregado { get; set; }
         public string usuarioNoEntregado { get; set; }
         public string observacionNoEntregado { get; set; }
+        public string viajeCompleto { get; set; }
+        public string tipoViaje { get; set; }
+        public bool esFaltante { get; set; }
+        public double abonoOriginal { get; set; }
+        public bool pagado { get; set; }
+        public DateTime fechaEstatus { get; set; }
+        public List<ProductoEnvio> productosViaje { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using Common.Objetos;
+using Common.ValueObjects;
 using System.Text;
 
 namespace Common.Querys
@@ -110,7 +111,7 @@ namespace Common.Querys
         public StringBuilder entregasPendientes(long idProducto)
         {
             return new StringBuilder(string.Format("select A.idProducto, B.consecutivo, B.numeroViaje, A.cantidadEnviar as cantidad, B.estatus from {0} A inner join {1} B on (A.idEnvio=B.idEnvio) " +
-                "where A.idProducto={2} and B.idSucursalOrigen=@idSucursal and B.fechaEntregado is null and B.fechaCancelacion is null order by B.consecutivo, B.numeroViaje", Tablas.PRODUCTO_ENVIO, Tablas.ENVIO, idProducto));
+                "where A.idProducto={2} and B.idSucursalOrigen=@idSucursal and B.estatus not in ({3},{4}) order by B.consecutivo, B.numeroViaje", Tablas.PRODUCTO_ENVIO, Tablas.ENVIO, idProducto, (int)FlujoPedido.ENTREGADO, (int)FlujoPedido.CANCELADO));
         }
 
         /// <summary>
@@ -119,7 +120,7 @@ namespace Common.Querys
         public StringBuilder entregasPendientesFrentes(long idProducto)
         {
             return new StringBuilder(string.Format("select A.idProducto, B.consecutivo, B.numeroViaje, A.cantidadEnviar as cantidad, B.estatus from {0} A inner join {1} B on (A.idEnvio=B.idEnvio) " +
-                "where A.idProducto={2} and B.fechaEntregado is null and B.fechaCancelacion is null order by B.consecutivo, B.numeroViaje", Tablas.PRODUCTO_ENVIO, Tablas.ENVIO, idProducto));
+                "where A.idProducto={2} and B.estatus not in ({3},{4}) order by B.consecutivo, B.numeroViaje", Tablas.PRODUCTO_ENVIO, Tablas.ENVIO, idProducto, (int)FlujoPedido.ENTREGADO, (int)FlujoPedido.CANCELADO));
         }
     }
 }

@@ -312,6 +312,21 @@ namespace DataAccess.Repositories
            return id;
         }
 
+        public long entityAdd(Remision remision, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public int entityRemove(long id, TipoConexion tipoConexion)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IEnumerable<Remision> entityList()
+        {
+            throw new NotSupportedException();
+        }
+
         public Remision buscar(RemisionDTO remisionDTO, TipoConexion tipoConexion)
         {
 

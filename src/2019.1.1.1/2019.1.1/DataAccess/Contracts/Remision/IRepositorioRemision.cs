@@ -1,4 +1,3 @@
-using Common.Catalogs.Facturacion;
 using Common.Controles;
 using Common.Entities;
 using Common.Facturacion40;

@@ -1,0 +1,7 @@
+namespace Common.Catalogs
+{
+    public class CatalogoModoEnvio
+    {
+        public int idModoEnvio { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace Common.Entities
+{
+    public class ProductoEnvio
+    {
+        public int idProductoEnvio { get; set; }
+        public long idRemisionEnvio { get; set; }
+        public int idProductoRemision { get; set; }
+        public long idProducto { get; set; }
+        public double cantidad { get; set; }
+        public double cantidadEnviar { get; set; }
+        public double precio { get; set; }
+        public double importe { get; set; }
+        public double iva { get; set; }
+        public double subtotal { get; set; }
+        public double descuento { get; set; }
+        public double total { get; set; }
+        public double precioCompra { get; set; }
+        public int numeroViaje { get; set; }
+        public string descripcion { get; set; }
+        public string codigoInterno { get; set; }
+        public double peso { get; set; }
+        public long productoReferencia { get; set; }
+        public double cantidadVenta { get; set; }
+    }
+}

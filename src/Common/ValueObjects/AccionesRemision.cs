@@ -1,0 +1,8 @@
+namespace Common.ValueObjects
+{
+    public enum AccionesRemision
+    {
+        Guardar = 0,
+        ModificarViejas = 1
+    }
+}

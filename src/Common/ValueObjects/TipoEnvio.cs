@@ -1,0 +1,9 @@
+namespace Common.ValueObjects
+{
+    public enum TipoEnvio
+    {
+        NODEFINIDO = -1,
+        FRENTE = 0,
+        COBRO = 2
+    }
+}
