@@ -2433,3 +2433,17 @@ CREATE TABLE acceso_qr (
   fechaModificacion DATETIME,
   estatus INT NOT NULL DEFAULT 0
 );
+
+CREATE TABLE venta_atipica (
+  idVentaAtipica BIGINT NOT NULL PRIMARY KEY,
+  identificador INT NOT NULL,
+  consecutivo INT NOT NULL,
+  elemento INT NOT NULL DEFAULT 0,
+  idElemento BIGINT NOT NULL DEFAULT 0,
+  consecutivoElemento INT NOT NULL DEFAULT 0,
+  fechaElemento DATETIME,
+  idSucursal BIGINT,
+  comentarios VARCHAR(500),
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME
+);
