@@ -16,7 +16,7 @@ namespace DataAccess.Tests
         static RepositorioUsoInternoTests()
         {
             Db.execute("insert into producto (idProducto,codigoInterno,descripcion,cantidadVenta,productoReferencia) values (5301,'U5301','CINTA',1,5301)");
-            Db.execute("insert into refaccion (idRefaccion,codigo,descripcion) values (5302,'R5302','FOCO')");
+            Db.execute("insert into refaccion (idRefaccion,codigo,descripcion,fechaCreacion,fechaModificacion) values (5302,'R5302','FOCO',now(),now())");
         }
 
         private UsoInterno nuevo(TipoUsoInterno tipo, long idProducto)
