@@ -2447,3 +2447,34 @@ CREATE TABLE venta_atipica (
   usuarioCreacion VARCHAR(50),
   fechaCreacion DATETIME
 );
+
+-- issue 5: RepositorioAjustesAlmacen (every stock movement, and the elements that already moved their stock)
+CREATE TABLE ajustes_almacen (
+  idAjusteAlmacen BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idProducto BIGINT NOT NULL DEFAULT 0,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  descripcion VARCHAR(255),
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  tipo INT NOT NULL DEFAULT 0,
+  fecha DATETIME,
+  origen INT NOT NULL DEFAULT 0,
+  idUsuario BIGINT NOT NULL DEFAULT 0,
+  idCatalogoMovimiento INT NOT NULL DEFAULT 0,
+  idOrigen BIGINT NOT NULL DEFAULT 0,
+  numeroOrigen INT NOT NULL DEFAULT 0,
+  cantidadAnterior DOUBLE NOT NULL DEFAULT 0,
+  cantidadPosterior DOUBLE NOT NULL DEFAULT 0,
+  cantidadVenta DOUBLE NOT NULL DEFAULT 0,
+  productoReferenciado BIGINT NOT NULL DEFAULT 0,
+  identificador INT NOT NULL DEFAULT 0,
+  consecutivo INT NOT NULL DEFAULT 0,
+  KEY (identificador, idCatalogoMovimiento, idSucursal)
+);
+
+CREATE TABLE ajuste_almacen_elemento (
+  idElemento BIGINT NOT NULL,
+  tipoElemento INT NOT NULL,
+  numeroViaje INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME
+);

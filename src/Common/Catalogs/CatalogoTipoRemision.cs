@@ -3,5 +3,6 @@ namespace Common.Catalogs
     public class CatalogoTipoRemision
     {
         public int idTipo { get; set; }
+        public string descripcion { get; set; }
     }
 }

@@ -21,5 +21,6 @@ namespace Common.Entities
         public double peso { get; set; }
         public long productoReferencia { get; set; }
         public double cantidadVenta { get; set; }
+        public long idSucursal { get; set; }
     }
 }

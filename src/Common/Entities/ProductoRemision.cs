@@ -27,5 +27,6 @@ namespace Common.Entities
         public double tmpPrecioVenta { get; set; }
         public double peso { get; set; }
         public long idProductoPromocion { get; set; }
+        public double cantidadOriginal { get; set; }
     }
 }

@@ -11,5 +11,6 @@ namespace Common.Entities
         public TipoTraspaso tipo { get; set; }
         public bool vieneDeTablero { get; set; }
         public int numeroViaje { get; set; }
+        public EstatusVentas estatus { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using Common.ValueObjects;
 using Common.Catalogs;
 using System;
 
@@ -14,5 +15,7 @@ namespace Common.Objetos
         public int numeroViaje { get; set; }
         public DateTime fechaInicio { get; set; }
         public DateTime fechaFin { get; set; }
+        public EstatusVentas estatus { get; set; }
+        public bool vieneDeRehabilitar { get; set; }
     }
 }

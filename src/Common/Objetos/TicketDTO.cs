@@ -1,3 +1,5 @@
+using Common.ValueObjects;
+
 namespace Common.Objetos
 {
     public class TicketDTO
@@ -5,5 +7,6 @@ namespace Common.Objetos
         public long idTicket { get; set; }
         public int identificador { get; set; }
         public int consecutivo { get; set; }
+        public EstatusVentas estatus { get; set; }
     }
 }

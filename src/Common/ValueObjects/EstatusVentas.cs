@@ -13,6 +13,7 @@ namespace Common.ValueObjects
         Cancelada = 4,
         Cotizada = 5,
         PagadaCobranza = 6,
-        PagoCancelado = 7
+        PagoCancelado = 7,
+        VIGENTE = 1
     }
 }

@@ -41,6 +41,7 @@ namespace Common.ValueObjects
         Liquidar = 11,
         ClienteLleva = 12,
         CANCELACION_PENDIENTE = 13,
-        VENTA = 14
+        VENTA = 14,
+        CLIENTE_SE_LO_LLEVA = 8
     }
 }

@@ -4,6 +4,7 @@ namespace Common.ValueObjects
     {
         NODEFINIDO = -1,
         FRENTE = 0,
-        COBRO = 2
+        COBRO = 2,
+        Recibido = 1
     }
 }

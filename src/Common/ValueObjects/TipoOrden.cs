@@ -6,6 +6,8 @@ namespace Common.ValueObjects
         Devolucion = 2,
         Domicilio = 3,
         Solicitud = 4,
-        Ajuste = 5
+        Ajuste = 5,
+        COMPRA = 1,
+        TALLER = 6
     }
 }

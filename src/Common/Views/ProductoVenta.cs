@@ -14,5 +14,6 @@ namespace Common.Views
         public long productoReferencia { get; set; }
         public double cantidadVenta { get; set; }
         public double peso { get; set; }
+        public bool esBase { get; set; }
     }
 }

@@ -1,0 +1,9 @@
+namespace Common.ValueObjects
+{
+    public enum OrigenRequisicion
+    {
+        NINGUNO = 0,
+        REMISION = 1,
+        TRASPASO = 2
+    }
+}
