@@ -30,7 +30,7 @@ namespace DataAccess.Tests
         private int ajuste(long idProducto, TipoAjuste tipo, double cantidad, double cantidadVenta, int idCatalogoMovimiento)
         {
             var ajustesAlmacen = new AjustesAlmacen { idProducto = idProducto, productoReferenciado = idProducto, idSucursal = 55, tipo = tipo, cantidad = cantidad, cantidadVenta = cantidadVenta,
-                descripcion = "AJUSTE " + tipo, fecha = DateTime.Now, origen = OrigenAjuste.AJUSTE, idUsuario = 55, catalogoMovimientos = new CatalogoMovimientos { idCatalogoMovimiento = idCatalogoMovimiento },
+                descripcion = "AJUSTE " + tipo, fecha = DateTime.Now, origen = OrigenAjuste.NINGUNO, idUsuario = 55, catalogoMovimientos = new CatalogoMovimientos { idCatalogoMovimiento = idCatalogoMovimiento },
                 identificador = 550101 };
             repositorio.guardarMovimientosAjustesAlmacen(ajustesAlmacen, TipoConexion.Local);
             return ajustesAlmacen.consecutivo;

@@ -3,7 +3,6 @@ namespace Common.ValueObjects
     public enum OrigenAjuste
     {
         NINGUNO = 0,
-        AJUSTE = 1,
         TICKET = 2,
         PEDIDO = 3,
         CREDITO = 4,
