@@ -2478,3 +2478,130 @@ CREATE TABLE ajuste_almacen_elemento (
   usuarioCreacion VARCHAR(50),
   fechaCreacion DATETIME
 );
+
+-- issue 6: requisitions between branches and areas
+CREATE TABLE requisicion (
+  idRequisicion BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  origen INT NOT NULL DEFAULT 0,
+  idOrigen BIGINT NOT NULL DEFAULT 0,
+  consecutivoOrigen INT NOT NULL DEFAULT 0,
+  fechaOrigen DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  idSucursalOrigen BIGINT NOT NULL DEFAULT 0,
+  idAreaOrigen BIGINT NOT NULL DEFAULT 0,
+  idSucursalDestino BIGINT NOT NULL DEFAULT 0,
+  idAreaDestino BIGINT NOT NULL DEFAULT 0,
+  solicita VARCHAR(100),
+  fechaRequerida DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  estatus INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  comentariosEstatus VARCHAR(500),
+  idSucursal BIGINT NOT NULL,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  numeroImpresion INT NOT NULL DEFAULT 0,
+  chofer BIGINT NOT NULL DEFAULT 0,
+  idCamion BIGINT NOT NULL DEFAULT 0
+);
+
+CREATE TABLE producto_requisicion (
+  idProductoRequisicion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idRequisicion BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  cantidadOrigen DOUBLE NOT NULL DEFAULT 0,
+  cantidadRequisicion DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  renglon INT NOT NULL DEFAULT 0,
+  KEY (idRequisicion)
+);
+
+-- issue 6: production of products from a base product
+CREATE TABLE produccion (
+  idProduccion BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  solicita VARCHAR(100),
+  entrega VARCHAR(100),
+  revisa VARCHAR(100),
+  estatus INT NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  productoBase BIGINT NOT NULL,
+  cantidadProductoBase DOUBLE NOT NULL DEFAULT 0,
+  usuarioCancelacion VARCHAR(50),
+  fechaCancelacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioCreacion VARCHAR(50),
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50)
+);
+
+CREATE TABLE producto_produccion (
+  idProductoProduccion INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idProduccion BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidadSolicitada DOUBLE NOT NULL DEFAULT 0,
+  cantidadProducida DOUBLE NOT NULL DEFAULT 0,
+  comentarios VARCHAR(500),
+  KEY (idProduccion)
+);
+
+-- issue 6: consumption of employees (discounted through the payroll), its weekly movements and its products
+CREATE TABLE consumo (
+  idConsumo BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL DEFAULT 0,
+  idEmpleado BIGINT NOT NULL,
+  codigoConcepto VARCHAR(3) NOT NULL,
+  fechaConsumo DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaInicio DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaFin DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  monto DOUBLE NOT NULL DEFAULT 0,
+  montoDescuento DOUBLE NOT NULL DEFAULT 0,
+  montoRestante DOUBLE NOT NULL DEFAULT 0,
+  tipoDescuento INT NOT NULL DEFAULT 0,
+  periodoSemanas INT NOT NULL DEFAULT 0,
+  periodoActual INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  autoriza VARCHAR(100),
+  comentarios VARCHAR(500),
+  estatus INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  idEntidad BIGINT NOT NULL DEFAULT 0,
+  usuarioCorte VARCHAR(50),
+  fechaTerminado DATETIME,
+  usuarioTerminado VARCHAR(50)
+);
+
+CREATE TABLE consumo_movimientos (
+  idMovimientoConsumo BIGINT NOT NULL PRIMARY KEY,
+  idConsumo BIGINT NOT NULL,
+  montoInicial DOUBLE NOT NULL DEFAULT 0,
+  montoCobrar DOUBLE NOT NULL DEFAULT 0,
+  montoFinal DOUBLE NOT NULL DEFAULT 0,
+  periodoInicial INT NOT NULL DEFAULT 0,
+  periodoFinal INT NOT NULL DEFAULT 0,
+  fechaInicial DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaFinal DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  descripcion VARCHAR(255),
+  estatus INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  fechaModificacion DATETIME NOT NULL DEFAULT '0001-01-01 00:00:00',
+  usuarioModificacion VARCHAR(50),
+  KEY (idConsumo)
+);
+
+CREATE TABLE consumo_productos (
+  idProductoConsumo INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idConsumo BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  importe DOUBLE NOT NULL DEFAULT 0,
+  codigoConcepto VARCHAR(3) NOT NULL DEFAULT '',
+  KEY (idConsumo)
+);

@@ -2,5 +2,6 @@ namespace Common.ValueObjects
 {
     public enum EstatusOrden
     {
+        Cancelada = 2
     }
 }
