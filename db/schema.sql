@@ -2605,3 +2605,23 @@ CREATE TABLE consumo_productos (
   codigoConcepto VARCHAR(3) NOT NULL DEFAULT '',
   KEY (idConsumo)
 );
+
+CREATE TABLE ajustes_taller (
+  idAjusteTaller BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idRefaccion BIGINT NOT NULL,
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  descripcion VARCHAR(200),
+  idSucursal BIGINT,
+  tipo INT NOT NULL DEFAULT 0,
+  fecha DATETIME,
+  origen INT NOT NULL DEFAULT 0,
+  idUsuario BIGINT,
+  idCatalogoMovimiento INT NOT NULL DEFAULT 0,
+  idOrigen BIGINT,
+  numeroOrigen INT NOT NULL DEFAULT 0,
+  cantidadAnterior DOUBLE NOT NULL DEFAULT 0,
+  cantidadPosterior DOUBLE NOT NULL DEFAULT 0,
+  cantidadVenta DOUBLE NOT NULL DEFAULT 0,
+  identificador INT NOT NULL DEFAULT 0,
+  consecutivo INT NOT NULL DEFAULT 0
+);

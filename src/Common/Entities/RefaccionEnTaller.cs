@@ -6,6 +6,7 @@ namespace Common.Entities
         public long idOrdenTaller { get; set; }
         public long idRefaccion { get; set; }
         public double cantidad { get; set; }
+        public int considerar { get; set; }
         public string codigo { get; set; }
         public string descripcion { get; set; }
     }

@@ -4,6 +4,7 @@ namespace Common.ValueObjects
     {
         Completo = 1,
         Sustituido = 2,
-        NO_ESTA_EN_ORDEN = 3
+        NO_ESTA_EN_ORDEN = 3,
+        T = 3
     }
 }
