@@ -1847,7 +1847,7 @@ CREATE TABLE flujo_remision (
 CREATE TABLE area (
   idArea BIGINT PRIMARY KEY,
   descripcion VARCHAR(100),
-  idEmpleado BIGINT,
+  idEmpleado BIGINT NOT NULL DEFAULT 0,
   aplicaRequisicion BOOLEAN NOT NULL DEFAULT 0, -- read back with bool.Parse
   estatus INT NOT NULL DEFAULT 1
 );
