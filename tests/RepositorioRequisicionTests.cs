@@ -19,7 +19,7 @@ namespace DataAccess.Tests
             Db.execute("delete from requisicion where idSucursal=6641"); // las filas de una corrida anterior
             Db.execute("insert ignore into producto (idProducto,codigoInterno,descripcion) values (660041,'I6-R1','CEMENTO I6'),(660042,'I6-R2','ARENA I6')");
             Db.execute("insert ignore into sucursal (idSucursal,descripcion,abreviatura) values (6642,'SUCURSAL ORIGEN I6','SO6')");
-            Db.execute("insert ignore into area (idArea,descripcion) values (6643,'ALMACEN I6')");
+            Db.execute("insert ignore into area (idArea,descripcion,idEmpleado) values (6643,'ALMACEN I6',0)");
         }
 
         private Requisicion guardar(long idOrigen)
