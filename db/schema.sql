@@ -2625,3 +2625,33 @@ CREATE TABLE ajustes_taller (
   identificador INT NOT NULL DEFAULT 0,
   consecutivo INT NOT NULL DEFAULT 0
 );
+
+CREATE TABLE material_daniado (
+  idMaterialDaniado BIGINT NOT NULL PRIMARY KEY,
+  consecutivo INT NOT NULL,
+  origen INT NOT NULL DEFAULT 0,
+  idOrigen BIGINT NOT NULL DEFAULT 0,
+  consecutivoOrigen INT NOT NULL DEFAULT 0,
+  fechaOrigen DATETIME,
+  idSucursalOrigen BIGINT,
+  idChofer BIGINT NOT NULL DEFAULT 0,
+  estatus INT NOT NULL DEFAULT 1,
+  comentarios VARCHAR(500),
+  cliente VARCHAR(200),
+  idSucursal BIGINT,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME,
+  usuarioModificacion VARCHAR(50),
+  fechaModificacion DATETIME
+);
+
+CREATE TABLE producto_material_daniado (
+  idProductoMaterialDaniado INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idMaterialDaniado BIGINT NOT NULL,
+  idProducto BIGINT NOT NULL,
+  precio DOUBLE NOT NULL DEFAULT 0,
+  cantidadOrigen DOUBLE NOT NULL DEFAULT 0,
+  cantidadDaniada DOUBLE NOT NULL DEFAULT 0,
+  idSucursal BIGINT,
+  renglon INT NOT NULL DEFAULT 0
+);

@@ -31,5 +31,15 @@ namespace Common.Querys
         {
             return new StringBuilder(string.Format("update {0} set estatus={1},comentariosEstatus=@comentariosEstatus,fechaModificacion=now() where idRequisicion=@idRequisicion and consecutivo=@consecutivo", Tablas.REQUISICION, (int)EstatusRequisicion.Cancelada));
         }
+
+        /// <summary>
+        /// Materiales dañados recibidos en la sucursal (@idSucursal) en el periodo, con la sucursal de origen
+        /// </summary>
+        public StringBuilder obtenerMaterialDaniado()
+        {
+            return new StringBuilder(string.Format("select A.idMaterialDaniado,A.consecutivo,A.idSucursalOrigen as idOrigen,ifnull(S.descripcion,'') as origen,A.idSucursal as idDestino,ifnull(D.descripcion,'') as destino,A.estatus,A.fechaCreacion " +
+                "from {0} A left join {1} S on (S.idSucursal=A.idSucursalOrigen) left join {1} D on (D.idSucursal=A.idSucursal) " +
+                "where A.idSucursal=@idSucursal and date(A.fechaCreacion) between @fechaInicio and @fechaFin order by A.consecutivo", Tablas.MATERIAL_DANIADO, Tablas.SUCURSAL));
+        }
     }
 }

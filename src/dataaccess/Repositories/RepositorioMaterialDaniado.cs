@@ -229,7 +229,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@fechaFin", fechaFin.ToString("yyyy-MM-dd")));
             parameters.Add(new MySqlParameter("@idSucursal", UsuarioLoginCache.sucursalActual.idSucursal));
 
-            var query = new ConsultaRequisicion().obtenerRequisiciones();
+            var query = new ConsultaRequisicion().obtenerMaterialDaniado();
             DataTable resultado = ExecuteReaderParameters(query.ToString(), tipoConexion);
 
             List<CatalogoMaterialDaniado> materiales = new List<CatalogoMaterialDaniado>();

@@ -1,0 +1,6 @@
+namespace Common.ValueObjects
+{
+    public enum EstatusMaterialDaniado
+    {
+    }
+}
