@@ -141,6 +141,7 @@ CREATE TABLE producto_sucursal (
   promedioVentaDiario DOUBLE NOT NULL DEFAULT 0,
   multiplo DOUBLE NOT NULL DEFAULT 0,
   capacidadMaxima DOUBLE NOT NULL DEFAULT 0,
+  precioVenta DOUBLE NOT NULL DEFAULT 0, -- issue 9: price of the branch, 0 = the product's
   PRIMARY KEY (idProducto, idSucursal)
 );
 
@@ -2654,4 +2655,16 @@ CREATE TABLE producto_material_daniado (
   cantidadDaniada DOUBLE NOT NULL DEFAULT 0,
   idSucursal BIGINT,
   renglon INT NOT NULL DEFAULT 0
+);
+
+-- issue 9: log of the moves (migrate / download) run between a branch and the central (RepositorioMovimientoSucursal)
+CREATE TABLE movimiento_sucursal (
+  idMovimientoSucursal BIGINT NOT NULL PRIMARY KEY,
+  modoMovimiento INT NOT NULL DEFAULT 0,
+  identificador INT NOT NULL DEFAULT 0,
+  idSucursal BIGINT NOT NULL DEFAULT 0,
+  fecha DATETIME NOT NULL DEFAULT '0001-01-01',
+  registros INT NOT NULL DEFAULT 0,
+  usuarioCreacion VARCHAR(50),
+  fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01'
 );
