@@ -1,4 +1,4 @@
-// Namespace of the report classes of Common; RepositorioNomina imports it and uses none of them.
+// Espacio de nombres que RepositorioNomina importa sin usar ninguno de sus tipos
 namespace Common.Reportes
 {
 }

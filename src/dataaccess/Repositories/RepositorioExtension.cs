@@ -3,6 +3,7 @@ using Common.Objetos;
 using Common.Utils;
 using Common.ValueObjects;
 using DataAccess.Contracts;
+using DataAccess.DataBase.Implementations;
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;

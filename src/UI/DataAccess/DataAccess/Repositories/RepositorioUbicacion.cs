@@ -1,4 +1,5 @@
 using Common.Entities;
+using Common.Exceptions;
 using Common.Objetos;
 using Common.ValueObjects;
 using DataAccess.Contracts;

@@ -1,3 +1,4 @@
+using Common.Catalogs.Facturacion;
 using Common.Controles;
 using Common.Entities;
 using Common.Facturacion40;

@@ -1,0 +1,4 @@
+// Espacio de nombres que RepositorioUbicacion importa sin usar ninguno de sus tipos
+namespace Common.Exceptions
+{
+}
