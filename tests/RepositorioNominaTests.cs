@@ -22,6 +22,7 @@ namespace DataAccess.Tests
 
         private Nomina nuevaNomina(DateTime inicio)
         {
+            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
             var nomina = new Nomina { semana = "SEMANA " + inicio.DayOfYear, fechaInicio = inicio, fechaFin = inicio.AddDays(6), fechaBase = inicio, sucursal = new Sucursal { idSucursal = 11 },
                 estatus = EstatusNomina.Preparada, identificador = 7, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now, usuarioModificacion = "TEST" };
             Assert.True(repositorio.entityAdd(nomina, TipoConexion.DIRECTA) > 0);

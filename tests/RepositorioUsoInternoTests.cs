@@ -21,6 +21,7 @@ namespace DataAccess.Tests
 
         private UsoInterno nuevo(TipoUsoInterno tipo, long idProducto)
         {
+            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 53 };
             return new UsoInterno { sucursal = new Sucursal { idSucursal = 53 }, estatus = (EstatusUsoInterno)1, tipo = tipo, area = new Area { idArea = 4 }, solicita = "ANA", autoriza = "JEFE", entrega = "ALMACEN",
                 comentarios = "", usuarioCreacion = "TEST", fechaCreacion = DateTime.Now,
@@ -50,7 +51,6 @@ namespace DataAccess.Tests
         {
             var interno = nuevo(TipoUsoInterno.Interno, 5301);
             repositorio.entityAdd(interno, TipoConexion.Local);
-            System.Threading.Thread.Sleep(20); // ids come from the clock, to the hundredth of a second
             var taller = nuevo((TipoUsoInterno)1, 5302);
             int consecutivo = (int)repositorio.entityAdd(taller, TipoConexion.Local);
             Assert.Equal("FOCO", repositorio.buscar(consecutivo, (TipoUsoInterno)1, TipoConexion.Local).productosUsoInterno.Single().descripcion);
