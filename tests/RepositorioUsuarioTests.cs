@@ -10,11 +10,15 @@ namespace DataAccess.Tests
 {
     public class RepositorioUsuarioTests
     {
-        public static Usuario nuevo(string username, long idEmpleado = 0) => new Usuario
+        public static Usuario nuevo(string username, long idEmpleado = 0)
         {
-            username = username, password = "clave", estatus = EstatusEntidad.Activo, empleado = new Empleado { idEmpleado = idEmpleado },
-            usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, usuarioModificacion = "TEST", fechaModificacion = DateTime.Now
-        };
+            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            return new Usuario
+            {
+                username = username, password = "clave", estatus = EstatusEntidad.Activo, empleado = new Empleado { idEmpleado = idEmpleado },
+                usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, usuarioModificacion = "TEST", fechaModificacion = DateTime.Now
+            };
+        }
 
         [Fact]
         public void altaConsultaActualizacionYBaja()
