@@ -122,5 +122,14 @@ namespace Common.Querys
             return new StringBuilder(string.Format("select A.idProducto, B.consecutivo, B.numeroViaje, A.cantidadEnviar as cantidad, B.estatus from {0} A inner join {1} B on (A.idEnvio=B.idEnvio) " +
                 "where A.idProducto={2} and B.estatus not in ({3},{4}) order by B.consecutivo, B.numeroViaje", Tablas.PRODUCTO_ENVIO, Tablas.ENVIO, idProducto, (int)FlujoPedido.ENTREGADO, (int)FlujoPedido.CANCELADO));
         }
+
+        /// <summary>
+        /// Productos de la sucursal @idSucursal con existencia negativa
+        /// </summary>
+        public StringBuilder inventarioNegativo()
+        {
+            return new StringBuilder(string.Format("select P.codigoInterno, P.descripcion, S.existencia from {0} S inner join {1} P on (P.idProducto=S.idProducto) where S.idSucursal=@idSucursal and S.existencia<0 order by P.descripcion",
+                Tablas.PRODUCTO_SUCURSAL, Tablas.PRODUCTO));
+        }
     }
 }

@@ -1,0 +1,4 @@
+// Namespace that RepositorioReporte imports and uses nothing of.
+namespace DataAccess.Providers
+{
+}
