@@ -237,7 +237,8 @@ CREATE TABLE encuesta_elemento (
   usuarioCreacion VARCHAR(50),
   fechaCreacion DATETIME,
   usuarioModificacion VARCHAR(50),
-  fechaModificacion DATETIME
+  fechaModificacion DATETIME,
+  sucursal INT NOT NULL DEFAULT 0 -- número de la sucursal sin su prefijo (gráfica de encuestas)
 );
 
 CREATE TABLE respuesta_encuesta (
@@ -2668,3 +2669,71 @@ CREATE TABLE movimiento_sucursal (
   usuarioCreacion VARCHAR(50),
   fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01'
 );
+
+-- issue 13: reportes (RepositorioReporte)
+CREATE TABLE meta_area (
+  idMetaArea INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idArea BIGINT NOT NULL,
+  usuario VARCHAR(50) NOT NULL,
+  tipoRelacion INT NOT NULL DEFAULT 1,
+  meta DOUBLE NOT NULL DEFAULT 0,
+  esExpress BOOLEAN NOT NULL DEFAULT 0
+);
+CREATE TABLE reporte_berel (
+  idReporteBerel INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idSucursal BIGINT NOT NULL,
+  fecha DATETIME,
+  codigoInterno VARCHAR(50),
+  descripcion VARCHAR(255),
+  existencia DOUBLE NOT NULL DEFAULT 0
+);
+CREATE TABLE venta_berel (
+  idVentaBerel INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  idSucursal BIGINT NOT NULL,
+  fecha DATE,
+  codigoInterno VARCHAR(50),
+  descripcion VARCHAR(255),
+  cantidad DOUBLE NOT NULL DEFAULT 0,
+  total DOUBLE NOT NULL DEFAULT 0
+);
+CREATE TABLE registro_reporte_berel (
+  fecha DATE NOT NULL PRIMARY KEY,
+  fechaCreacion DATETIME
+);
+DELIMITER //
+-- _Operacion 2: movimientos de taller (ajustes_taller, _idProducto = idRefaccion); otra: de almacén (ajustes_almacen). 0 en _tipo, _idCatalogoMovimiento o _idProducto = todos
+CREATE PROCEDURE accionesReporteMovimientos(IN _Operacion INT, IN _FechaInicio DATE, IN _FechaFin DATE, IN _tipo INT, IN _idCatalogoMovimiento INT, IN _idProducto BIGINT, IN _idSucursal BIGINT)
+BEGIN
+  IF _Operacion = 2 THEN
+    SELECT A.fecha, ifnull(C.descripcion,'') AS movimiento, A.tipo, R.codigo AS codigoInterno, R.descripcion, A.cantidad, A.cantidadAnterior, A.cantidadPosterior, A.origen, A.numeroOrigen, A.identificador, A.consecutivo
+    FROM ajustes_taller A INNER JOIN refaccion R ON (R.idRefaccion=A.idRefaccion) LEFT JOIN catalogo_movimientos C ON (C.idCatalogoMovimiento=A.idCatalogoMovimiento)
+    WHERE A.idSucursal=_idSucursal AND date(A.fecha) BETWEEN _FechaInicio AND _FechaFin AND (_tipo<=0 OR A.tipo=_tipo)
+      AND (_idCatalogoMovimiento<=0 OR A.idCatalogoMovimiento=_idCatalogoMovimiento) AND (_idProducto<=0 OR A.idRefaccion=_idProducto) ORDER BY A.fecha;
+  ELSE
+    SELECT A.fecha, ifnull(C.descripcion,'') AS movimiento, A.tipo, P.codigoInterno, P.descripcion, A.cantidad, A.cantidadAnterior, A.cantidadPosterior, A.origen, A.numeroOrigen, A.identificador, A.consecutivo
+    FROM ajustes_almacen A INNER JOIN producto P ON (P.idProducto=A.idProducto) LEFT JOIN catalogo_movimientos C ON (C.idCatalogoMovimiento=A.idCatalogoMovimiento)
+    WHERE A.idSucursal=_idSucursal AND date(A.fecha) BETWEEN _FechaInicio AND _FechaFin AND (_tipo<=0 OR A.tipo=_tipo)
+      AND (_idCatalogoMovimiento<=0 OR A.idCatalogoMovimiento=_idCatalogoMovimiento) AND (_idProducto<=0 OR A.idProducto=_idProducto) ORDER BY A.fecha;
+  END IF;
+END //
+-- _Operacion 2: cobros por usuario y forma de pago; 7: entregas por chofer de las remisiones de _idSucursal, 8: de los frentes que atendió; otra: ventas por día (gráfica)
+CREATE PROCEDURE accionesReportesVarios(IN _Operacion INT, IN _FechaInicio DATE, IN _FechaFin DATE, IN _idSucursal BIGINT)
+BEGIN
+  IF _Operacion = 2 THEN
+    SELECT A.usuario, F.descripcion AS formaPago, count(*) AS cobros, sum(A.monto) AS monto FROM pago A INNER JOIN forma_pago F ON (F.idFormaPago=A.idFormaPago)
+    WHERE A.idSucursal=_idSucursal AND A.estatus=0 AND date(A.fecha) BETWEEN _FechaInicio AND _FechaFin GROUP BY A.usuario, F.idFormaPago, F.descripcion ORDER BY A.usuario, F.descripcion;
+  ELSEIF _Operacion IN (7,8) THEN
+    SELECT if(_Operacion=7,'LOCAL','FRENTE') AS origen, F.chofer AS idChofer, trim(concat(ifnull(P.nombre,''),' ',ifnull(P.apellidoPaterno,''),' ',ifnull(P.apellidoMaterno,''))) AS chofer,
+      count(*) AS entregas, sum(R.total) AS total
+    FROM flujo_remision F INNER JOIN remision R ON (R.idRemision=F.idRemision) LEFT JOIN empleado E ON (E.idEmpleado=F.chofer) LEFT JOIN persona P ON (P.idPersona=E.idPersona)
+    WHERE F.estatus=5 AND date(F.fechaEntregado) BETWEEN _FechaInicio AND _FechaFin
+      AND ((_Operacion=7 AND R.esFrente=0 AND R.idSucursal=_idSucursal) OR (_Operacion=8 AND R.esFrente=1 AND F.idSucursalFrente=_idSucursal))
+    GROUP BY F.chofer, chofer ORDER BY chofer;
+  ELSE
+    SELECT date(V.fecha) AS fecha, sum(V.elemento=2) AS tickets, sum(V.elemento=1) AS remisiones, sum(V.total) AS total
+    FROM (SELECT fechaCreacion AS fecha, 2 AS elemento, monto AS total FROM ticket WHERE idSucursal=_idSucursal AND estatus<>4 AND date(fechaCreacion) BETWEEN _FechaInicio AND _FechaFin
+      UNION ALL SELECT fechaCreacion, 1, total FROM remision WHERE idSucursal=_idSucursal AND estatus<>4 AND date(fechaCreacion) BETWEEN _FechaInicio AND _FechaFin) V
+    GROUP BY date(V.fecha) ORDER BY fecha;
+  END IF;
+END //
+DELIMITER ;

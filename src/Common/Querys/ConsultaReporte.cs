@@ -162,12 +162,12 @@ namespace Common.Querys
         }
 
         /// <summary>
-        /// Existencia de cada producto en @fechaFin: la posterior de su último movimiento de almacén hasta ese día
+        /// Existencia de cada producto al cierre de @fechaFin: la posterior de su último movimiento de almacén hasta ese día
         /// </summary>
         public StringBuilder reporteHistorialInventario()
         {
             return new StringBuilder(string.Format("select P.codigoInterno, P.descripcion, A.cantidadPosterior as existencia, A.fecha from {0} A inner join {1} P on (P.idProducto=A.idProducto) " +
-                "where date(A.fecha)>=@fechaInicio and A.fecha=(select max(B.fecha) from {0} B where B.idProducto=A.idProducto and date(B.fecha)<=@fechaFin) order by P.descripcion", Tablas.AJUSTES_ALMACEN, Tablas.PRODUCTO));
+                "where A.fecha=(select max(B.fecha) from {0} B where B.idProducto=A.idProducto and date(B.fecha)<=@fechaFin) order by P.descripcion", Tablas.AJUSTES_ALMACEN, Tablas.PRODUCTO));
         }
 
         #endregion
