@@ -1,4 +1,0 @@
-// Namespace that RepositorioReporte imports and uses nothing of.
-namespace DataAccess.Providers
-{
-}

@@ -1,0 +1,4 @@
+// Espacio de nombres que RepositorioReporte importa sin usar ninguno de sus tipos
+namespace DataAccess.Providers
+{
+}
