@@ -131,40 +131,6 @@ namespace Common.Querys
             return cadena;
         }
 
-        public StringBuilder listadoProgramacion(bool excluirTimbradas, bool excluirIntentos, bool programacionCliente)
-        {
-            StringBuilder cadena = new StringBuilder();
-
-            cadena.Append("select A.idProgramacionFactura,A.elemento,ifnull((case A.elemento when 0 then E.consecutivo else D.consecutivo end),0) as consecutivo, ");
-            cadena.Append("C.nombreRazonSocial,A.estatus,A.mensaje,A.fechaCreacion,ifnull((case A.elemento when 0 then E.fechaCreacion else D.fechaCreacion end),'0001-01-01 00:00:00') as fechaElemento,A.idElemento, ");
-            cadena.Append("F.serie, F.folio, A.idDatosFiscales, C.correo, A.codigoFacturacion,A.formaPago,A.metodoPago,A.codigoPostal,A.regimenFiscal,A.usoCfdi,A.idSucursal ");
-            cadena.Append($"from {Tablas.PROGRAMACION_FACTURA} A ");
-            cadena.Append($"inner join {Tablas.DATOS_FISCALES} C on (A.idDatosFiscales=C.idDatosFiscales) ");
-            cadena.Append($"left join {Tablas.REMISION} D on (A.idElemento=D.idRemision) ");
-            cadena.Append($"left join {Tablas.TICKET} E on (A.idElemento=E.idTicket) ");
-            cadena.Append($"left join {Tablas.CONTPAQI_DOCUMENTO} F on (A.idDocumentoContpaq=F.idDocumentoContpaqi) ");
-            cadena.Append("where 1=1 ");
-            if (!programacionCliente)
-            {
-                cadena.Append("and DATE_FORMAT(A.fechaCreacion,'%Y-%m-%d') between @fechaInicio and @fechaFin ");
-            }
-            if (excluirTimbradas)
-            {
-                cadena.Append("and A.estatus not in (1) ");
-            }
-            if (excluirIntentos)
-            {
-                cadena.Append("and A.intentos<=4 ");
-            }
-            if (programacionCliente)
-            {
-                cadena.Append("and A.programacionCliente=1 ");
-                cadena.Append("and A.idSucursal=@idSucursal ");
-                cadena.Append("and A.idElemento=0 ");
-            }
-            return cadena;
-        }
-
         public StringBuilder buscarProgramacionCodigoFactura()
         {
             return new StringBuilder(string.Format("select idProgramacionFactura,elemento,idElemento,estatus from {0} where codigoFacturacion=@codigoFacturacion order by fechaCreacion desc", Tablas.PROGRAMACION_FACTURA));

@@ -1378,7 +1378,7 @@ namespace DataAccess.Repositories
             }
 
             //ejecutamos comando
-            DataTable dataTable = ExecuteReaderParameters(new ConsultaComprobantes().listadoProgramacion(reporteDTO.excluirTimbradas, reporteDTO.excluirIntentos, reporteDTO.programacionCliente).ToString(), reporteDTO.programacionCliente ? TipoConexion.Remota : tipoConexion);
+            DataTable dataTable = ExecuteReaderParameters(listadoProgramacion(reporteDTO.excluirTimbradas, reporteDTO.excluirIntentos, reporteDTO.programacionCliente).ToString(), reporteDTO.programacionCliente ? TipoConexion.Remota : tipoConexion);
 
             List<ProgramacionFactura> listado = new List<ProgramacionFactura>();
 
