@@ -14,6 +14,15 @@ namespace DataAccess.Tests
     {
         static string cadena => Listas.catalogoConexiones().First(x => x.idSucursal == long.Parse(ConfigurationManager.AppSettings["idSucursal"])).valor;
 
+        /// <summary>
+        /// Waits a hundredth of a second: the repositories make ids from the clock to the hundredth of a second
+        /// (CONCAT(code, NOW(3))), so two rows of one table made within 10 ms would get the same id
+        /// </summary>
+        public static void esperarNuevoId()
+        {
+            System.Threading.Thread.Sleep(20);
+        }
+
         public static int execute(string sql)
         {
             using (var cn = new MySqlConnection(cadena))

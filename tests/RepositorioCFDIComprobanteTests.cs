@@ -8,7 +8,6 @@ using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -197,7 +196,7 @@ namespace DataAccess.Tests
             };
             var guardada = repositorio.registrarProgramacionFactura(programacion(91231, false), TipoConexion.Local);
             Assert.StartsWith("92", guardada.idProgramacionFactura.ToString());
-            Thread.Sleep(20);
+            Db.esperarNuevoId();
             repositorio.registrarProgramacionFactura(programacion(0, true), TipoConexion.Local);
 
             var validada = repositorio.validarElementoProgramacionFactura(TipoElemento.Remision, 91231, TipoConexion.Local);
@@ -239,7 +238,7 @@ namespace DataAccess.Tests
             Assert.Equal(seccion.idSeccionFactura + 1, seccion.idElemento);
 
             // procesar: la nueva se guarda; la existente solo se cambia si se permite
-            Thread.Sleep(20);
+            Db.esperarNuevoId();
             var segunda = new SeccionFactura { elemento = TipoElemento.GenericaMostrador, idElemento = seccion.idElemento, numeroSeccion = 2, serie = "LI12", folio = "0", monto = 5, fechaCreacion = DateTime.Now, productos = productos(0.5) };
             seccion.productos = productos(3);
             repositorio.procesarSecciones(new List<SeccionFactura> { seccion, segunda }, false, TipoConexion.Local);

@@ -14,7 +14,7 @@ namespace DataAccess.Tests
 
         private Camion nuevoCamion(string codigoInterno)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             var camion = new Camion { codigoInterno = codigoInterno, nombre = "reparto", descripcion = "camion " + codigoInterno, placas = "abc-10", numeroSerie = "ns1", capacidad = "3 ton",
                 tipo = new CatalogoTipoCamion { idTipo = 3 }, modelo = 2020, adaptacion = "redilas", chofer = new Empleado { idEmpleado = 5 }, combustible = new CatalogoCombustibleCamion { idCombustible = 1 },
                 sucursal = new Sucursal { idSucursal = 1 }, estatus = new CatalogoEstatusCamion { idEstatus = 1 }, costoViaje = 150.5,

@@ -4,7 +4,6 @@ using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -26,7 +25,7 @@ namespace DataAccess.Tests
 
         private Consumo guardar(string codigoConcepto, EstatusPrestamo estatus, List<ProductoConsumo> productos = null)
         {
-            Thread.Sleep(20); // el id se forma con la hora hasta centésimas
+            Db.esperarNuevoId();
             var consumo = new Consumo { empleado = new Empleado { idEmpleado = 6661 }, codigoConcepto = codigoConcepto, fechaConsumo = inicio, fechaInicio = inicio, fechaFin = inicio.AddDays(13),
                 monto = 200, montoDescuento = 100, montoRestante = 200, periodoSemanas = (PeriodoSemanas)2, sucursal = new Sucursal { idSucursal = 6661 }, autoriza = "JEFE", comentarios = "",
                 estatus = estatus, usuarioCreacion = "I6", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now, usuarioModificacion = "I6", productos = productos, movimientos = movimientos() };

@@ -20,7 +20,7 @@ namespace DataAccess.Tests
 
         private Devolucion nueva(long idElemento, ElementoDevolucion elemento)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 52 };
             var devolucion = new Devolucion { elemento = elemento, idElemento = idElemento, fechaElemento = DateTime.Today, monto = 150, sucursal = new Sucursal { idSucursal = 52 }, sucursalOrigen = new Sucursal { idSucursal = 52 },
                 atiende = "CAJA", motivo = "NO SIRVE", estatusFinanciero = EstatusMovimientoFinanciero.ACTIVO, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now,

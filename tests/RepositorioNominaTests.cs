@@ -22,7 +22,7 @@ namespace DataAccess.Tests
 
         private Nomina nuevaNomina(DateTime inicio)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             var nomina = new Nomina { semana = "SEMANA " + inicio.DayOfYear, fechaInicio = inicio, fechaFin = inicio.AddDays(6), fechaBase = inicio, sucursal = new Sucursal { idSucursal = 11 },
                 estatus = EstatusNomina.Preparada, identificador = 7, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now, usuarioModificacion = "TEST" };
             Assert.True(repositorio.entityAdd(nomina, TipoConexion.DIRECTA) > 0);
@@ -81,7 +81,7 @@ namespace DataAccess.Tests
             repositorio.procesarNomina(nomina, TipoConexion.Local);
             Assert.Equal(0, repositorio.validarEmpledosInactivosEnMovimientos(nomina.idNomina, TipoConexion.Local));
             nomina.empleados = new List<CatalogoEmpleado> { new CatalogoEmpleado { idEmpleado = 1102, sueldo = 1 } };
-            System.Threading.Thread.Sleep(20); // the ids of the movements are taken from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             repositorio.procesarNomina(nomina, TipoConexion.Local);
             Assert.Equal(1, repositorio.validarEmpledosInactivosEnMovimientos(nomina.idNomina, TipoConexion.Local));
         }

@@ -24,7 +24,7 @@ namespace DataAccess.Tests
 
         private OrdenTaller nuevaOrden(TipoOrdenTaller tipo)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             var orden = new OrdenTaller { camion = new Camion { idCamion = 3301 }, sucursal = new Sucursal { idSucursal = 33 }, fechaOrden = DateTime.Now, tipoOrden = tipo, observaciones = "no frena",
                 estatus = EstatusOrdenTaller.Reportado, fallas = falla(3303, OrigenFallaTaller.Reporte), usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, usuarioModificacion = "TEST", fechaModificacion = DateTime.Now };
             Assert.True(repositorio.entityAdd(orden, TipoConexion.Desarrollo) > 0);

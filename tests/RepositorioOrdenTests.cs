@@ -79,7 +79,7 @@ namespace DataAccess.Tests
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 883 };
             var repositorio = new RepositorioOrden();
             var compra = repositorio.guardar(orden(TipoOrden.Compra, 883), TipoConexion.Principal);
-            System.Threading.Thread.Sleep(20); // el id generado cambia cada 10 ms
+            Db.esperarNuevoId();
             var devolucion = repositorio.guardar(orden(TipoOrden.Devolucion, 883), TipoConexion.Principal);
             Assert.Equal(compra.consecutivo, devolucion.consecutivo); // folios 18 y 19: cada uno lleva su cuenta
             var buscada = repositorio.buscar(new OrdenDTO { idSucursal = 883, consecutivo = devolucion.consecutivo, tipoOrden = TipoOrden.Devolucion }, TipoConexion.Principal);

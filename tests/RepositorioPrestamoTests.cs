@@ -19,7 +19,7 @@ namespace DataAccess.Tests
 
         private Prestamo nuevoPrestamo(EstatusPrestamo estatus)
         {
-            System.Threading.Thread.Sleep(20); // el id lleva la hora hasta centésimas: dos préstamos seguidos no deben coincidir
+            Db.esperarNuevoId();
             var inicio = new DateTime(2031, 1, 6);
             var prestamo = new Prestamo { empleado = new Empleado { idEmpleado = 1201 }, sucursal = new Sucursal { idSucursal = 12 }, fechaPrestamo = inicio, fechaInicio = inicio, fechaFin = inicio.AddDays(7),
                 monto = 200, montoDescuento = 100, montoRestante = 200, periodoSemanas = (PeriodoSemanas)2, autoriza = "JEFE", comentarios = "", estatus = estatus,

@@ -6,7 +6,6 @@ using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -24,7 +23,7 @@ namespace DataAccess.Tests
         private Produccion guardar()
         {
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 6651 };
-            Thread.Sleep(20); // el id se forma con la hora hasta centésimas
+            Db.esperarNuevoId();
             var produccion = new Produccion { solicita = "ANA", entrega = "LUIS", revisa = "", comentarios = "CORTE", fechaCreacion = DateTime.Now, usuarioCreacion = "I6", fechaModificacion = DateTime.Now,
                 productoBase = new ProductoVenta { idProducto = "660051", cantidad = 3 },
                 productos = new List<ProductoProduccion> { new ProductoProduccion { producto = new ProductoVenta { idProducto = "660052" }, cantidadSolicitada = 6, comentarios = "de 'medio'" },

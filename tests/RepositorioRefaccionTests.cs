@@ -13,7 +13,7 @@ namespace DataAccess.Tests
 
         private Refaccion nuevaRefaccion(string codigo, int idCategoria)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             var refaccion = new Refaccion { codigo = codigo, descripcion = "FILTRO " + codigo, precio = 80, usos = "MOTOR", existencia = 3, zona = "A1", estatus = EstatusEntidad.Activo,
                 unidadCompra = new UnidadCompra { idUnidadCompra = 1 }, proveedor = new Proveedor { idProveedor = 2 }, categoria = new CategoriaRefaccion { idCategoriaRefaccion = idCategoria },
                 numeroParte = "NP-" + codigo, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, usuarioModificacion = "TEST", fechaModificacion = DateTime.Now };

@@ -5,7 +5,6 @@ using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -26,7 +25,7 @@ namespace DataAccess.Tests
         {
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 6641 };
             UsuarioLoginCache.username = "I6";
-            Thread.Sleep(20); // el id se forma con la hora hasta centésimas
+            Db.esperarNuevoId();
             var requisicion = new Requisicion { idOrigen = idOrigen, consecutivoOrigen = 5, fechaOrigen = DateTime.Today, sucursalOrigen = new Sucursal { idSucursal = 6642 }, areaOrigen = new Area { idArea = 1 },
                 sucursalDestino = new Sucursal { idSucursal = 6641 }, areaDestino = new Area { idArea = 6643 }, solicita = "pedro", fechaRequerida = DateTime.Today.AddDays(1), comentarios = "urgente",
                 comentariosEstatus = "", sucursal = new Sucursal { idSucursal = 6641 }, usuarioCreacion = "I6", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now,

@@ -5,7 +5,6 @@ using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -23,7 +22,7 @@ namespace DataAccess.Tests
         private TraspasoDTO guardar(int numeroOrden, TipoTraspaso tipo = 0, EstatusVentas estatus = EstatusVentas.ACTIVO)
         {
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 6601 };
-            Thread.Sleep(20); // el id se forma con la hora hasta centésimas
+            Db.esperarNuevoId();
             var traspaso = new Traspaso { numeroOrden = numeroOrden, sucursalOrigen = new Sucursal { idSucursal = 6601 }, sucursalDestino = new Sucursal { idSucursal = 6602 },
                 estatus = estatus, monto = 30, total = 30, usuarioCreacion = "I6", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now, tipo = tipo,
                 productosTraspaso = new List<ProductoTraspaso> { new ProductoTraspaso { idProducto = 660001, cantidad = 2, precio = 10, importe = 20, total = 20 },

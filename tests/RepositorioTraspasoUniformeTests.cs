@@ -4,7 +4,6 @@ using Common.ValueObjects;
 using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Xunit;
 
 namespace DataAccess.Tests
@@ -23,7 +22,7 @@ namespace DataAccess.Tests
         private TraspasoDTO guardar(int numeroOrden)
         {
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 6611 };
-            Thread.Sleep(20); // el id se forma con la hora hasta centésimas
+            Db.esperarNuevoId();
             var traspaso = new TraspasoUniforme { numeroOrden = numeroOrden, sucursalOrigen = new Sucursal { idSucursal = 6611 }, sucursalDestino = new Sucursal { idSucursal = 6612 },
                 estatus = EstatusVentas.ACTIVO, monto = 400, total = 400, usuarioCreacion = "I6", fechaCreacion = DateTime.Now,
                 productosTraspaso = new List<UniformeTraspaso> { new UniformeTraspaso { idUniforme = 6600021, cantidad = 2, precio = 100, importe = 200, total = 200 },

@@ -21,7 +21,7 @@ namespace DataAccess.Tests
 
         private UsoInterno nuevo(TipoUsoInterno tipo, long idProducto)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 53 };
             return new UsoInterno { sucursal = new Sucursal { idSucursal = 53 }, estatus = (EstatusUsoInterno)1, tipo = tipo, area = new Area { idArea = 4 }, solicita = "ANA", autoriza = "JEFE", entrega = "ALMACEN",
                 comentarios = "", usuarioCreacion = "TEST", fechaCreacion = DateTime.Now,

@@ -12,7 +12,7 @@ namespace DataAccess.Tests
     {
         public static Usuario nuevo(string username, long idEmpleado = 0)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             return new Usuario
             {
                 username = username, password = "clave", estatus = EstatusEntidad.Activo, empleado = new Empleado { idEmpleado = idEmpleado },

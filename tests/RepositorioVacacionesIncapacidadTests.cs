@@ -18,7 +18,7 @@ namespace DataAccess.Tests
 
         private VacacionesIncapacidad nuevas(DateTime inicio)
         {
-            System.Threading.Thread.Sleep(20); // its id comes from the clock, to the hundredth of a second
+            Db.esperarNuevoId();
             var vacaciones = new VacacionesIncapacidad { empleado = new Empleado { idEmpleado = 1301 }, sucursal = new Sucursal { idSucursal = 13 }, codigoConcepto = "030", fechaSolicitud = inicio,
                 fechaPago = inicio, fechaInicio = inicio, fechaFin = inicio.AddDays(4), monto = 500, modo = ModoVacacionesIncapacidad.Vacaciones, autoriza = "JEFE", comentarios = "",
                 estatus = EstatusVacacionesIncapacidades.Autorizada, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, fechaModificacion = DateTime.Now, usuarioModificacion = "TEST" };
