@@ -187,7 +187,7 @@ namespace DataAccess.Repositories
         /// <returns></returns>
         public Common.Entities.Produccion surtirCancelarProduccion(Common.Entities.Produccion produccion, TipoConexion tipoConexion)
         {
-            parameters = new List<MySqlParameter>();
+            parameters.Clear();
             parameters.Add(new MySqlParameter("@idProduccion", produccion.idProduccion));
             parameters.Add(new MySqlParameter("@estatus", produccion.estatus));
             parameters.Add(new MySqlParameter("@usuarioModificacion", produccion.usuarioModificacion));

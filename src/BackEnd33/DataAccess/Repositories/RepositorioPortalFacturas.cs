@@ -74,7 +74,7 @@ namespace DataAccess.Repositories
             {
                 if (configuracion.idSucursal != long.Parse(programacion.idSucursal))
                     continue;
-                this.parameters = new List<MySqlParameter>();
+                this.parameters.Clear();
                 this.parameters.Add(new MySqlParameter("@codigoFacturacion", programacion.codigoFacturacion));
                 DataTable dt = ExecuteReaderParameters(new ConsultaFacturaPortal().buscarProgramacion(programacion.codigoFacturacion, EstatusCfdi.ninguno).ToString());
                 if (dt != null && dt.Rows.Count > 0)

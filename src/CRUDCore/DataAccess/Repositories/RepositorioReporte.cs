@@ -1476,7 +1476,7 @@ namespace DataAccess.Repositories
         //Insertar Reporte de Delegaciones
         public ReporteDTO reporteBerel(ReporteDTO reporteDTO)
         {
-            parameters = new List<MySql.Data.MySqlClient.MySqlParameter>();
+            parameters.Clear();
 
             parameters.Add(new MySql.Data.MySqlClient.MySqlParameter("@idSucursal", reporteDTO.sucursal.idSucursal));
 

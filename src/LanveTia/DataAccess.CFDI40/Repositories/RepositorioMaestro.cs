@@ -13,7 +13,7 @@ namespace DataAccess.Repositories
 {
     public abstract class RepositorioMaestro : Conexion
     {
-        protected List<MySqlParameter> parameters;
+        protected List<MySqlParameter> parameters = new List<MySqlParameter>();
         protected List<System.Data.SqlClient.SqlParameter> sqlParameters;
 
         protected int ExecuteNonQuery(string transaccion, TipoConexion tipoConexion = TipoConexion.Local, string info = "")
