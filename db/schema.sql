@@ -734,7 +734,7 @@ CREATE TABLE incidencia_cliente (
   comentarioEstatus VARCHAR(500)
 );
 
-CREATE TABLE datos_fiscales (
+CREATE TABLE datosfiscales (
   idDatosFiscales BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   idCliente BIGINT NOT NULL DEFAULT 0,
   nombreRazonSocial VARCHAR(255),
@@ -841,7 +841,7 @@ CREATE TABLE ticket (
   fechaPago DATETIME,
   motivoCancelacion VARCHAR(500),
   usuarioCancelacion VARCHAR(50),
-  fechaCancelacion DATETIME
+  fechaCancelacion DATETIME NOT NULL DEFAULT '0001-01-01'
 );
 
 CREATE TABLE producto_ticket (
@@ -1671,7 +1671,8 @@ CREATE TABLE calendario_compras (
 
 -- accionesClasificacionProductos (RepositorioCalendarioClasificacion.procesarInformacion):
 -- _opcion 1 genera los renglones del calendario: por producto activo de la sucursal la venta del periodo
--- (promedio de venta diario x días x precio) y su porcentaje del total; cualquier opción regresa los renglones,
+-- (total de sus renglones en tickets y remisiones no cancelados de la sucursal entre las fechas) y su porcentaje
+-- del total; cualquier opción regresa los renglones,
 -- de mayor a menor venta, para que quien llama ponga la clasificación (actualizarClasificacionPorcentaje).
 -- _porcentaje se recibe y no se usa aquí.
 DELIMITER //
@@ -1681,8 +1682,13 @@ BEGIN
   IF _opcion = 1 THEN
     DELETE FROM producto_clasificacion WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;
     INSERT INTO producto_clasificacion (idCalendarioClasificacion, idProducto, idSucursal, venta)
-      SELECT _idCalendarioClasificacion, B.idProducto, B.idSucursal, B.promedioVentaDiario * (DATEDIFF(_fechaFinal, _fechaInicial) + 1) * A.precioVenta
-      FROM producto A INNER JOIN producto_sucursal B ON (A.idProducto = B.idProducto) WHERE B.idSucursal = _idSucursal AND A.estatus = 1;
+      SELECT _idCalendarioClasificacion, B.idProducto, B.idSucursal, IFNULL(SUM(V.total), 0)
+      FROM producto A INNER JOIN producto_sucursal B ON (A.idProducto = B.idProducto)
+      LEFT JOIN (SELECT D.idProducto, D.total FROM ticket T INNER JOIN producto_ticket D ON (D.idTicket = T.idTicket)
+          WHERE T.idSucursal = _idSucursal AND T.estatus <> 4 AND DATE(T.fechaCreacion) BETWEEN _fechaInicial AND _fechaFinal
+        UNION ALL SELECT D.idProducto, D.total FROM remision R INNER JOIN producto_remision D ON (D.idRemision = R.idRemision)
+          WHERE R.idSucursal = _idSucursal AND R.estatus <> 4 AND DATE(R.fechaCreacion) BETWEEN _fechaInicial AND _fechaFinal) V ON (V.idProducto = A.idProducto)
+      WHERE B.idSucursal = _idSucursal AND A.estatus = 1 GROUP BY B.idProducto, B.idSucursal;
     SELECT SUM(venta) INTO total FROM producto_clasificacion WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;
     UPDATE producto_clasificacion SET porcentaje = IF(total > 0, venta * 100 / total, 0)
       WHERE idCalendarioClasificacion = _idCalendarioClasificacion AND idSucursal = _idSucursal;

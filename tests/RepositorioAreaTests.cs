@@ -45,5 +45,15 @@ namespace DataAccess.Tests
             Assert.Equal(1, new RepositorioArea().agregarQuitarArea(true, 33021, 33021, false, TipoConexion.Local));
             Assert.Empty(new RepositorioArea().empleadoAreas(33021, false, true, TipoConexion.Local));
         }
+
+        [Fact]
+        public void cadaLlamadaHaceSoloLoQuePiden()
+        {
+            var repositorio = new RepositorioArea();
+            Assert.Equal(1, repositorio.agregarQuitarArea(false, 33031, 33023, true, TipoConexion.Local));
+            Assert.Equal(1, repositorio.agregarQuitarArea(true, 33031, 33023, false, TipoConexion.Local));
+            Assert.Equal(1, repositorio.agregarQuitarArea(false, 33031, 33024, false, TipoConexion.Local));
+            Assert.Equal(1L, Db.scalar("select count(*) from empleado_area where idEmpleado=33031"));
+        }
     }
 }

@@ -105,7 +105,7 @@ namespace DataAccess.Tests
         [Fact]
         public void documentoContpaqiDeUnaRemisionTomaFolioUnaVezYSeActualiza()
         {
-            Db.execute("insert into datos_fiscales (idDatosFiscales,idCliente,nombreRazonSocial,correo) values (91210,912,'CLIENTE I12','cliente@i12'); insert into sucursal (idSucursal,descripcion,abreviatura) values (91210,'SUCURSAL I12','SI12')");
+            Db.execute("insert into datosfiscales (idDatosFiscales,idCliente,nombreRazonSocial,correo) values (91210,912,'CLIENTE I12','cliente@i12'); insert into sucursal (idSucursal,descripcion,abreviatura) values (91210,'SUCURSAL I12','SI12')");
             var repositorio = new RepositorioCFDIComprobante();
             var nuevo = repositorio.registrarDocumentoContpaqi(documento(TipoElemento.Remision, 91211, "DI12", 91210), TipoConexion.Local);
             Assert.Equal(1, nuevo.folio);
@@ -187,7 +187,7 @@ namespace DataAccess.Tests
         [Fact]
         public void programacionYCodigoDeFacturaDeUnElemento()
         {
-            Db.execute("insert into remision (idRemision,consecutivo,fechaCreacion) values (91231,88,'2024-05-06 10:00:00'); insert into datos_fiscales (idDatosFiscales,nombreRazonSocial,correo) values (91230,'PROGRAMADO I12','p@i12')");
+            Db.execute("insert into remision (idRemision,consecutivo,fechaCreacion) values (91231,88,'2024-05-06 10:00:00'); insert into datosfiscales (idDatosFiscales,nombreRazonSocial,correo) values (91230,'PROGRAMADO I12','p@i12')");
             var repositorio = new RepositorioCFDIComprobante();
             Func<long, bool, ProgramacionFactura> programacion = (idElemento, cliente) => new ProgramacionFactura
             {

@@ -26,7 +26,9 @@ namespace DataAccess.Tests
             Assert.StartsWith(string.Format("[{0:000}] - [", id), lista.Single(x => x.idCalendarioClasificacion == id).textoClasificacion);
 
             Db.execute("insert into producto (idProducto, codigoInterno, precioVenta) values (44000000000001001, 'I4CL1', 10), (44000000000001002, 'I4CL2', 10)");
-            Db.execute("insert into producto_sucursal (idProducto, idSucursal, promedioVentaDiario) values (44000000000001001, 4402, 1), (44000000000001002, 4402, 3)");
+            Db.execute("insert into producto_sucursal (idProducto, idSucursal) values (44000000000001001, 4402), (44000000000001002, 4402)");
+            Db.execute("insert into ticket (idTicket, identificador, consecutivo, idSucursal, fechaCreacion) values (44000000000001101, 1, 1, 4402, '2024-05-03')");
+            Db.execute("insert into producto_ticket (idTicket, idProducto, cantidad, total) values (44000000000001101, 44000000000001001, 10, 100), (44000000000001101, 44000000000001002, 30, 300)");
             DataTable renglones = repositorio.procesarInformacion(calendario, TipoConexion.Local);
             Assert.Equal(new[] { "I4CL2", "I4CL1" }, renglones.Rows.Cast<DataRow>().Select(r => r["codigoInterno"].ToString()));
             Assert.Equal(300.0, Convert.ToDouble(renglones.Rows[0]["venta"]));
@@ -39,6 +41,20 @@ namespace DataAccess.Tests
             Assert.Equal("A", repositorio.procesarInformacion(calendario, TipoConexion.Local).Rows[0]["clasificacion"]);
             calendario.idSucursal = 4403;
             Assert.Null(repositorio.procesarInformacion(calendario, TipoConexion.Local));
+        }
+
+        [Fact]
+        public void laVentaDelPeriodoDecideLaClasificacion()
+        {
+            Db.execute("insert into producto (idProducto, codigoInterno, precioVenta) values (44000000000001003, 'I16MAYO', 10), (44000000000001004, 'I16JUNIO', 1)");
+            Db.execute("insert into producto_sucursal (idProducto, idSucursal, promedioVentaDiario) values (44000000000001003, 4404, 0), (44000000000001004, 4404, 100)");
+            Db.execute("insert into ticket (idTicket, identificador, consecutivo, idSucursal, estatus, fechaCreacion) values (44000000000001103, 1, 1, 4404, 1, '2024-05-04'), (44000000000001104, 1, 2, 4404, 1, '2024-06-04'), (44000000000001105, 1, 3, 4404, 4, '2024-05-05')");
+            Db.execute("insert into producto_ticket (idTicket, idProducto, cantidad, total) values (44000000000001103, 44000000000001003, 5, 50), (44000000000001104, 44000000000001004, 100, 100), (44000000000001105, 44000000000001004, 100, 100)");
+            Db.execute("insert into remision (idRemision, idSucursal, estatus, fechaCreacion) values (44000000000001106, 4404, 3, '2024-05-06'), (44000000000001107, 4405, 3, '2024-05-06')");
+            Db.execute("insert into producto_remision (idRemision, idProducto, cantidad, total) values (44000000000001106, 44000000000001003, 1, 10), (44000000000001107, 44000000000001004, 100, 100)");
+            var mayo = new CalendarioClasificacion { idCalendarioClasificacion = 16, fechaInicial = new DateTime(2024, 5, 1), fechaFinal = new DateTime(2024, 5, 31), idSucursal = 4404, opcion = 1 };
+            var renglones = new RepositorioCalendarioClasificacion().procesarInformacion(mayo, TipoConexion.Local).Rows.Cast<DataRow>();
+            Assert.Equal(new[] { "I16MAYO:60", "I16JUNIO:0" }, renglones.Select(r => r["codigoInterno"] + ":" + r["venta"]));
         }
 
         [Fact]

@@ -1,3 +1,5 @@
+using Common.Entities;
+using Common.ValueObjects;
 using DataAccess.Repositories;
 using System.Linq;
 using Xunit;
@@ -17,6 +19,16 @@ namespace DataAccess.Tests
             Assert.Equal(-1, combo[0].idCategoria);
             Assert.Contains(combo, x => x.idCategoria == 4401);
             Assert.DoesNotContain(repositorio.catalogo(false), x => x.idCategoria == -1);
+        }
+
+        [Fact]
+        public void agregaYActualizaUnaCategoriaConSusSueldos()
+        {
+            var repositorio = new RepositorioCategoria();
+            Assert.Equal(1, repositorio.entityAdd(new Categoria { idCategoria = 4407, descripcion = "VENDEDOR", sueldoMinimo = 150, sueldoMaximo = 300 }, TipoConexion.Local));
+            Assert.Equal(1, repositorio.entityUpdate(new Categoria { idCategoria = 4407, descripcion = "VENDEDOR MOSTRADOR", sueldoMinimo = 180, sueldoMaximo = 350 }, TipoConexion.Local));
+            Assert.Equal("VENDEDOR MOSTRADOR", repositorio.entityList().Single(x => x.idCategoria == 4407).descripcion);
+            Assert.Equal("180.00-350.00", Db.scalar("select concat(sueldoMinimo,'-',sueldoMaximo) from categoria where idCategoria=4407"));
         }
     }
 }

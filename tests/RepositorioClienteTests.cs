@@ -134,5 +134,24 @@ namespace DataAccess.Tests
             Assert.Equal("NO", catalogo.esCliente);
             Assert.StartsWith("JUAREZ 7", catalogo.direccion);
         }
+
+        [Fact]
+        public void porRfcYPorClienteSeLeenLosCorreosGuardados()
+        {
+            Db.execute("insert into datosfiscales (idDatosFiscales,idCliente,rfc,correo,fechaCreacion,fechaModificacion) values (770017,770017,'FII770101BB7','',now(),now());" +
+                "insert into correo_datos_fiscales (idDatosFiscales,correo) values (770017,'guardado17@correo.mx')");
+            var repositorio = new RepositorioCliente();
+            Assert.Equal("guardado17@correo.mx", repositorio.obtenerDatosFiscales(0, 0, false, "FII770101BB7", true, TipoConexion.Local).correos.Single().correo);
+            Assert.Equal("guardado17@correo.mx", repositorio.obtenerDatosFiscales(770017, 0, false, "", false, TipoConexion.Local).correos.Single().correo);
+        }
+
+        [Fact]
+        public void actualizarRegimenFiscalDiceCuantosCambio()
+        {
+            Db.execute("insert into datosfiscales (idDatosFiscales,rfc,regimenFiscal) values (770018,'FII770101CC7','601')");
+            var repositorio = new RepositorioCliente();
+            Assert.Equal(1, repositorio.actualizarRegimenFiscal(770018, "612", "G03", TipoConexion.Local));
+            Assert.Equal(0, repositorio.actualizarRegimenFiscal(770019, "612", "G03", TipoConexion.Local));
+        }
     }
 }

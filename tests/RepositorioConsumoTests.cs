@@ -105,7 +105,7 @@ namespace DataAccess.Tests
             Assert.Equal(660062, leidos[0].productoReferencia);
 
             var otro = guardar("961", EstatusPrestamo.recibido);
-            var conceptos = new List<UsuarioConcepto> { new UsuarioConcepto { codigoConcepto = "'014'" } };
+            var conceptos = new List<UsuarioConcepto> { new UsuarioConcepto { codigoConcepto = "014" } };
             var lista = repositorio.listadoConsumos(6661, 6661, null, false, conceptos, TipoConexion.Local);
             Assert.Contains(lista, x => x.idConsumo == uniformes.idConsumo);
             Assert.DoesNotContain(lista, x => x.idConsumo == otro.idConsumo);
@@ -118,6 +118,22 @@ namespace DataAccess.Tests
 
             Assert.True(repositorio.terminarConsumos(new List<long> { otro.idConsumo }, "I6"));
             Assert.DoesNotContain(repositorio.listadoConsumos(6661, 6661, null, false, null, TipoConexion.Local), x => x.idConsumo == otro.idConsumo);
+        }
+
+        [Fact]
+        public void listadoPorConceptosDeTexto()
+        {
+            var conLetra = guardar("P01", EstatusPrestamo.recibido);
+            var lista = repositorio.listadoConsumos(6661, 6661, null, false, new List<UsuarioConcepto> { new UsuarioConcepto { codigoConcepto = "P01" } }, TipoConexion.Local);
+            Assert.Equal(conLetra.idConsumo, lista.Single().idConsumo);
+        }
+
+        [Fact]
+        public void listadoConTerminadosLosIncluye()
+        {
+            var terminado = guardar("961", EstatusPrestamo.recibido);
+            Assert.True(repositorio.terminarConsumos(new List<long> { terminado.idConsumo }, "I17"));
+            Assert.Contains(repositorio.listadoConsumos(6661, 6661, null, true, null, TipoConexion.Local), x => x.idConsumo == terminado.idConsumo);
         }
     }
 }

@@ -6,6 +6,7 @@ using Common.ValueObjects;
 using DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Xunit;
 
@@ -27,6 +28,17 @@ namespace DataAccess.Tests
             envia = "MOSTRADOR9", comentarios = "PORTON AZUL", estatus = FlujoPedido.PORPROCESAR, usuarioCreacion = "ENVIOS9", fechaCreacion = DateTime.Now, numeroViaje = 1,
             productosEnvio = new List<ProductoRemision> { new ProductoRemision { idProducto = 990911, cantidad = 2, cantidadEnviar = 2, precio = 180, importe = 360, subtotal = 360, total = 360 } }
         };
+
+        [Fact]
+        public void pedidosYCobrosEnElOrdenDeSusViajes()
+        {
+            Db.execute("insert into envio (idEnvio,idRemision,consecutivo,idSucursalOrigen,idSucursalDestino,tipo,numeroViaje,total,fechaCreacion) values " +
+                "(9916001,9916000,16,916,919,2,3,30,now()),(9916002,9916000,16,916,919,2,2,20,now()),(9916003,9916000,16,916,919,2,1,10,now())");
+            var repositorio = new RepositorioEnvio();
+            Assert.Equal(new[] { 1, 2, 3 }, repositorio.pedidosEnviados(916, DateTime.Today, DateTime.Today, TipoConexion.Nube, false, 16).Select(x => x.numeroViaje));
+            var cobros = repositorio.buscarEnviosCobro(919, DateTime.Today, DateTime.Today, TipoConexion.Nube).Rows.Cast<DataRow>().Where(x => x["idRemision"].ToString() == "9916000");
+            Assert.Equal(new[] { "10", "20", "30" }, cobros.Select(x => x["total"].ToString()));
+        }
 
         [Fact]
         public void registraUnEnvioYLoLlevaPorSuFlujoHastaEntregarlo()

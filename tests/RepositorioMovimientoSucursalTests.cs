@@ -59,6 +59,14 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void validarNoInsertaLasRemisionesDeOtraSucursal()
+        {
+            var deOtra = new RemisionSucursal { idRemision = 9290198, consecutivo = 1, idSucursal = 931, fechaCreacion = dia };
+            Assert.True(new RepositorioMovimientoSucursal().insertarRemisionesValidar(new List<RemisionSucursal> { deOtra }, 929));
+            Assert.Equal(0L, Db.scalar("select count(*) from remision where idRemision=9290198"));
+        }
+
+        [Fact]
         public void losTraspasosDelDiaSeLeenYSuFlujoSeCopiaSoloSiSalenDeLaSucursal()
         {
             Db.execute("insert into traspaso (idTraspaso,consecutivo,idSucursalOrigen,idSucursalDestino,estatus,total,fechaCreacion) values (9290201,41,929,930,1,80,'2031-09-09 09:00'),(9290202,42,930,929,1,20,'2031-09-09 09:30')");

@@ -27,6 +27,21 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void atenderUnaNotificacion()
+        {
+            Db.esperarNuevoId();
+            var repositorio = new RepositorioNotificacion();
+            var hoy = DateTime.Today;
+            var aviso = new Notificacion { tipo = TipoNotificacion.Aviso, mensaje = "AVISO I16", sucursalOrigen = new Sucursal { idSucursal = 3001 }, sucursalDestino = new Sucursal { idSucursal = 3002 }, usuarioCreacion = "I16", fechaCreacion = hoy, fechaModificacion = hoy, usuarioModificacion = "I16", inicioVigencia = hoy, finVigencia = hoy };
+            long id = repositorio.entityAdd(aviso, TipoConexion.Matriz);
+            aviso.estatus = EstatusNotificacion.Atendida;
+            aviso.comentarioEstatus = "REVISADO";
+            Assert.Equal(1, repositorio.entityUpdate(aviso, TipoConexion.Matriz));
+            Assert.Equal(EstatusNotificacion.Atendida, repositorio.notificaciones(hoy, new List<TipoNotificacion> { TipoNotificacion.Aviso }).Single(x => x.idNotificacion == id).estatus);
+            Assert.Equal("REVISADO", Db.scalar("select comentarioEstatus from notificacion where idNotificacion=" + id));
+        }
+
+        [Fact]
         public void solicitudDeCancelacionPendienteHastaAtenderse()
         {
             var repositorio = new RepositorioNotificacion();

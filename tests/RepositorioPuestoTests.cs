@@ -1,3 +1,5 @@
+using Common.Entities;
+using Common.ValueObjects;
 using DataAccess.Repositories;
 using System.Linq;
 using Xunit;
@@ -16,6 +18,17 @@ namespace DataAccess.Tests
             Assert.Equal("SELECCIONE...", combo[0].descripcion);
             Assert.DoesNotContain(repositorio.catalogo(false), x => x.idPuesto == -1);
             Assert.Equal("CAJERO I3", repositorio.entityList().Single(x => x.idPuesto == 3001).descripcion);
+        }
+
+        [Fact]
+        public void agregaYRenombraUnPuesto()
+        {
+            var repositorio = new RepositorioPuesto();
+            Assert.Equal(1, repositorio.entityAdd(new Puesto { descripcion = "CHOFER I16" }, TipoConexion.Local));
+            var chofer = repositorio.entityList().Single(x => x.descripcion == "CHOFER I16");
+            chofer.descripcion = "CHOFER REPARTO I16";
+            Assert.Equal(1, repositorio.entityUpdate(chofer, TipoConexion.Local));
+            Assert.Equal("CHOFER REPARTO I16", repositorio.entityList().Single(x => x.idPuesto == chofer.idPuesto).descripcion);
         }
     }
 }

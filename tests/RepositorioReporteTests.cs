@@ -172,6 +172,21 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void pedidosDelChoferJuntanLocalesYFrentes()
+        {
+            Db.execute("delete from flujo_remision where idRemision in (91361,91362);" +
+                "insert into flujo_remision (idRemision,numeroViaje,estatus,fechaRuta,chofer,idSucursalFrente) values (91361,1,4,'2013-01-13 09:00',91361,-1),(91362,1,4,'2013-01-13 10:00',91361,91301)");
+            remision(91361, 0, 91301, "'2013-01-12'", "'2013-01-13'");
+            remision(91362, 0, 91302, "'2013-01-12'", "'2013-01-13'", "esFrente=1");
+
+            var reporte = dto();
+            var pedidos = repositorio.reportePedidosChofer(reporte).reporte.Rows.Cast<DataRow>().Where(x => x["idChofer"].ToString() == "91361");
+            Assert.Equal(new[] { "LOCAL", "FRENTE" }, pedidos.Select(x => x["origen"].ToString()));
+            reporte.idElemento = 91361;
+            Assert.Equal(new[] { "LOCAL", "FRENTE" }, columna(repositorio.reporteElementos(reporte).reporte, "origen"));
+        }
+
+        [Fact]
         public void notificacionesDeFoliosRojosSegunLoQueElUsuarioVe()
         {
             remision(91351, 0, 91301, "'2013-01-13'", "'2013-01-13'");

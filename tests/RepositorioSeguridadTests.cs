@@ -34,6 +34,16 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void unPermisoSeTieneUnaSolaVez()
+        {
+            Db.execute("delete from usuario_permiso where usuario='I16_PERMISO'");
+            var repo = new RepositorioSeguridad();
+            repo.asignarPermiso("I16_PERMISO", "13");
+            repo.asignarPermiso("I16_PERMISO", "13");
+            Assert.Equal(new List<string> { "13" }, repo.obtenerPermisos("I16_PERMISO", TipoConexion.cx_BD_Mestra));
+        }
+
+        [Fact]
         public void usuarioDesconocidoInactivoOContrasenaIncorrecta()
         {
             Db.execute($"delete from usuario where idUsuario in (92401,92402); insert into usuario (idUsuario,username,password,estatus) values " +

@@ -48,5 +48,19 @@ namespace DataAccess.Tests
             Assert.Equal(-1, combo[0].idSucursal);
             Assert.Contains(combo, x => x.idSucursal == maximo + 10 && x.abreviatura == "MI3");
         }
+
+        [Fact]
+        public void laPrimeraSucursalSinIdTomaDiez()
+        {
+            Db.execute("create table sucursal_i17 as select * from sucursal; delete from sucursal");
+            try
+            {
+                Assert.Equal(10, new RepositorioSucursal().entityAdd(sucursal(0), TipoConexion.Normal));
+            }
+            finally
+            {
+                Db.execute("delete from sucursal; insert into sucursal select * from sucursal_i17; drop table sucursal_i17");
+            }
+        }
     }
 }

@@ -51,6 +51,15 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void unTicketCanceladoSeLeeConLaFechaDeSuCancelacion()
+        {
+            Db.execute("insert into ticket (idTicket,identificador,consecutivo,idSucursal,fechaCreacion) values (770197,1,2,7,'2031-01-02 10:00'); insert into producto (idProducto,codigoInterno) values (770102,'I17-1'); insert into producto_ticket (idTicket,idProducto,cantidad) values (770197,770102,1)");
+            var repositorio = new RepositorioTicket();
+            repositorio.cancelar(new Ticket { idTicket = 770197, motivoCancelacion = "ERROR", usuarioCancelacion = "CAJA17", fechaCancelacion = new DateTime(2031, 1, 5, 12, 0, 0), estatus = EstatusVentas.Cancelado });
+            Assert.Equal(new DateTime(2031, 1, 5, 12, 0, 0), repositorio.getEntityByParameters(new Ticket { idTicket = 770197 }).fechaCancelacion);
+        }
+
+        [Fact]
         public void ticketDesconocidoOSinProductos()
         {
             var repositorio = new RepositorioTicket();

@@ -17,5 +17,14 @@ namespace DataAccess.Tests
             Assert.Equal("DAO", UsuarioLoginCache.username);
             Assert.Equal(77, UsuarioLoginCache.idPersona);
         }
+
+        [Fact]
+        public void loginConIdsDeDieciochoDigitos()
+        {
+            Db.execute("insert into usuario (idUsuario,username,password,estatus,idEmpleado) values (312026121017581465,'DAO17','clave',1,112026121017581465)");
+            Assert.True(new UsuarioDao().login("DAO17", "clave"));
+            Assert.Equal(312026121017581465, UsuarioLoginCache.idUsuario);
+            Assert.Equal(112026121017581465, UsuarioLoginCache.idPersona);
+        }
     }
 }

@@ -242,9 +242,15 @@ namespace DataAccess.Repositories
             throw new NotSupportedException();
         }
 
-        public long entityUpdate(Notificacion entity, TipoConexion tipoConexion)
+        public long entityUpdate(Notificacion notificacion, TipoConexion tipoConexion)
         {
-            throw new NotSupportedException();
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@idNotificacion", notificacion.idNotificacion));
+            parameters.Add(new MySqlParameter("@estatus", notificacion.estatus));
+            parameters.Add(new MySqlParameter("@comentarioEstatus", notificacion.comentarioEstatus));
+            parameters.Add(new MySqlParameter("@fechaModificacion", notificacion.fechaModificacion));
+            parameters.Add(new MySqlParameter("@usuarioModificacion", notificacion.usuarioModificacion));
+            return ExecuteNonQuery(update.ToString(), tipoConexion);
         }
     }
 }

@@ -33,10 +33,10 @@ namespace DataAccess.Dao
                     {
                         while (rd.Read())
                         {
-                            Common.Cache.UsuarioLoginCache.idUsuario = rd.GetInt32(0);
+                            Common.Cache.UsuarioLoginCache.idUsuario = rd.GetInt64(0);
                             Common.Cache.UsuarioLoginCache.username = rd.GetString(1);
                             Common.Cache.UsuarioLoginCache.estatus = Convert.ToInt32(rd.GetString(2));
-                            Common.Cache.UsuarioLoginCache.idPersona = rd.GetInt32(3);                            
+                            Common.Cache.UsuarioLoginCache.idPersona = rd.GetInt64(3);                            
                         }
                         r = true;
                     }

@@ -4,5 +4,7 @@ namespace Common.Entities
     {
         public int idCategoria { get; set; }
         public string descripcion { get; set; }
+        public decimal sueldoMinimo { get; set; }
+        public decimal sueldoMaximo { get; set; }
     }
 }

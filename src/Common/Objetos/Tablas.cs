@@ -45,7 +45,7 @@ namespace Common.Objetos
         public const string CORREO_DATOS_FISCALES = "correo_datos_fiscales";
         public const string CORREO_SUCURSAL = "correo_sucursal";
         public const string CREDITO = "credito";
-        public const string DATOS_FISCALES = "datos_fiscales";
+        public const string DATOS_FISCALES = "datosfiscales";
         public const string DESPAGO = "despago";
         public const string DETALLE_AHORRO = "detalle_ahorro";
         public const string DETALLE_INGRESO = "detalle_ingreso";

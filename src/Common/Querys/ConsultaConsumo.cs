@@ -66,7 +66,7 @@ namespace Common.Querys
             }
             if (conceptos != null && conceptos.Count > 0)
             {
-                consulta.Append(string.Format(" and C.codigoConcepto in ({0})", string.Join(",", conceptos.Select(x => x.codigoConcepto))));
+                consulta.Append(string.Format(" and C.codigoConcepto in ({0})", string.Join(",", conceptos.Select(x => "'" + x.codigoConcepto + "'"))));
             }
             if (minimizarInformacion)
             {

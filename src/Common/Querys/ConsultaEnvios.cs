@@ -50,7 +50,7 @@ namespace Common.Querys
             return new StringBuilder(string.Format("select A.idEnvio,A.consecutivo,ifnull(B.descripcion,'') as descripcion,A.estatus,A.idRemision,A.fechaCancelacion,A.usuarioCancelacion,A.motivoCancelacion," +
                 "A.fechaCreacion,A.fechaEntrega,A.fechaPago,A.total,A.abono,A.restante,A.modoEnvio,case A.tipo when {5} then 'FRENTE' when {6} then 'COBRO' else 'SUCURSAL' end as tipoCadena," +
                 "ifnull(C.descripcion,'') as origen,A.comentarios,{2} as idSucursal,A.tipo,A.numeroViaje,A.viajeCompleto,A.viajePagado " +
-                "from {0} A left join {1} B on ({2}=B.idSucursal) left join {1} C on (A.idSucursalOrigen=C.idSucursal) where {3} and A.estatus{4}{7} order by A.fechaCreacion",
+                "from {0} A left join {1} B on ({2}=B.idSucursal) left join {1} C on (A.idSucursalOrigen=C.idSucursal) where {3} and A.estatus{4}{7} order by A.fechaCreacion,A.numeroViaje",
                 Tablas.ENVIO, Tablas.SUCURSAL, otraSucursal, filtroSucursal, (buscarCancelados ? "=" : "<>") + (int)FlujoPedido.CANCELADO, (int)TipoEnvio.FRENTE, (int)TipoEnvio.COBRO,
                 consecutivo > 0 ? " and A.consecutivo=@consecutivo" : " and date(A.fechaCreacion) between @fechaInicio and @fechaFin"));
         }
@@ -58,7 +58,7 @@ namespace Common.Querys
         public StringBuilder buscarEnviosCobro()
         {
             return new StringBuilder(string.Format("select idEnvio,idRemision,consecutivo,idSucursalOrigen,fechaEntrega,total,abono,restante,estatus,fechaPago,usuarioPago from {0} " +
-                "where tipo={1} and idSucursalDestino=@idSucusal and date(fechaCreacion) between @fechaInicio and @fechaFin order by fechaCreacion", Tablas.ENVIO, (int)TipoEnvio.COBRO));
+                "where tipo={1} and idSucursalDestino=@idSucusal and date(fechaCreacion) between @fechaInicio and @fechaFin order by fechaCreacion,numeroViaje", Tablas.ENVIO, (int)TipoEnvio.COBRO));
         }
 
         public StringBuilder replicarFlujo(int numeroViaje, long idEnvioReplica)

@@ -141,7 +141,7 @@ namespace Common.Querys
         public StringBuilder asignacionesUsuario(bool todos)
         {
             return new StringBuilder(string.Format("select B.consecutivo as Consecutivo,A.estatus as Estatus,A.chofer as Chofer,A.fechaGuardado as Fecha from {0} A inner join {1} B on (A.idRemision=B.idRemision) " +
-                "where A.usuarioAsignado=@usuario{2} order by A.fechaGuardado", Tablas.FLUJO_REMISION, Tablas.REMISION, todos ? "" : " and A.estatus not in (5,6,7,8,9,10,11,12,13,14)"));
+                "where A.usuarioAsignado=@usuario{2} order by A.fechaGuardado,A.numeroViaje", Tablas.FLUJO_REMISION, Tablas.REMISION, todos ? "" : " and A.estatus not in (5,6,7,8,9,10,11,12,13,14)"));
         }
     }
 }

@@ -336,7 +336,7 @@ namespace Common.Querys
         /// </summary>
         private static string pedidosChofer(bool frentes, string condicion)
         {
-            return string.Format("select '{0}' as origen, R.consecutivo, F.numeroViaje, F.chofer as idChofer, {1} as chofer, {2} as cliente, R.total, F.fechaRuta, F.fechaEntregado, F.estatus " +
+            return string.Format("select cast('{0}' as char(6)) as origen, R.consecutivo, F.numeroViaje, F.chofer as idChofer, {1} as chofer, {2} as cliente, R.total, F.fechaRuta, F.fechaEntregado, F.estatus " +
                 "from {3} R inner join {4} F on (F.idRemision=R.idRemision) left join {5} E on (E.idEmpleado=F.chofer) left join {6} P on (P.idPersona=E.idPersona) " +
                 "left join {7} C on (C.idCliente=R.idCliente) left join {6} Q on (Q.idPersona=C.idPersona) where R.estatus<>4 and {8} and {9} order by chofer, F.fechaRuta",
                 frentes ? "FRENTE" : "LOCAL", nombre("P"), nombre("Q"), Tablas.REMISION, Tablas.FLUJO_REMISION, Tablas.EMPLEADO, Tablas.PERSONA, Tablas.CLIENTE,

@@ -47,7 +47,7 @@ namespace DataAccess.Repositories
             selectValidarClienteEmpleado = new StringBuilder(String.Format("select idEmpleadoCliente, idEmpleado, idCliente from {0} where idCliente=@idCliente", Tablas.EMPLEADO_CLIENTE));
             insertarClienteEmpleado = new StringBuilder(String.Format("insert into {0}(idCliente, idEmpleado) values (@idCliente,@idEmpleado) ", Tablas.EMPLEADO_CLIENTE));
             updateAsignarDatosFiscalesCliente = new StringBuilder(String.Format("update {0} set idCliente=@idCliente,fechaModificacion=@fechaModificacion,usuarioModificacion=@usuarioModificacion where idDatosFiscales=@idDatosFiscales ", Tablas.DATOS_FISCALES));
-            selectValidacionRelacionExistente = new StringBuilder(String.Format("select idCliente from {0} where idCliente=@idCliente and idDatosFiscales in (@idDatosFiscales) ", Tablas.DATOS_FISCALES));
+            selectValidacionRelacionExistente = new StringBuilder(String.Format("select idCliente from datosfiscales where idCliente=@idCliente and idDatosFiscales in (@idDatosFiscales) ", Tablas.DATOS_FISCALES));
         }
 
 
@@ -526,7 +526,7 @@ namespace DataAccess.Repositories
                 datosFiscales.usuarioModificacion = row["usuarioModificacion"].ToString();
                 datosFiscales.regimenFiscal = row["regimenFiscal"].ToString();
                 datosFiscales.usoCfdi = row["usoCfdi"].ToString();
-                datosFiscales.correos = obtenerGuardarCorreosDatosFiscales(null, idDatosFiscales, AccionesEntidad.CONSULTAR, tipoConexion);
+                datosFiscales.correos = obtenerGuardarCorreosDatosFiscales(null, datosFiscales.idDatosFiscales, AccionesEntidad.CONSULTAR, tipoConexion);
                 datosFiscales.correos = agregarCorreosBase(datosFiscales);
             }
             return datosFiscales;
@@ -576,7 +576,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@usoCfdi", usoCfdi));
             int cant = ExecuteNonQuery(new ConsultaCliente().actualizarRegimenFiscal().ToString(), tipoConexion);
 
-            return result;
+            return cant;
         }
 
 

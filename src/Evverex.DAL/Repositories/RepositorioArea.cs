@@ -201,6 +201,7 @@ namespace DataAccess.Repositories
             parameters = new List<MySqlParameter>();
             parameters.Add(new MySqlParameter("@idArea", idArea));
             parameters.Add(new MySqlParameter("@idEmpleado", idEmpleado));
+            accionAgregarQuitarArea = new StringBuilder(vieneDeEmpleado ? "" : string.Format(@"insert into {0} (idEmpleado, idArea) values (@idEmpleado, @idArea)", Tablas.EMPLEADO_AREA));
 
             if (eliminar)
             {

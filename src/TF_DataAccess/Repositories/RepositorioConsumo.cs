@@ -243,7 +243,7 @@ namespace DataAccess.Repositories
                 parameters.Add(new MySqlParameter("@fechaInicio",nomina.fechaInicio.ToString("yyyy-MM-dd")));
                 minimizarInformacion = nomina.estatus == EstatusNomina.cerrada;
             }
-            DataTable dt = ExecuteReaderParameters(new ConsultaConsumo().listadoConsumos(0, idEmpleado, idSucursal, 0, minimizarInformacion,false,conceptos).ToString(), tipoConexion);
+            DataTable dt = ExecuteReaderParameters(new ConsultaConsumo().listadoConsumos(0, idEmpleado, idSucursal, 0, minimizarInformacion,mostrarTerminados,conceptos).ToString(), tipoConexion);
             Consumo consumo = null;
             if (dt != null && dt.Rows.Count > 0)
             {

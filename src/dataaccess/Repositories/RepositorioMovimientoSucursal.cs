@@ -98,7 +98,7 @@ namespace DataAccess.Repositories
 
         public bool insertarRemisionesValidar(IEnumerable<RemisionSucursal> remisiones, long idSucursal)
         {
-            registrarRemisionSucursalFaltantes(remisiones, TipoConexion.Nube);
+            registrarRemisionSucursalFaltantes(remisiones.Where(x => x.idSucursal == idSucursal), TipoConexion.Nube);
             return !remisionesNoExistentes(remisiones, idSucursal, TipoConexion.Nube).Any();
         }
 

@@ -72,7 +72,9 @@ namespace DataAccess.Repositories
 
         public long entityAdd(Puesto entity, TipoConexion tipoConexion)
         {
-            throw new NotSupportedException();
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@descripcion", entity.descripcion));
+            return this.ExecuteNonQuery(insert.ToString(), tipoConexion);
         }
 
         public int entityRemove(long id, TipoConexion tipoConexion)
@@ -82,7 +84,10 @@ namespace DataAccess.Repositories
 
         public long entityUpdate(Puesto entity, TipoConexion tipoConexion)
         {
-            throw new NotSupportedException();
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@idPuesto", entity.idPuesto));
+            parameters.Add(new MySqlParameter("@descripcion", entity.descripcion));
+            return this.ExecuteNonQuery(update.ToString(), tipoConexion);
         }
     }
 }

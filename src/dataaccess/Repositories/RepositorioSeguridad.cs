@@ -33,7 +33,7 @@ namespace DataAccess.Repositories
             selectUsuario = new StringBuilder(string.Format("select idUsuario, username, password, estatus, idEmpleado from {0} where username=@username", Tablas.USUARIO));
             selectMenusPermisos = new StringBuilder("select idPermiso, descripcion, padre from permiso where padre=@padre order by idPermiso");
             selectPermisos = new StringBuilder(string.Format("select permiso from {0} where usuario=@usuario order by permiso", Tablas.USUARIO_PERMISO));
-            insertPermiso = new StringBuilder(string.Format("insert into {0} (usuario, permiso) values (@usuario, @permiso)", Tablas.USUARIO_PERMISO));
+            insertPermiso = new StringBuilder(string.Format("insert into {0} (usuario, permiso) select @usuario, @permiso from dual where not exists (select 1 from {0} where usuario=@usuario and permiso=@permiso)", Tablas.USUARIO_PERMISO));
             deletePermiso = new StringBuilder(string.Format("delete from {0} where usuario=@usuario and permiso=@permiso", Tablas.USUARIO_PERMISO));
             selectSucursales = new StringBuilder(string.Format("select idSucursal from {0} where usuario=@usuario order by idSucursal", Tablas.USUARIO_SUCURSAL));
         }

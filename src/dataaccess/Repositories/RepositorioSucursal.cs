@@ -24,7 +24,7 @@ namespace DataAccess.Repositories
             insert = new StringBuilder(string.Format("insert into {0} (idSucursal,descripcion,telefono,propietario,correo,fax,rfc,cp,idEmpresa,fechaCreacion,usuarioCreacion,fechaModificacion,usuarioModificacion,abreviatura,idEstado) values (@idSucursal,@descripcion,@telefono,@propietario,@correo,@fax,@rfc,@cp,@idEmpresa,@fechaCreacion,@usuarioCreacion,@fechaModificacion,@usuarioModificacion,@abreviatura,@idEstado)", Tablas.SUCURSAL));
             select = new StringBuilder(string.Format("select idSucursal, descripcion, telefono, propietario, correo, rfc, abreviatura from {0}", Tablas.SUCURSAL));
             selectSucursalPorId = new StringBuilder(string.Format("select A.idSucursal,A.descripcion,A.telefono,A.propietario,A.correo,A.fax,A.rfc,A.cp,A.idEmpresa,A.fechaCreacion,A.usuarioCreacion,A.fechaModificacion,A.usuarioModificacion,A.abreviatura,B.idEstado, B.descripcion as estado from {0} A inner join {1} B on (A.idEstado=B.idEstado) where idSucursal=@idSucursal", Tablas.SUCURSAL, Tablas.ESTADO));
-            selectObtenerId = new StringBuilder(string.Format("select max(idSucursal)+10 as idSucursal from {0}", Tablas.SUCURSAL));
+            selectObtenerId = new StringBuilder(string.Format("select ifnull(max(idSucursal),0)+10 as idSucursal from {0}", Tablas.SUCURSAL));
         }
 
         public IEnumerable<Sucursal> catalogo(bool esCombo)

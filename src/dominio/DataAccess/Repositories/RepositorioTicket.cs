@@ -34,11 +34,11 @@ namespace DataAccess.Repositories
 
             selectSecuenciaIdentificador = new StringBuilder("select date_format(NOW(),'%y%m%d') as identificador, obtenerSecuencia('TICKET',@idSucursal) as consecutivo, CONCAT(@CODIGO_MODELO,left(date_format(NOW(3),'%Y%m%d%H%i%s%f'),16)) as idTicket");
 
-            selectTicket = new StringBuilder(string.Format("select idTicket, identificador,consecutivo,monto,descuento,pagado,atiende,estatus,numeroImpresion,fechaCreacion,usuarioPago,fechaPago,impreso,idSucursal "+
+            selectTicket = new StringBuilder(string.Format("select idTicket, identificador,consecutivo,monto,descuento,pagado,atiende,estatus,numeroImpresion,fechaCreacion,fechaCancelacion,usuarioPago,fechaPago,impreso,idSucursal "+
                 "from {0} " +
                 "where identificador=@identificador and consecutivo=@consecutivo and idSucursal=@idSucursal",Tablas.TICKET)); 
 
-            selectTicketPorId = new StringBuilder(string.Format("select idTicket, identificador,consecutivo,monto,descuento,pagado,atiende,estatus,numeroImpresion,fechaCreacion,usuarioPago,fechaPago,impreso,idSucursal " +
+            selectTicketPorId = new StringBuilder(string.Format("select idTicket, identificador,consecutivo,monto,descuento,pagado,atiende,estatus,numeroImpresion,fechaCreacion,fechaCancelacion,usuarioPago,fechaPago,impreso,idSucursal " +
                "from {0} " +
                "where idTicket=@idTicket", Tablas.TICKET));
 
@@ -194,7 +194,7 @@ namespace DataAccess.Repositories
                 ticket.estatus = (EstatusVentas)int.Parse(row["estatus"].ToString());
                 ticket.numeroImpresion = int.Parse(row["numeroImpresion"].ToString());
                 ticket.fechaCreacion = Convert.ToDateTime(row["fechaCreacion"].ToString());
-                ticket.fechaCancelacion = Convert.ToDateTime(row["fechaCreacion"].ToString());
+                ticket.fechaCancelacion = Convert.ToDateTime(row["fechaCancelacion"].ToString());
                 ticket.usuarioPago = row["usuarioPago"].ToString();
                 ticket.impreso = bool.Parse(row["impreso"].ToString());
                 ticket.idSucursal = long.Parse(row["idSucursal"].ToString());

@@ -2,6 +2,7 @@ using Common.Entities;
 using Common.Objetos;
 using Common.ValueObjects;
 using DataAccess.Contracts;
+using MySql.Data.MySqlClient;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -67,7 +68,12 @@ namespace DataAccess.Repositories
 
         public long entityAdd(Categoria entity, TipoConexion tipoConexion)
         {
-            throw new System.NotSupportedException();
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@idCategoria", entity.idCategoria));
+            parameters.Add(new MySqlParameter("@descripcion", entity.descripcion));
+            parameters.Add(new MySqlParameter("@sueldoMinimo", entity.sueldoMinimo));
+            parameters.Add(new MySqlParameter("@sueldoMaximo", entity.sueldoMaximo));
+            return ExecuteNonQuery(insert.ToString(), tipoConexion);
         }
 
         public int entityRemove(long id, TipoConexion tipoConexion)
@@ -77,7 +83,12 @@ namespace DataAccess.Repositories
 
         public long entityUpdate(Categoria entity, TipoConexion tipoConexion)
         {
-            throw new System.NotSupportedException();
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@idCategoria", entity.idCategoria));
+            parameters.Add(new MySqlParameter("@descripcion", entity.descripcion));
+            parameters.Add(new MySqlParameter("@sueldoMinimo", entity.sueldoMinimo));
+            parameters.Add(new MySqlParameter("@sueldoMaximo", entity.sueldoMaximo));
+            return ExecuteNonQuery(update.ToString(), tipoConexion);
         }
     }
 }
