@@ -96,7 +96,7 @@ namespace DataAccess.Repositories
                     notificaciones.Add(new Notificacion
                     {
                         idNotificacion=long.Parse(row["idNotificacion"].ToString()),
-                        tipo=(TipoNotificacion)int.Parse(row["descripcion"].ToString()),
+                        tipo=(TipoNotificacion)int.Parse(row["tipo"].ToString()),
                         mensaje=row["mensaje"].ToString(),
                         sucursalOrigen=new Sucursal { idSucursal=long.Parse(row["idSucursalOrigen"].ToString())},
                         sucursalDestino=new Sucursal { idSucursal=long.Parse(row["idSucursalDestino"].ToString())},
