@@ -283,6 +283,10 @@ namespace DataAccess.Tests
 
             var historial = repositorio.reporteHistorialInventario(dto()).Rows.Cast<DataRow>().Where(x => x["codigoInterno"].ToString().StartsWith("M13")).ToList();
             Assert.Equal(new[] { "5", "3" }, historial.Select(x => x["existencia"].ToString()));
+            var dosDias = dto();
+            dosDias.fechaInicio = dia.AddDays(-1);
+            historial = repositorio.reporteHistorialInventario(dosDias).Rows.Cast<DataRow>().Where(x => x["codigoInterno"].ToString().StartsWith("M13")).ToList();
+            Assert.Equal(new[] { "5", "3" }, historial.Select(x => x["existencia"].ToString()));
         }
     }
 }

@@ -1428,22 +1428,21 @@ namespace DataAccess.Repositories
                 reporteDTO.esTraspaso = false;
                 reporteDTO.esFrentes = false;
                 tbDatos = ExecuteReaderParameters(new ConsultaReporte().informacionPendientesEntregadosTodos(reporteDTO).ToString(), TipoConexion.Local);
-                tbNuevo = tbDatos.Copy();
-                tbNuevo.Columns["impresoProceso"].DataType = typeof(decimal);
+                tbNuevo = copiarImpresoDecimal(tbDatos);
                 tbNuevo.PrimaryKey = null;
 
                 reporteDTO.esFrentes = true;
                 tbDatos = ExecuteReaderParameters(new ConsultaReporte().informacionPendientesEntregadosTodos(reporteDTO).ToString(), TipoConexion.Foraneo);
                 tbDatos.PrimaryKey = null;
                 tbNuevo.PrimaryKey = null;
-                tbDatos.Columns["impresoProceso"].DataType = typeof(decimal);
+                tbDatos = copiarImpresoDecimal(tbDatos);
                 tbNuevo.Merge(tbDatos);
 
                 reporteDTO.esTraspaso = true;
                 tbDatos = ExecuteReaderParameters(new ConsultaReporte().informacionPendientesEntregadosTodos(reporteDTO).ToString(), TipoConexion.Local);
                 tbDatos.PrimaryKey = null;
                 tbNuevo.PrimaryKey = null;
-                tbDatos.Columns["impresoProceso"].DataType = typeof(decimal);
+                tbDatos = copiarImpresoDecimal(tbDatos);
                 tbNuevo.Merge(tbDatos);
                 tbDatos = tbNuevo.Copy();
             }
@@ -1455,12 +1454,23 @@ namespace DataAccess.Repositories
             return tbDatos;
         }
 
+        private DataTable copiarImpresoDecimal(DataTable origen)
+        {
+            DataTable destino = origen.Clone();
+            destino.Columns["impresoProceso"].DataType = typeof(decimal);
+            foreach (DataRow dr in origen.Rows)
+            {
+                destino.Rows.Add(dr.ItemArray);
+            }
+            return destino;
+        }
+
         public DataTable reporteHistorialInventario(ReporteDTO reporteDTO)
         {
             parameters = new List<MySql.Data.MySqlClient.MySqlParameter>()
             {
                 new MySql.Data.MySqlClient.MySqlParameter("@fechaInicio",reporteDTO.fechaInicio.ToString("yyyy-MM-dd")),
-                new MySql.Data.MySqlClient.MySqlParameter("@fechaFin",reporteDTO.fechaInicio.ToString("yyyy-MM-dd"))
+                new MySql.Data.MySqlClient.MySqlParameter("@fechaFin",reporteDTO.fechaFin.ToString("yyyy-MM-dd"))
             };
 
             if (reporteDTO.esCancelados)
