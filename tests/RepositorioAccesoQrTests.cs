@@ -18,6 +18,7 @@ namespace DataAccess.Tests
             repositorio.guardar(new AccesoQr { idRemision = 33041, consecutivo = 5, numeroViaje = 1, idSucursal = 33041, usuarioCreacion = "CHOFER_I3", usuarioModificacion = "CHOFER_I3", estatus = EstatusQr.PENDIENTE });
             var qr = new AccesoQr { idRemision = 33041, numeroViaje = 1 };
             Assert.Equal(5, repositorio.validacion(qr).consecutivo);
+            Assert.Equal("CHOFER_I3", repositorio.validacion(qr).usuarioModificacion);
             Assert.Null(repositorio.validacion(new AccesoQr { idRemision = 33041, numeroViaje = 2 }));
 
             var propia = repositorio.listadoNotificaciones("CHOFER_I3", 33041, new List<string>()).Single();

@@ -12,7 +12,7 @@ namespace Common.Querys
     {
         private const string ACCESO_QR = "acceso_qr";
         private const string REPORTE_LOGISTICA_TALLER = "reporte_logistica_taller";
-        private string campos = "Q.idAccesoQr, Q.idRemision, Q.consecutivo, Q.numeroViaje, Q.idSucursal, Q.usuarioCreacion, Q.fechaCreacion, Q.fechaModificacion, Q.estatus";
+        private string campos = "Q.idAccesoQr, Q.idRemision, Q.consecutivo, Q.numeroViaje, Q.idSucursal, Q.usuarioCreacion, Q.fechaCreacion, Q.usuarioModificacion, Q.fechaModificacion, Q.estatus";
         private string nombre = "concat_ws(' ', P.nombre, P.apellidoPaterno, P.apellidoMaterno)";
 
         public StringBuilder validacion()
@@ -66,7 +66,7 @@ namespace Common.Querys
         public StringBuilder listadoReportesTaller(string usuario)
         {
             return new StringBuilder(string.Format("select T.idReporteLogisticaTaller as idAccesoQr, T.idReporteLogisticaTaller, T.consecutivo, T.lugar, T.cargado, T.noOrillado, T.idSucursal, ifnull({0},'') as chofer, " +
-                "T.fechaCreacion, T.fechaModificacion, T.estatus, ifnull(K.codigoInterno,'') as cliente, T.telefono, concat_ws(' - ', T.fallaGeneral, T.posibleFalla, T.comentarios) as detalles, T.urlMaps " +
+                "T.fechaCreacion, T.usuarioModificacion, T.fechaModificacion, T.estatus, ifnull(K.codigoInterno,'') as cliente, T.telefono, concat_ws(' - ', T.fallaGeneral, T.posibleFalla, T.comentarios) as detalles, T.urlMaps " +
                 "{1} order by T.fechaCreacion", nombre, reportesPendientes(usuario)));
         }
 
