@@ -126,11 +126,11 @@ namespace DataAccess.Repositories
                     List<string> values = new List<string>();
                     foreach (ProductoAdquisicion p in adquisicionEmpleado.productosAdquisicion)
                     {
-                        values.Add(String.Format("({0},{1},{2},{3},{4})", adquisicionEmpleado.idAdquisicionEmpleado, p.idProducto, p.cantidad, p.precio, p.importe));
+                        values.Add(String.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4})", adquisicionEmpleado.idAdquisicionEmpleado, p.idProducto, p.cantidad, p.precio, p.importe));
                     }
                     insertProductoAdquisicion.Append(String.Join(",", values));
                     insertProductoAdquisicion.Append(";");
-                    result = ExecuteNonQuery(insertProductoAdquisicion.ToString(), TipoConexion.LOCAL);
+                    result = ExecuteNonQuery(insertProductoAdquisicion.ToString(), tipoConexion);
                 }
 
                 result = adquisicionEmpleado.idAdquisicionEmpleado;
