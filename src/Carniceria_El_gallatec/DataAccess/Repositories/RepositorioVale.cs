@@ -177,7 +177,7 @@ namespace DataAccess.Repositories
                     }
                     insertProductoVale.Append(string.Join(",", lp));
                     insertProductoVale.Append(";");
-                    result = ExecuteNonQuery(insertProductoVale.ToString(), TipoConexion.Local);
+                    result = ExecuteNonQuery(insertProductoVale.ToString(), tipoConexion);
 
                 }
                 result = vale.consecutivo;
