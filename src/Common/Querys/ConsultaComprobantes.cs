@@ -235,7 +235,7 @@ namespace Common.Querys
 
         private static string texto(string valor)
         {
-            return (valor ?? "").Replace("'", "''");
+            return (valor ?? "").Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
