@@ -81,7 +81,7 @@ namespace Common.Querys
 
         private static string texto(string valor)
         {
-            return (valor ?? "").Replace("'", "''");
+            return (valor ?? "").Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }
