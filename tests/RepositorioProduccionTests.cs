@@ -27,7 +27,7 @@ namespace DataAccess.Tests
             var produccion = new Produccion { solicita = "ANA", entrega = "LUIS", revisa = "", comentarios = "CORTE", fechaCreacion = DateTime.Now, usuarioCreacion = "I6", fechaModificacion = DateTime.Now,
                 productoBase = new ProductoVenta { idProducto = "660051", cantidad = 3 },
                 productos = new List<ProductoProduccion> { new ProductoProduccion { producto = new ProductoVenta { idProducto = "660052" }, cantidadSolicitada = 6, comentarios = "de 'medio'" },
-                                                           new ProductoProduccion { producto = new ProductoVenta { idProducto = "660053" }, cantidadSolicitada = 2 } } };
+                                                           new ProductoProduccion { producto = new ProductoVenta { idProducto = "660053" }, cantidadSolicitada = 2, comentarios = @"tubo 1\2" } } };
             Assert.True(repositorio.entityAdd(produccion, TipoConexion.Local) > 0);
             return produccion;
         }
@@ -41,6 +41,7 @@ namespace DataAccess.Tests
             Assert.True(produccion.productoBase.esBase);
             Assert.Equal(new[] { "I6-P1", "I6-P2" }, produccion.productos.Select(x => x.producto.codigoInterno));
             Assert.Equal("de 'medio'", produccion.productos[0].comentarios);
+            Assert.Equal(@"tubo 1\2", produccion.productos[1].comentarios);
 
             produccion.estatus = (EstatusOrden)1;
             produccion.revisa = "JEFE";

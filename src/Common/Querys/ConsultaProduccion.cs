@@ -42,7 +42,7 @@ namespace Common.Querys
         public StringBuilder insertarProductos(List<ProductoProduccion> productos)
         {
             return new StringBuilder(string.Format("insert into {0} (idProduccion,idProducto,cantidadSolicitada,cantidadProducida,comentarios) values {1}", PRODUCTO_PRODUCCION,
-                string.Join(",", productos.Select(x => string.Format(CultureInfo.InvariantCulture, "(@idProduccion,{0},{1},{2},'{3}')", long.Parse(x.producto.idProducto), x.cantidadSolicitada, x.cantidadProducida, (x.comentarios ?? "").Replace("'", "''"))))));
+                string.Join(",", productos.Select(x => string.Format(CultureInfo.InvariantCulture, "(@idProduccion,{0},{1},{2},'{3}')", long.Parse(x.producto.idProducto), x.cantidadSolicitada, x.cantidadProducida, (x.comentarios ?? "").Replace("\\", "\\\\").Replace("'", "''"))))));
         }
 
         /// <summary>
