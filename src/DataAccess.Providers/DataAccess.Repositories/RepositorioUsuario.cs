@@ -36,7 +36,7 @@ namespace DataAccess.Repositories
             insert = new StringBuilder($"insert into {Objetos.Tablas.USUARIO} (idUsuario,username,password,intentos,estatus,idEmpleado,usuarioCreacion,fechaCreacion,usuarioModificacion,fechaModificacion,clavePersonal) values (@idUsuario,@username,@password,@intentos,@estatus,@idEmpleado,@usuarioCreacion,@fechaCreacion,@usuarioModificacion,@fechaModificacion,@clavePersonal)");
             insertSucursal = new StringBuilder($"insert into {Objetos.Tablas.USUARIO_SUCURSAL} (usuario,idSucursal) select @usuario, idSucursal from {Objetos.Tablas.SUCURSAL} ");
             validacionUsuario = new StringBuilder($"select idUsuario from {Objetos.Tablas.USUARIO} where username=@username");
-            delete = new StringBuilder($"delete from {Objetos.Tablas.USUARIO} where id=@id");
+            delete = new StringBuilder($"delete from {Objetos.Tablas.USUARIO} where idUsuario=@id");
             selectUsuarioPorId = new StringBuilder($"select idUsuario,username,password,intentos,estatus,idEmpleado,usuarioCreacion,fechaCreacion,usuarioModificacion,fechaModificacion,clavePersonal from {Objetos.Tablas.USUARIO} where idUsuario=@idUsuario");
             selectUsuarioPorPuesto = new StringBuilder($"select A.username from {Objetos.Tablas.USUARIO} A inner join {Objetos.Tablas.EMPLEADO} B on (A.idEmpleado=B.idEmpleado) where B.idPuesto in ");
         }
