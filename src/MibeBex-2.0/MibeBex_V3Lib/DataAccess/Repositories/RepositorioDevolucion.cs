@@ -9,6 +9,7 @@ using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -115,7 +116,7 @@ namespace DataAccess.Repositories
                     List<String> lstProductos = new List<string>();
                     foreach (ProductoDevolucion productoDevolucion in devolucion.productosDevolucion)
                     {
-                        lstProductos.Add(String.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9})", devolucion.idDevolucion, productoDevolucion.idProducto, productoDevolucion.cantidad,
+                        lstProductos.Add(String.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9})", devolucion.idDevolucion, productoDevolucion.idProducto, productoDevolucion.cantidad,
                             productoDevolucion.cantidadDevolver, productoDevolucion.precio,
                             productoDevolucion.importe, productoDevolucion.iva, productoDevolucion.subtotal, productoDevolucion.descuento, productoDevolucion.total));
                     }
