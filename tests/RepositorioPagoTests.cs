@@ -51,6 +51,11 @@ namespace DataAccess.Tests
             Assert.Equal(2L, Db.scalar("select count(*) from pago where idElemento=880002"));
             Assert.Equal(2L, Db.scalar("select count(*) from pago where idElemento=880003"));
             Assert.Equal(1L, Db.scalar("select count(*) from pago where idElemento=880004"));
+
+            var enCentro = pago(880005, 10);
+            enCentro.contieneFrente = true;
+            repositorio.pagar(new List<Pago> { enCentro }, TipoConexion.Centro);
+            Assert.Equal(1L, Db.scalar("select count(*) from pago where idElemento=880005"));
         }
 
         [Fact]

@@ -101,7 +101,8 @@ namespace DataAccess.Repositories
                 foreach (Pago pago in pagos)
                 {
                     entityAdd(pago, tipoConexion);
-                    if (pagos.Where(x => x.contieneFrente).Count() > 0)
+                    if (pagos.Where(x => x.contieneFrente).Count() > 0 && tipoConexion != TipoConexion.Centro
+                        && !((pago.elemento == Elemento.Reposicion || pago.elemento == Elemento.MGV) && tipoConexion == TipoConexion.Planta))
                     {
                         entityAdd(pago, TipoConexion.Centro);
                     }
@@ -228,7 +229,8 @@ namespace DataAccess.Repositories
             }
 
             eliminoPago += ExecuteNonQuery(deleteForDespago.ToString(), tipoConexion, "");
-            eliminoPago += ExecuteNonQuery(deleteForDespago.ToString(), TipoConexion.Centro, "");
+            if (tipoConexion != TipoConexion.Centro)
+                eliminoPago += ExecuteNonQuery(deleteForDespago.ToString(), TipoConexion.Centro, "");
             if(eliminoPago > 0)
             {
                 eliminoPago += ExecuteNonQuery(updateForDespago.ToString(), tipoConexion, "");
