@@ -103,6 +103,9 @@ namespace DataAccess.Tests
             Assert.Equal(new[] { "I6-BATA", "I6-GAFETE" }, leidos.Select(x => x.codigoInterno));
             Assert.Equal(new[] { "I6-C2", "" }, leidos.Select(x => x.codigoProducto));
             Assert.Equal(660062, leidos[0].productoReferencia);
+            uniformes.productos.RemoveAt(1);
+            Assert.Equal(uniformes.idConsumo, repositorio.entityUpdate(uniformes, TipoConexion.Local));
+            Assert.Equal(new[] { "I6-BATA" }, repositorio.productosConsumo(uniformes.idConsumo, "014", TipoConexion.Local).Select(x => x.codigoInterno));
 
             var otro = guardar("961", EstatusPrestamo.recibido);
             var conceptos = new List<UsuarioConcepto> { new UsuarioConcepto { codigoConcepto = "014" } };

@@ -223,7 +223,7 @@ namespace DataAccess.Repositories
             if (resultado > 0)
             {
                 this.guardarMovimientos(consumo, tipoConexion);
-                if (consumo.codigoConcepto.Equals("008"))
+                if (consumo.codigoConcepto.Equals("008") || consumo.codigoConcepto.Equals("014") || consumo.codigoConcepto.Equals("026"))
                 {
                     this.guardarProductosConsumo(consumo, tipoConexion);
                 }
