@@ -1724,7 +1724,7 @@ namespace DataAccess.Repositories
                 return seccionFactura;
             }
 
-            seccionFactura.productos.ForEach(x => x.idSeccionFactura = seccionFactura.idSeccionFactura);
+            seccionFactura.productos?.ForEach(x => x.idSeccionFactura = seccionFactura.idSeccionFactura);
 
             if (seccionFactura.productos != null && seccionFactura.productos.Count() > 0)
             {
@@ -1766,7 +1766,7 @@ namespace DataAccess.Repositories
                     return seccionFactura;
                 }
 
-                seccionFactura.productos.ForEach(x => x.idSeccionFactura = seccionFactura.idSeccionFactura);
+                seccionFactura.productos?.ForEach(x => x.idSeccionFactura = seccionFactura.idSeccionFactura);
 
                 if (seccionFactura.productos != null && seccionFactura.productos.Count() > 0)
                 {
@@ -2035,7 +2035,7 @@ namespace DataAccess.Repositories
             string qSelect = "select CESTADO,CFECHAEMI,CHORAEMI,CIDFOLDIG FROM [dbo].[admFoliosDigitales] where CSERIE=@serie AND CFOLIO=@folio; ";
 
             DataTable dt = ExecuteReadersSql(qSelect);
-            if (dt != null)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 if (dt.Rows.Count > 1)
                 {
@@ -2205,6 +2205,7 @@ namespace DataAccess.Repositories
 
                     int folio;
                     int.TryParse(seccion.folio, out folio);
+                    dt = null;
 
                     if (folio == 0)
                     {
@@ -2215,6 +2216,18 @@ namespace DataAccess.Repositories
 
                     if (seccion.idSeccionFactura == 0 && seccion.idDocumentoContpaq == 0)
                     {
+                        if (dt == null)
+                        {
+                            dt = ExecuteReaderParameters(String.Format(selectFolioContpaqi.ToString(), tipoFolio, ""), tipoConexion);
+                        }
+
+                        if (dt == null || dt.Rows.Count == 0)
+                        {
+                            seccion.exito = false;
+                            seccion.mensaje = "No se pudo obtener el folio de la sección";
+                            continue;
+                        }
+
                         DataRow dr = new DataTable().NewRow();
 
                         if (dt != null)
@@ -2222,11 +2235,11 @@ namespace DataAccess.Repositories
                             dr = dt.Rows[0];
                         }
 
-                        seccion.folio = dr["folio"].ToString();
+                        seccion.folio = folio == 0 ? dr["folio"].ToString() : seccion.folio;
                         seccion.idDocumentoContpaq = long.Parse(Utils.ajustarId(dr["idDocumentoContpaqi"].ToString()));
                         seccion.idSeccionFactura = long.Parse(Utils.ajustarId(dr["idSeccionFactura"].ToString()));
 
-                        seccion.documento.folio = int.Parse(dr["folio"].ToString());
+                        seccion.documento.folio = folio == 0 ? int.Parse(dr["folio"].ToString()) : folio;
                         seccion.documento.idDocumentoContpaqi = seccion.idDocumentoContpaq;
                         seccion.documento.idSeccionFactura = seccion.idSeccionFactura;
                         seccion.documento.idElemento = controlFactura.idControlFactura;
@@ -2305,7 +2318,7 @@ namespace DataAccess.Repositories
                         seccion.mensaje = "No se pudo registrar la sección";
                     }
 
-                    seccion.productos.ForEach(x => x.idSeccionFactura = seccion.idSeccionFactura);
+                    seccion.productos?.ForEach(x => x.idSeccionFactura = seccion.idSeccionFactura);
 
                     if (seccion.productos != null && seccion.productos.Count() > 0)
                     {
