@@ -60,7 +60,9 @@ namespace DataAccess.Tests
         {
             nuevoCamion("0012");
             nuevoCamion("0003");
+            nuevoCamion("PIPA");
             var combo = repositorio.catalogo(true, TipoConexion.Local).ToList();
+            Assert.Contains(combo, x => x.codigoInterno == "PIPA");
             Assert.Equal("SELECCIONE...", combo[0].descripcion);
             Assert.True(combo.FindIndex(x => x.codigoInterno == "3") < combo.FindIndex(x => x.codigoInterno == "12"));
             Assert.False(repositorio.buscarCamionPorCodigo("NO-EXISTE", TipoConexion.Local));

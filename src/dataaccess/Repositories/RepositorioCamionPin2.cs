@@ -86,7 +86,8 @@ namespace DataAccess.Repositories
                 {
                     CatalogoCamion catCam = new CatalogoCamion();
                     catCam.idCamion = long.Parse(dr["idCamion"].ToString());
-                    catCam.codigoInterno = esCombo ? int.Parse(dr["codigoInterno"].ToString()).ToString()
+                    int codigoNumerico;
+                    catCam.codigoInterno = esCombo && int.TryParse(dr["codigoInterno"].ToString(), out codigoNumerico) ? codigoNumerico.ToString()
                                                     : dr["codigoInterno"].ToString();
                     catCam.descripcion = dr["descripcion"].ToString();
                     catCam.modelo = dr["modelo"].ToString();
