@@ -76,7 +76,7 @@ namespace DataAccess.Repositories
                 parameters.Add(new MySqlParameter("@usuarioModificacion", materialDaniado.usuarioModificacion));
                 parameters.Add(new MySqlParameter("@cliente", materialDaniado.cliente));
 
-                int respuesta = ExecuteNonQuery(insertMaterial.ToString());
+                int respuesta = ExecuteNonQuery(insertMaterial.ToString(), tipoConexion);
 
 
                 if (respuesta > 0)
@@ -104,7 +104,7 @@ namespace DataAccess.Repositories
                     insertProductoMaterial.Append(String.Join(",", valuesProductoMaterial));
                     insertProductoMaterial.Append(";");
 
-                    respuesta = ExecuteNonQuery(insertProductoMaterial.ToString());
+                    respuesta = ExecuteNonQuery(insertProductoMaterial.ToString(), tipoConexion);
 
                     if (respuesta > 0)
                     {
