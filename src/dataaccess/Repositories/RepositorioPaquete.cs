@@ -85,7 +85,7 @@ namespace DataAccess.Repositories
             parameters = new List<MySqlParameter>();
             parameters.Add(new MySqlParameter("@idPaquete", paquete.idPaquete));
 
-            insertProductosPaquete = new StringBuilder(string.Format(@"delete from {0} where idPaquete=@idPaquete; insert into {0} (idPaquete,idProducto,cantidad) values ",
+            insertProductosPaquete = new StringBuilder(string.Format(@"delete from {0} where idPaquete=@idPaquete; ",
                 Tablas.PRODUCTO_PAQUETE));
             int indice = 0;
             foreach (var productoPaquete in paquete.productosPaquete)
@@ -96,8 +96,12 @@ namespace DataAccess.Repositories
                 indice++;
             }
 
-            insertProductosPaquete.Append(String.Join(",", productos));
-            insertProductosPaquete.Append(";");
+            if (productos.Count > 0)
+            {
+                insertProductosPaquete.Append(string.Format("insert into {0} (idPaquete,idProducto,cantidad) values ", Tablas.PRODUCTO_PAQUETE));
+                insertProductosPaquete.Append(String.Join(",", productos));
+                insertProductosPaquete.Append(";");
+            }
             ExecuteNonQuery(insertProductosPaquete.ToString(), tipoConexion);
         }
 
