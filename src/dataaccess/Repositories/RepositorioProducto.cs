@@ -468,6 +468,7 @@ namespace DataAccess.Repositories
             long idComentarioProducto = 0;
             if (comentarioProducto.idComentarioProducto == 0 && tipoConexion == TipoConexion.CentroDistribucion)
             {
+                parameters = new List<MySqlParameter>();
                 parameters.Add(new MySqlParameter("@CODIGO_MODELO", comentarioProducto.CODIGO_MODELO));
                 DataTable dt = ExecuteReaderParameters(selectObtenerId.ToString(), tipoConexion);
                 if (dt == null || dt.Rows.Count == 0) { return idComentarioProducto; }
