@@ -107,7 +107,7 @@ namespace DataAccess.Repositories
             this.parameters = new List<MySqlParameter>();
             parameters.Add(new MySqlParameter("@idProducto", idProducto));
             parameters.Add(new MySqlParameter("@idSucursal", idSucursal));
-            DataTable dtResultado = this.ExecuteReaderParameters(new ConsultaVarias().proveedoresProducto().ToString(), TipoConexion.Externa);
+            DataTable dtResultado = this.ExecuteReaderParameters(new ConsultaVarias().proveedoresProducto().ToString(), tipoConexion);
             List<CatalogoProveedor> proveedores = new List<CatalogoProveedor>();
             if (dtResultado != null && dtResultado.Rows.Count > 0)
             {
