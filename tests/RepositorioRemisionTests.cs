@@ -181,6 +181,17 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void porLaConexionExternaSeAsignaYSePagaElEnvio()
+        {
+            Db.execute("insert into envio (idEnvio,idRemision,numeroViaje) values (990990,990990,1)");
+            var repositorio = new RepositorioRemision();
+            repositorio.asignarElemento(TipoElemento.Remision, 990990, 1, "CHOFER9", TipoConexion.Externa);
+            Assert.Equal("CHOFER9", repositorio.validarAsignacion(TipoElemento.Remision, 990990, 1, TipoConexion.Externa));
+            repositorio.pagarNoPagarViaje(990990, 1, TipoElemento.Remision, true, TipoConexion.Externa);
+            Assert.Equal("1 0", Db.scalar("select concat(viajePagado,' ',viajeCompleto) from envio where idEnvio=990990"));
+        }
+
+        [Fact]
         public void guardaCambiaYEliminaComentarios()
         {
             var repositorio = new RepositorioRemision();

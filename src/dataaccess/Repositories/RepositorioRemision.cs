@@ -1403,7 +1403,7 @@ namespace DataAccess.Repositories
             actualizarPagadoNoPagado = new StringBuilder("");
             if (tipoConexion == TipoConexion.Externa)
             {
-                actualizarPagadoNoPagado.Append(string.Format("update {0} set viajeCompleto=1 where idRemision=@idRemisionTraspaso and numeroViaje=@numeroViaje", Tablas.ENVIO));
+                actualizarPagadoNoPagado.Append(string.Format("update {0} set viajePagado=@pagado where idRemision=@idRemisionTraspaso and numeroViaje=@numeroViaje", Tablas.ENVIO));
             }
             else
             {
@@ -1424,7 +1424,7 @@ namespace DataAccess.Repositories
             actualizarPagadoNoPagado = new StringBuilder("");
             if (tipoConexion == TipoConexion.Externa)
             {
-                actualizarPagadoNoPagado.Append(string.Format("update {0} set viajeCompleto=1 where idRemision=@idRemisionTraspaso and numeroViaje=@numeroViaje", Tablas.ENVIO));
+                actualizarPagadoNoPagado.Append(string.Format("update {0} set usuarioAsignado=@usuarioAsignado where idRemision=@idElemento and numeroViaje=@numeroViaje", Tablas.ENVIO));
             }
             else
             {
