@@ -116,6 +116,7 @@ namespace DataAccess.Tests
             copia.idRenta = 880609;
             copia.consecutivo = 8;
             Assert.Equal(880609, repositorio.guardar(copia, TipoConexion.Local).idRenta);
+            Assert.Null(repositorio.guardar(copia, TipoConexion.Local));
             Assert.Equal("0 1", Db.scalar("select concat(r.sucursalPago,' ',count(*)) from renta r join flujo_remision f on f.idRemision=r.idRenta where r.idRenta=880609"));
         }
     }

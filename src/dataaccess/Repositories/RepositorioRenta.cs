@@ -134,7 +134,7 @@ namespace DataAccess.Repositories
             }
 
             //Registro el flujo de la renta
-            if (renta.consecutivo > 0)
+            if (renta.consecutivo > 0 && result1 > 0)
             {
                 if (renta.flujo == null)
                 {
@@ -352,7 +352,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter("@estatus", renta.estatus));
             parameters.Add(new MySqlParameter("@idRenta", renta.idRenta));
 
-            ExecuteNonQuery(updateCancelarRenta.ToString(), TipoConexion.LOCAL, "");
+            ExecuteNonQuery(updateCancelarRenta.ToString(), tipoConexion, "");
             return renta.idRenta;
         }
 
