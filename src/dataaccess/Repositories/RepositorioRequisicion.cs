@@ -98,7 +98,7 @@ namespace DataAccess.Repositories
                 parameters.Add(new MySqlParameter("@fechaCreacion", requisicion.fechaCreacion));
                 parameters.Add(new MySqlParameter("@fechaModificacion", requisicion.fechaModificacion));
                 parameters.Add(new MySqlParameter("@usuarioModificacion", requisicion.usuarioModificacion));
-                int response = ExecuteNonQuery(insertRequisicion.ToString(),TipoConexion.Default,"");
+                int response = ExecuteNonQuery(insertRequisicion.ToString(),tipoConexion,"");
                 if (response > 0)
                 {
                     //INSERT productos
@@ -119,7 +119,7 @@ namespace DataAccess.Repositories
                     insertProductoRequisicion.Append(string.Join(",", values));
                     insertProductoRequisicion.Append(";");
 
-                    response = ExecuteNonQuery(insertProductoRequisicion.ToString(), TipoConexion.Default, "");
+                    response = ExecuteNonQuery(insertProductoRequisicion.ToString(), tipoConexion, "");
 
                     if (response > 0)
                     {
