@@ -64,6 +64,8 @@ namespace DataAccess.Tests
             var repositorio = new RepositorioRetiro();
             long generado = repositorio.entityAdd(retiro(880203, "caja8", 10), TipoConexion.GENERAL);
             Assert.StartsWith("33", generado.ToString());
+            repositorio.entityAdd(retiro(880204, "caja9", 10), TipoConexion.GENERAL);
+            Assert.Equal(1, Convert.ToInt32(Db.scalar("select consecutivo from secuencia where idFolio='RETIRO' and idSucursal=1 and usuario='caja9'")));
             var conId = retiro(880203, "caja8", 20);
             conId.idRetiro = 880203;
             Assert.Equal(880203, repositorio.entityAdd(conId, TipoConexion.Local));

@@ -74,6 +74,8 @@ namespace DataAccess.Repositories
             {
                 
                 this.parameters.Add(new MySqlParameter("@CODIGO_MODELO", retiro.CODIGO_MODELO));
+                this.parameters.Add(new MySqlParameter("@idSucursal", retiro.sucursal.idSucursal));
+                this.parameters.Add(new MySqlParameter("@usuarioReportar", retiro.usuarioReportar));
                 var dt = ExecuteReaderParameters(this.selectObtenerId.ToString(), tipoConexion);
 
                 if (dt == null || dt.Rows.Count == 0)
