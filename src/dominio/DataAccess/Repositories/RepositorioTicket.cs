@@ -194,7 +194,10 @@ namespace DataAccess.Repositories
                 ticket.estatus = (EstatusVentas)int.Parse(row["estatus"].ToString());
                 ticket.numeroImpresion = int.Parse(row["numeroImpresion"].ToString());
                 ticket.fechaCreacion = Convert.ToDateTime(row["fechaCreacion"].ToString());
-                ticket.fechaCancelacion = Convert.ToDateTime(row["fechaCancelacion"].ToString());
+                DateTime fecCancelacion;
+                if (DateTime.TryParse(row["fechaCancelacion"].ToString(), out fecCancelacion)) {
+                    ticket.fechaCancelacion = fecCancelacion;
+                }
                 ticket.usuarioPago = row["usuarioPago"].ToString();
                 ticket.impreso = bool.Parse(row["impreso"].ToString());
                 ticket.idSucursal = long.Parse(row["idSucursal"].ToString());
