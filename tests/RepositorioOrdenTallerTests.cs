@@ -97,6 +97,18 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void revisionRapidaSinFallasSeGuardaYSeFinaliza()
+        {
+            Db.esperarNuevoId();
+            var fecha = new DateTime(2013, 2, 1);
+            var rapida = new OrdenTaller { camion = new Camion { idCamion = 3301 }, sucursal = new Sucursal { idSucursal = 34 }, fechaOrden = fecha, tipoOrden = TipoOrdenTaller.RevisionRapida, observaciones = "revision",
+                estatus = EstatusOrdenTaller.Reportado, usuarioCreacion = "TEST", fechaCreacion = fecha, usuarioModificacion = "TEST", fechaModificacion = fecha };
+            repositorio.entityAdd(rapida, TipoConexion.Desarrollo);
+            rapida.estatus = EstatusOrdenTaller.FinalizadoSinReparaciones;
+            Assert.Equal(rapida.idOrdenTaller, repositorio.entityUpdate(rapida, TipoConexion.Local));
+        }
+
+        [Fact]
         public void catalogoDeFallasSeDaDeAltaCambiaYElimina()
         {
             var falla = new FallaGeneralTaller { codigoFalla = "EL", descripcion = "ELECTRICO", estatus = EstatusEntidad.Activo, usuarioCreacion = "TEST", fechaCreacion = DateTime.Now, usuarioModificacion = "TEST", fechaModificacion = DateTime.Now };

@@ -63,7 +63,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter { ParameterName = "@usuarioReportado", Value = ordenTaller.usuarioCreacion });
             parameters.Add(new MySqlParameter { ParameterName = "@fechaReportado", Value = DateTime.Now });
             parameters.Add(new MySqlParameter { ParameterName = "@maquinaReportado", Value = Environment.MachineName });
-            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int)ordenTaller.fallas.FirstOrDefault().origen });
+            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int?)ordenTaller.fallas?.FirstOrDefault()?.origen ?? (int)OrigenFallaTaller.Reporte });
             parameters.Add(new MySqlParameter { ParameterName = "@idChofer", Value = ordenTaller.idChofer });
             parameters.Add(new MySqlParameter { ParameterName = "@lugar", Value = ordenTaller.lugarRevision });
             parameters.Add(new MySqlParameter { ParameterName = "@estatusUnidad", Value = (int)ordenTaller.estatusUnidad });
@@ -106,7 +106,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter { ParameterName = "@tiempoEspera", Value = ordenTaller.tiempoEspera });
             parameters.Add(new MySqlParameter { ParameterName = "@usuarioModificacion", Value = ordenTaller.usuarioModificacion });
             parameters.Add(new MySqlParameter { ParameterName = "@fechaModificacion", Value = ordenTaller.fechaModificacion });
-            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int)ordenTaller.fallas.FirstOrDefault().origen });
+            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int?)ordenTaller.fallas?.FirstOrDefault()?.origen ?? (int)OrigenFallaTaller.Reporte });
             parameters.Add(new MySqlParameter { ParameterName = "@idChofer", Value = ordenTaller.idChofer });
             parameters.Add(new MySqlParameter { ParameterName = "@lugar", Value = ordenTaller.lugarRevision });
             parameters.Add(new MySqlParameter { ParameterName = "@estatusUnidad", Value = (int)ordenTaller.estatusUnidad });
@@ -389,7 +389,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter { ParameterName = "@fechaCreacion", Value = ordenTallerEnTaller.fechaCreacion });
             parameters.Add(new MySqlParameter { ParameterName = "@usuarioModificacion", Value = ordenTallerEnTaller.usuarioModificacion });
             parameters.Add(new MySqlParameter { ParameterName = "@fechaModificacion", Value = ordenTallerEnTaller.fechaModificacion });
-            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int)ordenTallerEnTaller.fallas.FirstOrDefault().origen });
+            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int?)ordenTallerEnTaller.fallas?.FirstOrDefault()?.origen ?? (int)OrigenFallaTaller.Taller });
             int resultado = ExecuteNonQuery(new ConsultaCamion().guardarTallerEnTaller().ToString(), tipoConexion);
             if(resultado>0)
             {
@@ -413,7 +413,7 @@ namespace DataAccess.Repositories
             parameters.Add(new MySqlParameter { ParameterName = "@observaciones", Value = ordenTallerEnTaller.observaciones });
             parameters.Add(new MySqlParameter { ParameterName = "@usuarioModificacion", Value = ordenTallerEnTaller.usuarioModificacion });
             parameters.Add(new MySqlParameter { ParameterName = "@fechaModificacion", Value = ordenTallerEnTaller.fechaModificacion });
-            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int)ordenTallerEnTaller.fallas.FirstOrDefault().origen });
+            parameters.Add(new MySqlParameter { ParameterName = "@origen", Value = (int?)ordenTallerEnTaller.fallas?.FirstOrDefault()?.origen ?? (int)OrigenFallaTaller.Taller });
 
             int resultado = ExecuteNonQuery(new ConsultaCamion().actualizarTallerEnTaller().ToString(), tipoConexion);
             if (resultado > 0)
