@@ -14,6 +14,7 @@ namespace DataAccess.Tests
             Db.execute("insert into categoria (idCategoria, descripcion, sueldoMinimo, sueldoMaximo) values (4401, 'I4 CHOFER', 100, 200)");
             var repositorio = new RepositorioCategoria();
             Assert.Equal("I4 CHOFER", repositorio.entityList().Single(x => x.idCategoria == 4401).descripcion);
+            Assert.Equal(200m, repositorio.entityList().Single(x => x.idCategoria == 4401).sueldoMaximo);
 
             var combo = repositorio.catalogo(true).ToList();
             Assert.Equal(-1, combo[0].idCategoria);

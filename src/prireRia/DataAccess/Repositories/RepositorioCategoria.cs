@@ -60,6 +60,8 @@ namespace DataAccess.Repositories
                     {
                         idCategoria = int.Parse(row["idCategoria"].ToString()),
                         descripcion = row["descripcion"].ToString(),
+                        sueldoMinimo = decimal.Parse(row["sueldoMinimo"].ToString()),
+                        sueldoMaximo = decimal.Parse(row["sueldoMaximo"].ToString()),
                     });
                 }
             }
