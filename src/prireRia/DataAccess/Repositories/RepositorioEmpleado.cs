@@ -280,7 +280,8 @@ namespace DataAccess.Repositories
             if (data.Rows.Count > 0)
             {
                 var r = data.Rows[0];
-                result = (int.Parse(r["codigo"].ToString()) + 1).ToString("000000");
+                var ultimoCodigo = r["codigo"] == DBNull.Value ? 0 : int.Parse(r["codigo"].ToString());
+                result = (ultimoCodigo + 1).ToString("000000");
             }
             return result;
         }
