@@ -48,6 +48,17 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void frenteRecibidoMueveLaExistenciaDeLaSucursalDestino()
+        {
+            Db.execute("insert into producto (idProducto,codigoInterno,descripcion,cantidadVenta,idLinea,productoReferencia) values (5506,'A5506','CINTA',1,1,5506); insert into producto_sucursal (idProducto,idSucursal,existencia) values (5506,55,8)");
+            var envio = new Envio { idEnvio = 550006, tipo = TipoEnvio.Recibido, estatus = FlujoPedido.Entregado, sucursalDestino = new Sucursal { idSucursal = 55 }, remision = new Remision { consecutivo = 6, tipo = new CatalogoTipoRemision { idTipo = 1 } },
+                productosEnvio = new List<ProductoRemision> { new ProductoRemision { idProducto = 5506, productoReferencia = 5506, idSucursal = 57, cantidadEnviar = 3, cantidadVenta = 1 } } };
+            repositorio.guardarMovimientosFrente(envio, TipoEnvio.Recibido, TipoConexion.Local);
+            Assert.Equal(5.0, existencia(5506));
+            Assert.Equal("2|16|3|8|5|FRENTE RECIBIDO PEDIDO: 6", ultimoAjuste(5506));
+        }
+
+        [Fact]
         public void laLinea104NoTieneExistenciaYUnProductoSinSucursalNoSeMueve()
         {
             ajuste(5505, TipoAjuste.SALIDA, 3, 1, 31);

@@ -160,7 +160,7 @@ namespace DataAccess.Repositories
                     parameters.Clear();
                     parameters.Add(new MySqlParameter("@existencia", existenciaPosterior));
                     parameters.Add(new MySqlParameter("@idProducto", productoRemision.productoReferencia));
-                    parameters.Add(new MySqlParameter("@idSucursal", productoRemision.idSucursal));
+                    parameters.Add(new MySqlParameter("@idSucursal", envio.tipo == TipoEnvio.Recibido ? envio.sucursalDestino.idSucursal : productoRemision.idSucursal));
 
                     if (idLinea != 104)
                     {
@@ -169,7 +169,7 @@ namespace DataAccess.Repositories
 
                     ajustesAlmacen = new AjustesAlmacen();
                     ajustesAlmacen.idProducto = productoRemision.idProducto;
-                    ajustesAlmacen.idSucursal = productoRemision.idSucursal;
+                    ajustesAlmacen.idSucursal = envio.tipo == TipoEnvio.Recibido ? envio.sucursalDestino.idSucursal : productoRemision.idSucursal;
 
                     if (envio.estatus == FlujoPedido.CANCELADO || (int)tipoEnvio == -2)
                     {
