@@ -130,7 +130,7 @@ namespace DataAccess.Repositories
                 int indice = 0;
                 foreach (PagoConsolidado elementoPagar in elementosPagar)
                 {
-                    pagosElemento.Add(string.Format(@"({0},{1},{2},{3},{4},'{5}',{6},{7},'{8}',{9},@usuarioReportar{10},@usuario{10},@referencia{10},'{11}')",
+                    pagosElemento.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, @"({0},{1},{2},{3},{4},'{5}',{6},{7},'{8}',{9},@usuarioReportar{10},@usuario{10},@referencia{10},'{11}')",
                         idPagoConsolidado,
                         (int)elementoPagar.elemento,
                         elementoPagar.idElemento,

@@ -115,7 +115,7 @@ namespace DataAccess.Repositories
                 foreach (ProductoConsumo producto in consumo.productos)
                 {
                     parameters.Add(new MySqlParameter("@codigoConceptoProducto" + indice, producto.codigoConcepto ?? ""));
-                    valoresInsertProducto.Add(string.Format("({0},{1},{2},{3},{4},@codigoConceptoProducto{5})", consumo.idConsumo, producto.idProducto, producto.cantidad, producto.precio, producto.importe, indice));
+                    valoresInsertProducto.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},@codigoConceptoProducto{5})", consumo.idConsumo, producto.idProducto, producto.cantidad, producto.precio, producto.importe, indice));
                     indice++;
                 }
                 this.insertProductoConsumo.Append(string.Join(",", valoresInsertProducto));
@@ -159,9 +159,9 @@ namespace DataAccess.Repositories
                         parameters.Add(new MySqlParameter("@usuarioModificacion" + indice, movimiento.usuarioModificacion ?? ""));
                         valoresInsertMovimiento.Add("('" + idMovimientoConsumo++ + "','"
                             + consumo.idConsumo + "','"
-                            + Math.Round(movimiento.montoInicial, 2) + "','"
-                            + Math.Round(movimiento.montoCobrar, 2) + "','"
-                            + Math.Round(movimiento.montoFinal, 2) + "','"
+                            + Math.Round(movimiento.montoInicial, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + "','"
+                            + Math.Round(movimiento.montoCobrar, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + "','"
+                            + Math.Round(movimiento.montoFinal, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) + "','"
                             + (int)movimiento.periodoInicial + "','"
                             + (int)movimiento.periodoFinal + "','"
                             + movimiento.fechaInicial.ToString("yyyy-MM-dd HH:mm:ss") + "','"

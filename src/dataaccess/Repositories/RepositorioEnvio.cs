@@ -185,7 +185,7 @@ namespace DataAccess.Repositories {
                     parameters.Clear();
                     int indiceProducto = 0;
                     foreach (ProductoRemision pro in envio.productosEnvio) {
-                        lstProductosEnvio.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},@descripcion{15})",
+                        lstProductosEnvio.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},@descripcion{15})",
                             envio.idEnvio, pro.idProducto, pro.cantidad, pro.cantidadEnviar, pro.precio, pro.importe, pro.iva, pro.subtotal, pro.descuento,
                             pro.total, pro.atipica, pro.consecutivoPromocion, pro.idIncidenciaCliente, pro.precioCompra, pro.idProductoPromocion, indiceProducto));
                         parameters.Add(new MySqlParameter("@descripcion" + indiceProducto, pro.descripcionAlternativa ?? ""));
@@ -902,7 +902,7 @@ namespace DataAccess.Repositories {
                 int indiceProducto = 0;
                 foreach (ProductoRemision prod in envio.productosEnvio) {
                     prod.precioCompra = -0.77;
-                    lstProductos.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},@descripcion{15})",
+                    lstProductos.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14},@descripcion{15})",
                     envio.idEnvio, prod.idProducto, prod.cantidad, prod.cantidadEnviar, prod.precio, prod.importe, prod.iva, prod.subtotal, prod.descuento,
                     prod.total, prod.atipica, prod.consecutivoPromocion, prod.idIncidenciaCliente, prod.precioCompra, prod.idProductoPromocion, indiceProducto));
                     parameters.Add(new MySqlParameter("@descripcion" + indiceProducto, prod.descripcionAlternativa ?? ""));

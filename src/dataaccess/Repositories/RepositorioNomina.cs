@@ -431,7 +431,7 @@ namespace DataAccess.Repositories
                         {
                             idMovimientoNomina++;
 
-                            valoresInsertar.Add(string.Format("('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}',@usuarioModificacion,'{11}','{12}',@usuarioModificacion)",
+                            valoresInsertar.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "('{0}','{1}','{2}','{3}','{4}','{5}','{6}','{7}','{8}','{9}','{10}',@usuarioModificacion,'{11}','{12}',@usuarioModificacion)",
                                     idMovimientoNomina, nomina.idNomina, empleado.idEmpleado, codigoConcepto, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                                     montoMovimiento, "", (int)PeriodoSemanas.UNA, "", 0, 0, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
                         }

@@ -199,7 +199,7 @@ namespace DataAccess.Repositories
                     {
                         string parametroDescripcion = "@descripcionProducto" + indiceDescripcion++;
                         parameters.Add(new MySqlParameter(parametroDescripcion, producto.descripcionAlternativa.ToUpper()));
-                        valuesProducto.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14})",
+                        valuesProducto.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},{14})",
                             remision.idRemision,producto.idProducto,producto.cantidad,producto.precio,producto.importe,producto.iva,producto.subtotal,producto.descuento,producto.total,producto.atipica,producto.consecutivoPromocion,producto.idIncidenciaCliente,producto.precioCompra,producto.idProductoPromocion,parametroDescripcion));
                     }
                     insertProductoRemision.Append(string.Join(",", valuesProducto));
@@ -941,7 +941,7 @@ namespace DataAccess.Repositories
                         }
                         else
                         {
-                            valuesProducto.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
+                            valuesProducto.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
                            remision.idRemision, producto.idProducto, producto.cantidad, producto.precio, producto.importe, producto.iva, producto.subtotal, producto.descuento, producto.total, producto.atipica, producto.consecutivoPromocion, producto.idIncidenciaCliente));
                         }
                     }
@@ -981,7 +981,7 @@ namespace DataAccess.Repositories
                     {
                         queryBuilder.Append(string.Format("insert into {0} (idRemision,idProducto,cantidad,precio,importe,iva,subtotal,descuento,total,atipica, consecutivoPromocion,idIncidenciaCliente)", Tablas.PRODUCTO_REMISION));
                         queryBuilder.Append(" values ");
-                        queryBuilder.Append(string.Format("(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["99999999"], envioDomingo? remision.envioDomingo : remision.envio));
+                        queryBuilder.Append(string.Format(CultureInfo.InvariantCulture, "(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["99999999"], envioDomingo? remision.envioDomingo : remision.envio));
                     }
                     else
                     {
@@ -989,13 +989,13 @@ namespace DataAccess.Repositories
                         {
                             queryBuilder.Append(string.Format("insert into {0} (idRemision,idProducto,cantidad,precio,importe,iva,subtotal,descuento,total,atipica, consecutivoPromocion,idIncidenciaCliente)", Tablas.PRODUCTO_REMISION));
                             queryBuilder.Append(" values ");
-                            queryBuilder.Append(string.Format("(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["9999999"], remision.envioDomingo));
+                            queryBuilder.Append(string.Format(CultureInfo.InvariantCulture, "(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["9999999"], remision.envioDomingo));
                         }
                         else
                         {
                             queryBuilder.Append(string.Format("insert into {0} (idRemision,idProducto,cantidad,precio,importe,iva,subtotal,descuento,total,atipica, consecutivoPromocion,idIncidenciaCliente)", Tablas.PRODUCTO_REMISION));
                             queryBuilder.Append(" values ");
-                            queryBuilder.Append(string.Format("(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["999999"], remision.envio));
+                            queryBuilder.Append(string.Format(CultureInfo.InvariantCulture, "(@idRemision,{0},1,{1},{1},0,{1},0,{1},0, 0,0) ", productos["999999"], remision.envio));
                         }
                     }
                     resultado=ExecuteNonQuery(queryBuilder.ToString(), tipoConexion);
@@ -1156,7 +1156,7 @@ namespace DataAccess.Repositories
             List<string> productos = new List<string>();
             foreach (ProductoEnvio producto in productosViaje)
             {
-                productos.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
+                productos.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
                     idRemisionTraspaso, producto.idProducto, producto.cantidad, producto.cantidadEnviar, producto.precio, producto.importe, producto.iva, producto.subtotal, producto.descuento, producto.total, numeroViaje, producto.idProductoRemision));
             }
 
@@ -1199,7 +1199,7 @@ namespace DataAccess.Repositories
             List<string> productos = new List<string>();
             foreach (ProductoEnvio producto in productosViaje)
             {
-                productos.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
+                productos.Add(string.Format(CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11})",
                     idRemisionTraspaso, producto.idProducto, producto.cantidad, producto.cantidadEnviar, producto.precio, producto.importe, producto.iva, producto.subtotal, producto.descuento, producto.total, numeroViaje, producto.idProductoRemision));
             }
             insertProductosViajeRemision.Append(string.Join(",", productos));

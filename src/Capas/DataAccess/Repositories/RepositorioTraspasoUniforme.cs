@@ -110,7 +110,7 @@ namespace DataAccess.Repositories
                     List<string> productos = new List<string>();
                     foreach (UniformeTraspaso item in traspaso.productosTraspaso)
                     {
-                        productos.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8})", traspaso.idTraspasoUniforme, item.idUniforme, item.cantidad, item.precio, item.importe, item.iva, item.subtotal, item.descuento, item.total));
+                        productos.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8})", traspaso.idTraspasoUniforme, item.idUniforme, item.cantidad, item.precio, item.importe, item.iva, item.subtotal, item.descuento, item.total));
                     }
                     insertProductoTraspaso.Append(string.Join(",", productos));
                     insertProductoTraspaso.Append(";");

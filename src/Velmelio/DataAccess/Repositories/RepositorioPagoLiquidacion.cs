@@ -110,7 +110,7 @@ namespace DataAccess.Repositories
                 parameters.Add(new MySqlParameter("@maquinaActualizado", Environment.MachineName));
                 foreach (var item in pagoLiquidacion.productosPagoLiquidacion)
                 {
-                    values.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},@maquinaActualizado)", pagoLiquidacion.idPagoLiquidacion, item.idProducto, item.cantidad, item.precio, item.precioDescuento, item.descuento, "now()"));
+                    values.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},@maquinaActualizado)", pagoLiquidacion.idPagoLiquidacion, item.idProducto, item.cantidad, item.precio, item.precioDescuento, item.descuento, "now()"));
                 }
 
                 insertProductoPagoLiquidacion.Append(String.Join(",", values));

@@ -101,7 +101,7 @@ namespace DataAccess.Repositories
                     
                     foreach (ProductoTicket producto in ticket.productosTicket)
                     {
-                        valores.Add(string.Format("({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},@descripcion{14})",
+                        valores.Add(string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10},{11},{12},{13},@descripcion{14})",
                         ticket.idTicket,
                         producto.idProducto,
                         producto.cantidad,
