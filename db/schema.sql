@@ -22,7 +22,7 @@ CREATE TABLE usuario (
   UNIQUE KEY (username)
 );
 
--- issue 3: company, branches, staff and configuration
+-- company, branches, staff and configuration
 CREATE TABLE empresa (
   idEmpresa BIGINT AUTO_INCREMENT PRIMARY KEY,
   descripcion VARCHAR(100)
@@ -80,7 +80,7 @@ CREATE TABLE errores (
   fecha DATETIME
 );
 
--- issue 4: products and their catalogues
+-- products and their catalogues
 CREATE TABLE producto (
   idProducto BIGINT NOT NULL PRIMARY KEY,
   codigoInterno VARCHAR(50),
@@ -141,7 +141,7 @@ CREATE TABLE producto_sucursal (
   promedioVentaDiario DOUBLE NOT NULL DEFAULT 0,
   multiplo DOUBLE NOT NULL DEFAULT 0,
   capacidadMaxima DOUBLE NOT NULL DEFAULT 0,
-  precioVenta DOUBLE NOT NULL DEFAULT 0, -- issue 9: price of the branch, 0 = the product's
+  precioVenta DOUBLE NOT NULL DEFAULT 0, -- price of the branch, 0 = the product's
   PRIMARY KEY (idProducto, idSucursal)
 );
 
@@ -184,7 +184,6 @@ CREATE TABLE disponibilidad_producto (
   estatus INT NOT NULL DEFAULT 1
 );
 
--- issue 3 (continued)
 CREATE TABLE puesto (
   idPuesto INT AUTO_INCREMENT PRIMARY KEY,
   descripcion VARCHAR(100)
@@ -251,7 +250,7 @@ CREATE TABLE respuesta_encuesta (
   tipo INT
 );
 
--- issue 11: payroll (nomina), concepts, savings (ahorro), loans (prestamo), holidays and sick leave
+-- payroll (nomina), concepts, savings (ahorro), loans (prestamo), holidays and sick leave
 CREATE TABLE nomina (
   idNomina BIGINT NOT NULL PRIMARY KEY,
   semana VARCHAR(50),
@@ -444,7 +443,7 @@ CREATE TABLE sucursal (
   idEstado INT
 );
 
--- issue 12: CFDI invoices, invoicing catalogues (SAT), the invoice portal
+-- CFDI invoices, invoicing catalogues (SAT), the invoice portal
 CREATE TABLE cfdi_forma_pago (formaPago VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
 CREATE TABLE cfdi_metodo_pago (metodoPago VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
 CREATE TABLE cfdi_moneda (moneda VARCHAR(5) PRIMARY KEY, descripcion VARCHAR(200));
@@ -541,7 +540,7 @@ CREATE TABLE producto_contpaqi (
   fechaCreacion DATETIME
 );
 
--- issue 8: payments, settlements, cash withdrawals, red folios, rentals and orders
+-- payments, settlements, cash withdrawals, red folios, rentals and orders
 
 -- secuencia: the consecutives handed out by obtenerSecuencia(idFolio, idSucursal) and
 -- obtenerSecuenciaRetiro(idFolio, idSucursal, usuario), one counter per folio, branch (and user)
@@ -686,7 +685,7 @@ CREATE TABLE folio_rojo (
   abreviaturaSucursal VARCHAR(10)
 );
 
--- issue 7: customers, credit, balances in favour, tickets and vouchers
+-- customers, credit, balances in favour, tickets and vouchers
 CREATE TABLE segmento_cliente (
   idSegmentoCliente INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   descripcion VARCHAR(100),
@@ -990,7 +989,7 @@ CREATE TABLE calendario_conteo (
   estatus INT NOT NULL DEFAULT 1
 );
 
--- issue 3: RepositorioConfiguracion
+-- RepositorioConfiguracion
 CREATE TABLE tipo_equipo (
   idTipoEquipo INT AUTO_INCREMENT PRIMARY KEY,
   idTipo INT NOT NULL,
@@ -1017,7 +1016,7 @@ CREATE TABLE correo_sucursal (
   descripcion VARCHAR(200)
 );
 
--- issue 2: users, permissions and branches (RepositorioUsuario, RepositorioSeguridad)
+-- users, permissions and branches (RepositorioUsuario, RepositorioSeguridad)
 CREATE TABLE usuario_permiso (
   usuario VARCHAR(50) NOT NULL,
   permiso INT NOT NULL,
@@ -1037,7 +1036,7 @@ CREATE TABLE permiso (
   padre INT NOT NULL DEFAULT 0
 );
 
--- issue 2: people and addresses
+-- people and addresses
 CREATE TABLE marca (
   idMarca INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   descripcion VARCHAR(100),
@@ -1156,7 +1155,7 @@ CREATE TABLE telefono (
   nombre VARCHAR(100)
 );
 
--- issue 3: notifications, cancellation requests, staff acquisitions
+-- notifications, cancellation requests, staff acquisitions
 CREATE TABLE notificacion (
   idNotificacion BIGINT PRIMARY KEY,
   tipo INT,
@@ -1216,7 +1215,7 @@ CREATE TABLE producto_adquisicion (
   importe DOUBLE
 );
 
--- issue 8 (continued): settlements (pago_liquidacion) and orders
+-- settlements (pago_liquidacion) and orders
 CREATE TABLE pago_liquidacion (
   idPagoLiquidacion BIGINT NOT NULL PRIMARY KEY,
   idProveedor BIGINT NOT NULL DEFAULT 0,
@@ -1301,7 +1300,7 @@ CREATE TABLE solicita_orden (
   idSucursal BIGINT NOT NULL DEFAULT 0
 );
 
--- issue 10: trucks, spare parts and workshop orders
+-- trucks, spare parts and workshop orders
 CREATE TABLE camion (
   idCamion BIGINT NOT NULL PRIMARY KEY,
   codigoInterno VARCHAR(20) NOT NULL,
@@ -1508,7 +1507,7 @@ CREATE TABLE reporte_logistica_taller (
   fechaModificacion DATETIME
 );
 
--- issue 3: branch printing data
+-- branch printing data
 CREATE TABLE impresion_sucursal (
   idConfiguracion INT AUTO_INCREMENT PRIMARY KEY,
   idSucursal BIGINT,
@@ -1552,7 +1551,7 @@ CREATE TABLE promocion (
 );
 
 -- envio / producto_envio: the pending deliveries of a product (RepositorioProducto.entregasPendientes) and the
--- deliveries of remisiones (issue 9, RepositorioEnvio); tipo: 0 trip of the front (frente), 2 collection (cobro)
+-- deliveries of remisiones (RepositorioEnvio); tipo: 0 trip of the front (frente), 2 collection (cobro)
 CREATE TABLE envio (
   idEnvio BIGINT NOT NULL PRIMARY KEY,
   idRemision BIGINT NOT NULL DEFAULT 0,
@@ -1699,7 +1698,7 @@ BEGIN
 END//
 DELIMITER ;
 
--- issue 5: stock adjustments, losses, internal use and returns
+-- stock adjustments, losses, internal use and returns
 CREATE TABLE faltante (
   idFaltante INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   idProducto BIGINT NOT NULL,
@@ -1754,7 +1753,7 @@ CREATE TABLE producto_devolucion (
   estatus INT NOT NULL DEFAULT 0
 );
 
--- issue 8 (continued): rentals; flujo_remision is the flow of a remision or a renta (idRemision), one row per trip
+-- rentals; flujo_remision is the flow of a remision or a renta (idRemision), one row per trip
 CREATE TABLE renta (
   idRenta BIGINT NOT NULL PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
@@ -1851,7 +1850,7 @@ CREATE TABLE flujo_remision (
   PRIMARY KEY (idRemision, numeroViaje)
 );
 
--- issue 3: areas and the employees assigned to them
+-- areas and the employees assigned to them
 CREATE TABLE area (
   idArea BIGINT PRIMARY KEY,
   descripcion VARCHAR(100),
@@ -1865,7 +1864,7 @@ CREATE TABLE empleado_area (
   idArea BIGINT
 );
 
--- issue 12 (continued): CFDI vouchers, CONTPAQi documents, invoice programming, sections and control
+-- CFDI vouchers, CONTPAQi documents, invoice programming, sections and control
 CREATE TABLE cfdi_comprobante (
   idComprobante BIGINT PRIMARY KEY,
   idRemision BIGINT,
@@ -2114,7 +2113,7 @@ CREATE TABLE control_factura_elemento (
   monto DECIMAL(14,2) NOT NULL DEFAULT 0
 );
 
--- remision: the sales notes (issue 9, RepositorioRemision); the CFDI queries read consecutivo and fechaCreacion
+-- remision: the sales notes (RepositorioRemision); the CFDI queries read consecutivo and fechaCreacion
 CREATE TABLE remision (
   idRemision BIGINT NOT NULL PRIMARY KEY,
   numeroCotizacion INT NOT NULL DEFAULT 0,
@@ -2160,7 +2159,7 @@ CREATE TABLE remision (
   canal INT NOT NULL DEFAULT 0
 );
 
--- issue 9: sales notes (remisiones), their flow and trips, deliveries (envíos), seal folder structure.
+-- sales notes (remisiones), their flow and trips, deliveries (envíos), seal folder structure.
 -- Dates read back with Convert.ToDateTime are NOT NULL (0001-01-01 when unset); flags read with bool.Parse are
 -- BOOLEAN, flags read with .Equals("1") / int.Parse are plain TINYINT.
 
@@ -2250,7 +2249,7 @@ CREATE TABLE estructura_sucursal (
   estatus INT NOT NULL DEFAULT 1
 );
 
--- issue 3: extra days worked (dia_extra); fechaNomina 0001-01-01 until paid
+-- extra days worked (dia_extra); fechaNomina 0001-01-01 until paid
 CREATE TABLE dia_extra (
   idDiaExtra BIGINT PRIMARY KEY,
   idEmpleado BIGINT,
@@ -2294,7 +2293,7 @@ CREATE TABLE producto_uso_interno (
   importe DOUBLE NOT NULL DEFAULT 0
 );
 
--- issue 6: transfers (traspasos) of products and of uniforms and their flow, uniforms
+-- transfers (traspasos) of products and of uniforms and their flow, uniforms
 CREATE TABLE traspaso (
   idTraspaso BIGINT NOT NULL PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
@@ -2427,7 +2426,7 @@ CREATE TABLE uniforme_traspaso (
   KEY (idTraspasoUniforme)
 );
 
--- issue 3: QR codes to validate per remision trip (tipo REMISION) and bank transfers to validate (tipo TRANSFERENCIA)
+-- QR codes to validate per remision trip (tipo REMISION) and bank transfers to validate (tipo TRANSFERENCIA)
 CREATE TABLE acceso_qr (
   idAccesoQr BIGINT AUTO_INCREMENT PRIMARY KEY,
   tipo VARCHAR(20) NOT NULL DEFAULT 'REMISION',
@@ -2456,7 +2455,7 @@ CREATE TABLE venta_atipica (
   fechaCreacion DATETIME
 );
 
--- issue 5: RepositorioAjustesAlmacen (every stock movement, and the elements that already moved their stock)
+-- RepositorioAjustesAlmacen (every stock movement, and the elements that already moved their stock)
 CREATE TABLE ajustes_almacen (
   idAjusteAlmacen BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   idProducto BIGINT NOT NULL DEFAULT 0,
@@ -2487,7 +2486,7 @@ CREATE TABLE ajuste_almacen_elemento (
   fechaCreacion DATETIME
 );
 
--- issue 6: requisitions between branches and areas
+-- requisitions between branches and areas
 CREATE TABLE requisicion (
   idRequisicion BIGINT NOT NULL PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
@@ -2526,7 +2525,7 @@ CREATE TABLE producto_requisicion (
   KEY (idRequisicion)
 );
 
--- issue 6: production of products from a base product
+-- production of products from a base product
 CREATE TABLE produccion (
   idProduccion BIGINT NOT NULL PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
@@ -2555,7 +2554,7 @@ CREATE TABLE producto_produccion (
   KEY (idProduccion)
 );
 
--- issue 6: consumption of employees (discounted through the payroll), its weekly movements and its products
+-- consumption of employees (discounted through the payroll), its weekly movements and its products
 CREATE TABLE consumo (
   idConsumo BIGINT NOT NULL PRIMARY KEY,
   consecutivo INT NOT NULL DEFAULT 0,
@@ -2664,7 +2663,7 @@ CREATE TABLE producto_material_daniado (
   renglon INT NOT NULL DEFAULT 0
 );
 
--- issue 9: log of the moves (migrate / download) run between a branch and the central (RepositorioMovimientoSucursal)
+-- log of the moves (migrate / download) run between a branch and the central (RepositorioMovimientoSucursal)
 CREATE TABLE movimiento_sucursal (
   idMovimientoSucursal BIGINT NOT NULL PRIMARY KEY,
   modoMovimiento INT NOT NULL DEFAULT 0,
@@ -2676,7 +2675,7 @@ CREATE TABLE movimiento_sucursal (
   fechaCreacion DATETIME NOT NULL DEFAULT '0001-01-01'
 );
 
--- issue 13: reportes (RepositorioReporte)
+-- reportes (RepositorioReporte)
 CREATE TABLE meta_area (
   idMetaArea INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
   idArea BIGINT NOT NULL,

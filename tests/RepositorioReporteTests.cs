@@ -12,7 +12,7 @@ using Xunit;
 namespace DataAccess.Tests
 {
     /// <summary>
-    /// Rows of issue 13 use ids 913xx, branch 91301 (91302 the other one) and dates of January 2013
+    /// Rows of these tests use ids 913xx, branch 91301 (91302 the other one) and dates of January 2013
     /// </summary>
     public class RepositorioReporteTests
     {

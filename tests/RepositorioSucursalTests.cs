@@ -52,14 +52,14 @@ namespace DataAccess.Tests
         [Fact]
         public void laPrimeraSucursalSinIdTomaDiez()
         {
-            Db.execute("create table sucursal_i17 as select * from sucursal; delete from sucursal");
+            Db.execute("create table sucursal_copia as select * from sucursal; delete from sucursal");
             try
             {
                 Assert.Equal(10, new RepositorioSucursal().entityAdd(sucursal(0), TipoConexion.Normal));
             }
             finally
             {
-                Db.execute("delete from sucursal; insert into sucursal select * from sucursal_i17; drop table sucursal_i17");
+                Db.execute("delete from sucursal; insert into sucursal select * from sucursal_copia; drop table sucursal_copia");
             }
         }
     }
