@@ -22,6 +22,7 @@ namespace DataAccess.Tests
             var vigentes = repositorio.notificaciones(hoy, new List<TipoNotificacion> { TipoNotificacion.Aviso }).Single(x => x.idNotificacion == id);
             Assert.Equal("AVISO I3", vigentes.mensaje);
             Assert.Equal(3002, vigentes.sucursalDestino.idSucursal);
+            Assert.Equal("AVISO I3", repositorio.entityList().Single(x => x.idNotificacion == id).mensaje);
             Assert.DoesNotContain(repositorio.notificaciones(hoy, new List<TipoNotificacion> { TipoNotificacion.Cancelacion }), x => x.idNotificacion == id);
             Assert.DoesNotContain(repositorio.notificaciones(hoy.AddDays(2), new List<TipoNotificacion> { TipoNotificacion.Aviso }), x => x.idNotificacion == id);
         }

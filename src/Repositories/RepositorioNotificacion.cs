@@ -88,7 +88,9 @@ namespace DataAccess.Repositories
         public IEnumerable<Notificacion> entityList()
         {
             List<Notificacion> notificaciones = new List<Notificacion>();
-            DataTable dataTable = ExecuteReader(select.ToString(), TipoConexion.Matriz);
+            parameters = new List<MySqlParameter>();
+            parameters.Add(new MySqlParameter("@fechaActual", DateTime.Now.ToString("yyyy-MM-dd")));
+            DataTable dataTable = ExecuteReaderParameters(select.ToString().Replace("@tipos", string.Join(",", Enum.GetValues(typeof(TipoNotificacion)).Cast<int>())), TipoConexion.Matriz);
             if (dataTable.Rows.Count > 0)
             {
                 foreach (DataRow row in dataTable.Rows)
