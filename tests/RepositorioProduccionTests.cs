@@ -72,6 +72,11 @@ namespace DataAccess.Tests
             Assert.Equal(0, cancelada.productos[0].cantidadProducida);
 
             Assert.Equal(0, repositorio.entityAdd(new Produccion { idProduccion = 13660001 }, TipoConexion.Local));
+            var sinProductos = new Produccion { solicita = "ANA", comentarios = "", fechaCreacion = DateTime.Now, usuarioCreacion = "I6", fechaModificacion = DateTime.Now,
+                productoBase = new ProductoVenta { idProducto = "660051", cantidad = 1 }, productos = new List<ProductoProduccion>() };
+            Db.esperarNuevoId();
+            Assert.Equal(0, repositorio.entityAdd(sinProductos, TipoConexion.Local));
+            Assert.Null(repositorio.buscarProduccion(sinProductos.consecutivo, TipoConexion.Local));
             Assert.Null(repositorio.buscarProduccion(-1, TipoConexion.Local));
         }
     }

@@ -145,6 +145,10 @@ namespace DataAccess.Repositories
                 {
                     idProduccion = produccion.idProduccion;
                 }
+                else
+                {
+                    ExecuteNonQuery(new ConsultaProduccion().eliminar().ToString(), tipoConexion, "");
+                }
             }            
             return idProduccion;
         }

@@ -37,6 +37,14 @@ namespace Common.Querys
         }
 
         /// <summary>
+        /// Borra la producción @idProduccion cuyos productos no se guardaron
+        /// </summary>
+        public StringBuilder eliminar()
+        {
+            return new StringBuilder(string.Format("delete from {0} where idProduccion=@idProduccion", PRODUCCION));
+        }
+
+        /// <summary>
         /// Los productos de la producción @idProduccion
         /// </summary>
         public StringBuilder insertarProductos(List<ProductoProduccion> productos)
