@@ -91,6 +91,13 @@ namespace DataAccess.Tests
             Db.execute("insert into requisicion (idRequisicion,consecutivo,idSucursal) values (23664099,999998,6641)");
             Assert.Null(repositorio.buscar(new Requisicion { consecutivo = 999998, sucursal = new Sucursal { idSucursal = 6641 } }, TipoConexion.Default));
             Assert.Null(repositorio.buscarPorIdOrigen(664099, TipoConexion.Default));
+
+            UsuarioLoginCache.sucursalActual = new Sucursal { idSucursal = 6641 };
+            var sinProductos = new Requisicion { idOrigen = 664003, sucursalOrigen = new Sucursal { idSucursal = 6642 }, areaOrigen = new Area { idArea = 1 }, sucursalDestino = new Sucursal { idSucursal = 6641 },
+                areaDestino = new Area { idArea = 6643 }, solicita = "pedro", comentarios = "", comentariosEstatus = "", sucursal = new Sucursal { idSucursal = 6641 }, productosRequisicion = new List<ProductoRequisicion>() };
+            Db.esperarNuevoId();
+            Assert.Equal(0, repositorio.guardar(sinProductos, TipoConexion.Default));
+            Assert.Null(repositorio.buscarPorIdOrigen(664003, TipoConexion.Default));
         }
     }
 }

@@ -125,6 +125,7 @@ namespace DataAccess.Repositories
                     {
                         return requisicion.consecutivo;
                     }
+                    ExecuteNonQuery(string.Format("delete from {0} where idRequisicion=@idRequisicion", Tablas.REQUISICION), tipoConexion, "");
                 }
             }
             return 0;
